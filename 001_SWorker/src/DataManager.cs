@@ -677,8 +677,8 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		//データ構造が新しくなったことを保存
 		if(SaveDataCheckManager.oldData){
 			Memorizer.list = new Dictionary<string, string> ();
-			Memorizer.SetString ("check_data", "1");
 		}
+		Memorizer.SetString ("check_data", "1");
 
 		// These counts must not exceed the lengths of isExplained and isExplainedAfterTutorial.
 		for (int i=0;i<30; i++) {

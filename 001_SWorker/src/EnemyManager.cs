@@ -49,6 +49,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
     }
 
     void Update() {
+        Usual();
     }
 
 	/// <summary>

@@ -200,7 +200,8 @@ public class InputManager : SMonoBehaviour<InputManager> {
                             StoryManager.Instance.OnSlide(deltaY);
                             dtime = 0;
                         } else if (Application.loadedLevelName == "Main") {
-
+                            MainCameraSetting.Instance.OnSlide(deltaY);
+                            dtime = 0;
                         }
                     }
                 }

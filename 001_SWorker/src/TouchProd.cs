@@ -158,5 +158,6 @@ public class TouchProd : MonoBehaviour
 
 	void Prod (int num)
 	{
+		DM.SetAddProd (num);
 	}
 }

@@ -232,6 +232,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 			{
 				VelriNex.Server.SetBind(www.text);
 				VelriNex.App.isInit = true;
+				isServerInited = true;
 			}
 			else if (dataType == "txt")
 			{
@@ -265,6 +266,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 		}
 		else if (cq.m_actionType == "add_time") {
 			VelriNex.Chip.CollectPointChip("get_point", cq.m_deltaChip, (res)=> {
+				isChipLock = false;
 				if (cq.m_callback != null) {
 					cq.m_callback.Invoke(true);
 				}
@@ -273,6 +275,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 		}
 		else if (cq.m_actionType == "add_point") {
 			VelriNex.Chip.CollectPointChip("get_point", cq.m_deltaChip, (res)=> {
+				isChipLock = false;
 				if (cq.m_callback != null) {
 					cq.m_callback.Invoke(true);
 				}
@@ -281,6 +284,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 		}
 		else if (cq.m_actionType == "login") {
 			VelriNex.Chip.CollectPointChip("get_point", cq.m_deltaChip, (res)=> {
+				isChipLock = false;
 				if (cq.m_callback != null) {
 					cq.m_callback.Invoke(true);
 				}
@@ -289,13 +293,19 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 		}
 		else if (cq.m_actionType == "resume") {
 			VelriNex.Chip.CollectPointChip("get_point", cq.m_deltaChip, (res)=> {
+				isChipLock = false;
 				if (cq.m_callback != null) {
 					cq.m_callback.Invoke(true);
 				}
 			});
 			yield break;
 		}
-		yield break;
+		VelriNex.Chip.CollectPointChip("get_point", cq.m_deltaChip, (res)=> {
+			isChipLock = false;
+			if (cq.m_callback != null) {
+				cq.m_callback.Invoke(true);
+			}
+		});
 	}
 
 	void OnApplicationPause(bool pauseStatus) {
