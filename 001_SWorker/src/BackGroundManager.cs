@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using VelriNex;
 using UnityEngine;
 using UnityEngine.UI;
-using Facebook.Unity;
+using RENBENEX;
 
 /// <summary>
 /// Settles progress made while the app was in the background: on pause it hands the current state

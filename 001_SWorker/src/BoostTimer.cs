@@ -29,10 +29,10 @@ public class BoostTimer : MonoBehaviour {
 		if (!isUpdate) {
 			return;
 		}
-		if (DM.FormalizeTimer (DM.boost) == string.Empty) {
+		if (DM.FormalizeTimer (DM.boost, string.Empty) == string.Empty) {
 			mesh.text = string.Empty;
 		} else {
-			mesh.text = "ブースト中!" + Environment.NewLine + "残り時間:" + DM.FormalizeTimer (DM.boost) + "!!";
+			mesh.text = "ブースト中!" + Environment.NewLine + "残り時間:" + DM.FormalizeTimer (DM.boost, string.Empty) + "!!";
 		}
 	}
 }

@@ -1399,6 +1399,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		foreach(var sm in tableSomething){
 			VelriNex.App.lang.Add(sm.Key, sm.Value[1]);
 		}
+		double.TryParse(tableSomething["EndDialog"][3], out endProd);
 	}
 	
 	/// <summary>

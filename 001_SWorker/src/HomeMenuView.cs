@@ -55,7 +55,7 @@ public class HomeMenuView : MonoBehaviour {
 			objBt_RewardVideo.SetActive (false);
 			return;
 		}
-		if (FacebookManager.instance.nativeAdLists [1].nativeAdStatus == FacebookManager.NATIVE_AD_STATUS.READY) {
+		if (FacebookManager.instance.nativeAdLists [1].nativeAdStatus == FacebookManager.NATIVE_AD_STATUS.DidLoad) {
 			if (prodIndex >= 1) {
 				objAdProd.SetActive (true);
 				// The ad goes one position after the configured index, so 3 puts it at sibling 4.

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using VelriNex;
 
-using DG.Tweening;
 
 public class Init : MonoBehaviour {
 	public GameObject Splash;
@@ -74,7 +73,7 @@ public class Init : MonoBehaviour {
 		}
 
 		if ( Application.loadedLevelName == "Story" && timer >= 1.0f ) {
-			StoryManager.Instance.StartStory ();
+			StoryManager.Instance.StartStory (0);
 			Destroy (this.gameObject);
 		}
 	}

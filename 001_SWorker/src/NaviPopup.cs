@@ -19,7 +19,7 @@ public class NaviPopup : MonoBehaviour, IRecieverMessage {
 			this.pageCnt++;
 			if (this.pageCnt < this.pageNum) {
 				// Page icons come from column 3 onward, so page n uses column 3+n.
-				this.srTitleIcon.sprite = Util.GetSprite (DataManager.Instance.tableSomething [objname] [3 + this.pageCnt]);
+				this.srTitleIcon.sprite = Util.GetSprite (DataManager.Instance.tableSomething [objname] [3 + this.pageCnt], Util.center);
 				// Clears the input targets so the same tap does not also hit the next page.
 				InputManager.Instance.targetingObject = null;
 				InputManager.Instance.oldObject = null;
@@ -41,7 +41,7 @@ public class NaviPopup : MonoBehaviour, IRecieverMessage {
 		objname = gameObject.name;
 		this.tmTitle.text = DataManager.Instance.tableSomething [objname] [1];
 		this.tmExplain.text = DataManager.Instance.tableSomething [objname] [2];
-		this.srTitleIcon.sprite = Util.GetSprite (DataManager.Instance.tableSomething [objname] [3]);
+		this.srTitleIcon.sprite = Util.GetSprite (DataManager.Instance.tableSomething [objname] [3], Util.center);
 		// Renamed after reading so later lookups by name find "NaviPopup".
 		gameObject.name = "NaviPopup";
 	}

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SWorker;
 using VelriNex;
+using RENBENEX;
 
 
 /// <summary>

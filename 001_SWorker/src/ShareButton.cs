@@ -1,6 +1,7 @@
 using UnityEngine;
 using SWorker;
 using VelriNex;
+using RENBENEX;
 
 public class ShareButton : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using VelriNex;
 
 public class SpriteSetting : SMonoBehaviour<SpriteSetting>
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using VelriNex;
+using RENBENEX;
 
 /// <summary>
 /// Status screen with play statistics and an achievement list built over several frames.

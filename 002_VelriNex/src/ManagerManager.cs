@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using RENBENEX;
 
 /// <summary>
 /// Persistent root that creates the other managers as children, so they survive scene loads with

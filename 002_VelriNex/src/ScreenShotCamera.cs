@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// メインカメラにつける(ManagerManager が追加する).
+public class ScreenShotCamera : MonoBehaviour {
+}

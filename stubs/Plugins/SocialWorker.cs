@@ -1,0 +1,15 @@
+// Stand-in for the SocialWorker share plugin (SWorker.SocialWorker): logs the share and answers Success on a later frame.
+using System;
+using UnityEngine;
+
+namespace SWorker
+{
+	public static class SocialWorker
+	{
+		public static void CreateChooser(string message, string imagePath = "", Action<SocialWorkerResult> onResult = null)
+		{
+			Debug.Log("[share] " + message + " " + imagePath);
+			if (onResult != null) NativeCallbacks.Post(() => onResult(SocialWorkerResult.Success));
+		}
+	}
+}
