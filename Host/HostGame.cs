@@ -14,11 +14,15 @@ public class HostGame : IDisposable
 	public GameServer.StubServer Server;
 	bool paused;
 
-	public static string Root()
+	// The project's root: above the build output, else above this source file (a build elsewhere).
+	public static string Root([System.Runtime.CompilerServices.CallerFilePath] string source = "")
 	{
-		var dir = new DirectoryInfo(AppContext.BaseDirectory);
-		while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
-		return dir == null ? Directory.GetCurrentDirectory() : dir.FullName;
+		foreach (var start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) }) {
+			for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent) {
+				if (File.Exists(Path.Combine(dir.FullName, "Game.sln"))) return dir.FullName;
+			}
+		}
+		throw new DirectoryNotFoundException("Game.sln not found above " + AppContext.BaseDirectory);
 	}
 
 	public static HostGame Boot(string dataPath)
@@ -62,55 +66,60 @@ public class HostGame : IDisposable
 		return go;
 	}
 
-	// Carries out one typed command; false on quit.
+	// Carries out one typed command, printing what goes wrong; false on quit.
 	public bool Command(string line)
+	{
+		try {
+			return Execute(line);
+		} catch (Exception e) {
+			Console.WriteLine("error: " + e.Message);
+			return true;
+		}
+	}
+
+	public bool Execute(string line)
 	{
 		string[] w = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return true;
 		string arg = w.Length > 1 ? w[1].Trim() : "";
-		try {
-			switch (w[0]) {
-			case "tap":
-				Player.Touch(Player.ScreenPointOf(Find(arg)));
-				Run(1);
-				break;
-			case "drag":
-				string[] d = arg.Split(' ');
-				Player.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), new Vector2(float.Parse(d[0]), float.Parse(d[1])), 10);
-				Run(1);
-				break;
-			case "click":
-				Find(arg).GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
-				Run(1);
-				break;
-			case "dialog":
-				DialogManager.instance.Answer(arg == "yes");
-				Run(1);
-				break;
-			case "wait":
-				Run(float.Parse(arg, CultureInfo.InvariantCulture));
-				break;
-			case "pause":
-				Player.Pause(true);
-				paused = true;
-				break;
-			case "resume":
-				paused = false;
-				Player.Pause(false);
-				Run(1);
-				break;
-			case "show":
-				Console.Write(Show());
-				break;
-			case "quit":
-				Player.Quit();
-				return false;
-			default:
-				Console.WriteLine("unknown command: " + w[0]);
-				break;
-			}
-		} catch (Exception e) {
-			Console.WriteLine("error: " + e.Message);
+		switch (w[0]) {
+		case "tap":
+			Player.Touch(Player.ScreenPointOf(Find(arg)));
+			Run(1);
+			break;
+		case "drag":
+			string[] d = arg.Split(' ');
+			Player.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), new Vector2(float.Parse(d[0]), float.Parse(d[1])), 10);
+			Run(1);
+			break;
+		case "click":
+			Find(arg).GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
+			Run(1);
+			break;
+		case "dialog":
+			DialogManager.instance.Answer(arg == "yes");
+			Run(1);
+			break;
+		case "wait":
+			Run(float.Parse(arg, CultureInfo.InvariantCulture));
+			break;
+		case "pause":
+			Player.Pause(true);
+			paused = true;
+			break;
+		case "resume":
+			paused = false;
+			Player.Pause(false);
+			Run(1);
+			break;
+		case "show":
+			Console.Write(Show());
+			break;
+		case "quit":
+			Player.Quit();
+			return false;
+		default:
+			throw new ArgumentException("unknown command: " + w[0]);
 		}
 		return true;
 	}
