@@ -63,6 +63,7 @@ public static class Scenes
 		case "Story":
 			MainCamera();
 			New("SoundManager", typeof(SoundManager));
+			New("InputManager", typeof(InputManager));
 			break;
 		}
 	}
