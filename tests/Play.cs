@@ -66,17 +66,21 @@ public sealed class Play : IDisposable
 		Player.Log = Console.WriteLine;
 	}
 
-	// The game's statics as a fresh process has them: taken once, before the first boot, then put back before each boot.
-	static void Restore()
+	// The game's statics as a fresh process has them: taken when the tests load, then put back before each boot.
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void TakeStatics()
 	{
-		if (statics == null) {
-			statics = new List<(FieldInfo, object)>();
-			foreach (var type in typeof(DataManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)) {
-				foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-					if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, Copy(f.GetValue(null))));
-				}
+		Player.DataPath = Data;
+		statics = new List<(FieldInfo, object)>();
+		foreach (var type in typeof(DataManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)) {
+			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, Copy(f.GetValue(null))));
 			}
 		}
+	}
+
+	public static void Restore()
+	{
 		foreach (var (field, value) in statics) field.SetValue(null, Copy(value));
 	}
 
