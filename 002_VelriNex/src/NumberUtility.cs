@@ -31,34 +31,26 @@ public static class NumberUtility {
 	}
 
 	public static bool TryValues(this string text, out int[] values) {
-		string[] s;
-		text.TryValues (out s);
-		values = new int[s.Length];
-		bool ok = true;
-		for (int i = 0; i < s.Length; i++) {
-			ok &= int.TryParse (s [i], out values [i]);
-		}
-		return ok;
+		return text.TryValues (out values, int.TryParse);
 	}
 
 	public static bool TryValues(this string text, out float[] values) {
-		string[] s;
-		text.TryValues (out s);
-		values = new float[s.Length];
-		bool ok = true;
-		for (int i = 0; i < s.Length; i++) {
-			ok &= float.TryParse (s [i], out values [i]);
-		}
-		return ok;
+		return text.TryValues (out values, float.TryParse);
 	}
 
 	public static bool TryValues(this string text, out double[] values) {
+		return text.TryValues (out values, double.TryParse);
+	}
+
+	delegate bool Parser<T>(string s, out T value);
+
+	static bool TryValues<T>(this string text, out T[] values, Parser<T> parse) {
 		string[] s;
 		text.TryValues (out s);
-		values = new double[s.Length];
+		values = new T[s.Length];
 		bool ok = true;
 		for (int i = 0; i < s.Length; i++) {
-			ok &= double.TryParse (s [i], out values [i]);
+			ok &= parse (s [i], out values [i]);
 		}
 		return ok;
 	}
