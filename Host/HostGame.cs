@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The host's part: it plays the engine's player. It starts the server stand-in, builds the scenes' roots, runs frames
-// and carries out the typed commands: tap, drag, click, dialog, wait, pause, resume, show, quit.
+// and carries out the typed commands: tap, drag, click, key (a key pressed for a frame, e.g. key escape), dialog, wait, pause, resume, show, memory (the OS's low-memory message), quit.
 public class HostGame : IDisposable
 {
 	public GameServer.StubServer Server;
@@ -31,7 +31,7 @@ public class HostGame : IDisposable
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		var game = new HostGame();
 		string root = Root();
-		game.Server = new GameServer.StubServer(Path.Combine(root, "001_SWorker", "Data"));
+		game.Server = new GameServer.StubServer(Path.Combine(root, "001_SWorker", "Data"), Path.Combine(dataPath, "server_chips.txt"));
 		game.Server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER", game.Server.Url);
 		Directory.CreateDirectory(dataPath);
@@ -96,6 +96,10 @@ public class HostGame : IDisposable
 			Find(arg).GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
 			Run(1);
 			break;
+		case "key":
+			Player.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+			Run(1);
+			break;
 		case "dialog":
 			DialogManager.instance.Answer(arg == "yes");
 			Run(1);
@@ -114,6 +118,10 @@ public class HostGame : IDisposable
 			break;
 		case "show":
 			Console.Write(Show());
+			break;
+		case "memory":
+			NativeCallbacks.Send("MemoryManager", "DidReceiveMemoryWarning", "onLowMemory");
+			Run(1);
 			break;
 		case "quit":
 			Player.Quit();

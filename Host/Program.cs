@@ -12,7 +12,7 @@ public static class Program
 			if (args[i] == "--data") data = args[i + 1];
 		}
 		using (var game = HostGame.Boot(data)) {
-			Console.WriteLine("commands: tap <path> | drag <dx> <dy> | click <path> | dialog yes|no | wait <s> | pause | resume | show | quit");
+			Console.WriteLine("commands: tap <path> | drag <dx> <dy> | click <path> | key <KeyCode> | dialog yes|no | wait <s> | pause | resume | show | memory | quit");
 			string line;
 			while ((line = Console.ReadLine()) != null) {
 				if (!game.Command(line)) break;

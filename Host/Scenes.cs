@@ -29,6 +29,8 @@ public static class Scenes
 			reward.Obj_BackApp = back;
 			back.AddComponent<Button>().onClick.AddListener(reward.OnClose);
 			New("InAppBillingManager", typeof(InAppBillingManager));
+			var amoad = New("AMoAdIndicator", typeof(AMoAdIndicatorController));
+			Child(amoad, "Bt_Close").AddComponent<Button>().onClick.AddListener(amoad.GetComponent<AMoAdIndicatorController>().OnClose);
 			break;
 		case "Title":
 			MainCamera();
@@ -51,6 +53,7 @@ public static class Scenes
 			init.AddComponent<Init>().Splash = splash;
 			New("DataManager", typeof(DataManager));
 			New("ExplainManager", typeof(ExplainManager));
+			New("BackGroundManager", typeof(BackGroundManager));
 			break;
 		case "Main":
 			if (MainCamera()) Camera.main.gameObject.AddComponent<MainCameraSetting>();

@@ -81,10 +81,10 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                 Debug.Log(message[m]);
             }
 
-            Debug.Log("Device: maxprod: " + DM.maxprod + ", speed: " + backgroundSpeed * DM.Speed + ", prod: " + DM.Prod + ", energy: " + DM.energy + ", damage: " + DM.damage);
+            Debug.Log("Device: maxprod: " + DM.maxprod + ", speed: " + backgroundSpeed * DM.sumSpeed + ", prod: " + DM.Prod + ", energy: " + DM.energy + ", damage: " + DM.damage);
             // The speed passed here is scaled by backgroundSpeed; the resume call passes the
             // unscaled DM.Speed.
-            NM.StartPause(true, NM.h, notification_interval, DM.maxprod, backgroundSpeed * DM.Speed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, enemyInfo, message);
+            NM.StartPause(true, NM.h, notification_interval, DM.maxprod, backgroundSpeed * DM.sumSpeed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, enemyInfo, message);
 
             // The pause time is derived as the last resume time plus the time spent in the app
             // since then, not read from a clock.

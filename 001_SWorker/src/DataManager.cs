@@ -424,10 +424,9 @@ public class DataManager : SMonoBehaviour<DataManager> {
 			prod = buff * autoprodSpeed * autoprodNum[key] * prodTime * autoprodLvReward[key];
 			double time = autoprodTime[key] * autoprodTimeLvReward[key] ;
 			if(AutoProdAuto[key] != 0){
-				// The theoretical rate per second for products that are not manual. It is divided
-				// by the reward-video factor, while line 402 speeds up the timer by that same
-				// factor.
-				sumSpeed += prod / ( time * VelriNex.App.rewardVideoBoostUP );
+				// The theoretical rate per second for products that are not manual. The timer below
+				// runs faster by the reward-video factor, so the rate grows by it.
+				sumSpeed += prod / ( time / VelriNex.App.rewardVideoBoostUP );
 			}
 				
 			if(autoprodTimer[key] > 0){

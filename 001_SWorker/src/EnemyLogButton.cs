@@ -71,8 +71,8 @@ public class EnemyLogButton : MonoBehaviour
 
 	public bool UpdateLog ()
 	{
-		// Runs every frame, so the slot shows whatever enemy log entry num currently holds.
-		key = DM.enemyNameLog [num];
+		// Runs every frame, so the slot shows whatever enemy log entry num currently holds (a new log holds null: empty).
+		key = DM.enemyNameLog [num] ?? "";
 		if (key == "")
 			return false;
 

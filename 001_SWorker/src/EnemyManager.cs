@@ -24,6 +24,8 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 
     void Start() {
         DontDestroyOnLoad(gameObject);
+        // Back from "Story" a new CommonScene brings a new EnemyManager; the kept one holds the old SceneCreator.
+        instance = this;
         DM = DataManager.Instance;
         SC = SceneCreator.Instance;
         EM = ExplainManager.Instance;
@@ -49,6 +51,10 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
     }
 
     void Update() {
+        // Waits for Init: until it reads appearTime, appearTime is 0 and an enemy would appear at once.
+        if (tableEnemy == null) {
+            return;
+        }
         Usual();
     }
 

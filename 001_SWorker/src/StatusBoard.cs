@@ -32,7 +32,7 @@ public class StatusBoard : MonoBehaviour
 			if (DM.tableSomething ["StatusBoard"] [2] != "")
 				tm += "" + (Math.FormatFourLength (DM.sumprod)) + "\n";
 			if (DM.tableSomething ["StatusBoard"] [3] != "")
-				tm += "" + Math.FormatFourLength (DM.sumprod) + "\n";
+				tm += "" + Math.FormatFourLength (DM.maxprod) + "\n";
 			if (DM.tableSomething ["StatusBoard"] [4] != "")
 				tm += "" + DM.firstProdTime.ToString () + "\n";
 			if (DM.tableSomething ["StatusBoard"] [5] != "")

@@ -26,7 +26,16 @@ namespace GameServer
 		HttpListener listener;
 		byte[][] imgParts;
 
-		public StubServer(string dataDir) { data = Path.GetFullPath(dataDir); }
+		readonly string chipsFile;
+
+		// chipsFile (optional): where the chip balances are kept, so that they outlast a restart as on the real server.
+		public StubServer(string dataDir, string chipsFile = null)
+		{
+			data = Path.GetFullPath(dataDir);
+			this.chipsFile = chipsFile;
+			if (chipsFile != null && File.Exists(chipsFile))
+				foreach (string line in File.ReadAllLines(chipsFile)) chips[line.Split(',')[0]] = int.Parse(line.Split(',')[1]);
+		}
 
 		public string Url { get; private set; }
 
@@ -68,7 +77,11 @@ namespace GameServer
 				try { ctx = listener.GetContext(); }
 				catch (Exception) { return; }
 				try { Handle(ctx); }
-				catch (Exception e) { Reply(ctx, 500, Encoding.UTF8.GetBytes(e.Message)); }
+				catch (Exception e)
+				{
+					try { Reply(ctx, 500, Encoding.UTF8.GetBytes(e.Message)); }
+					catch (Exception) { } // the listener was closed while answering
+				}
 			}
 		}
 
@@ -114,6 +127,7 @@ namespace GameServer
 				chips.TryGetValue(uid, out c);
 				bool ok = c + delta >= 0;
 				if (ok) chips[uid] = c + delta;
+				if (ok && chipsFile != null) File.WriteAllLines(chipsFile, chips.Select(p => p.Key + "," + p.Value));
 				return ok ? "" + (c + delta) : "NG";
 			}
 		}

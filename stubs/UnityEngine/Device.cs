@@ -49,6 +49,7 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return All.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (All.Remove(key)) Save(); }
 		public static void DeleteAll() { All.Clear(); Save(); }
+		internal static void Reset() { prefs = null; }
 	}
 
 	public static class SystemInfo

@@ -116,6 +116,7 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 			Time.Reset();
 			Input.Reset();
+			PlayerPrefs.Reset();
 			Resources.cache.Clear();
 			Random.InitState(0);
 			SetScreen(640, 1136);

@@ -1,0 +1,17 @@
+// Stand-in for Android's media scanner (android.media.MediaScannerConnection, reached through AndroidJavaClass): logs the files it would index.
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public class MediaScannerConnection
+{
+	[ModuleInitializer]
+	internal static void Register()
+	{
+		AndroidJavaObject.Register("android.media.MediaScannerConnection", args => new MediaScannerConnection());
+	}
+
+	public static void scanFile(object context, string[] paths, string[] mimeTypes, object callback)
+	{
+		Debug.Log("[media] scan " + string.Join(" ", paths));
+	}
+}

@@ -1,0 +1,89 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using VelriNex;
+using Xunit;
+
+// Interstitials by their counts, the total-production milestone and its result popup, the interstitial limit.
+public class AdTests
+{
+	static int Shown(Play play, string type) { return play.Log.Count(l => l.StartsWith("[ad] admob interstitial " + type)); }
+
+	[Fact]
+	public void StartsWithAnInterstitialAndTheFifthTransitionShowsOne()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			Assert.True(AdManager.ins.isInited);
+			Assert.Equal(1, Shown(play, "start_inter"));
+			play.Do("tap CommonScene/Footer/PurchaseButton");
+			for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
+			play.Do("tap CommonScene/Footer/ProdButton");
+			play.Do("tap CommonScene/Footer/PurchaseButton");
+			Assert.Equal(0, Shown(play, "trans_inter"));
+			play.Do("tap CommonScene/Footer/ProdButton");
+			Assert.Equal(1, Shown(play, "trans_inter"));
+		}
+	}
+
+	[Fact]
+	public void MilestoneOpensTheResultPopupAndItsCloseShowsAnInterstitial()
+	{
+		using (var play = new Play(false, "Explained0=true", "SUMPROD=995").ToMain()) {
+			play.Do("wait 6");
+			for (int i = 0; i < 5; i++) play.Do("tap ProdScene/TouchProd");
+			play.Until(() => GameObject.Find("ResultPopup") != null, 3);
+			Assert.Equal("1,000お金(1.0A)たまりました!", GameObject.Find("ResultPopup/Text_Title").GetComponent<Text>().text);
+			Assert.Equal(1, Shown(play, "total_prod_inter"));
+			play.Do("wait 5");
+			play.Do("click ResultPopup/Bt_Close");
+			Assert.Null(GameObject.Find("ResultPopup"));
+			Assert.Equal(2, Shown(play, "total_prod_inter"));
+		}
+	}
+
+	[Fact]
+	public void TapsProducerPurchasesItemPurchasesAndResumesCountToTheirInterstitials()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=1000000000").ToMain()) {
+			play.Do("wait 6");
+			for (int i = 0; i < 29; i++) play.Do("tap ProdScene/TouchProd");
+			Assert.Equal(0, Shown(play, "tap_inter"));
+			play.Do("tap ProdScene/TouchProd");
+			Assert.Equal(1, Shown(play, "tap_inter"));
+			play.Do("wait 5");
+			for (int i = 0; i < 10; i++) play.Do("click ProdScene/ItemList/Content/0/Root/Bt_Buy");
+			Assert.Equal(1, Shown(play, "autoprod_inter"));
+			play.Do("wait 5");
+			for (int i = 0; i < 3; i++) { play.Do("pause"); play.Do("resume"); }
+			Assert.Equal(1, Shown(play, "pause_inter"));
+			play.Do("wait 5");
+			play.Do("click ProdScene/ItemList/Content/1/NotOpen/Bt_NotOpen");
+			play.Do("click ProdScene/ItemList/Content/2/NotOpen/Bt_NotOpen");
+			play.Do("tap CommonScene/Footer/PurchaseButton");
+			for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
+			for (int i = 0; i < 3; i++) {
+				play.Do("click PurchaseScene/PurchaseView/Scroll/VGroupShop/Managers/AutoProd" + i + "Manager");
+				play.Do("click ItemPopup/Bt_Buy");
+			}
+			Assert.Equal(1, Shown(play, "item_inter"));
+		}
+	}
+
+	[Fact]
+	public void InterstitialOverItsLimitRaisesTheLimitAlertInstead()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			// The server's config with no resume interstitial allowed.
+			string conf = System.IO.File.ReadAllText(System.IO.Path.Combine(HostGame.Root(), "001_SWorker", "Data", "conf.txt"));
+			Server.SetBind(conf + "\npause_limit_cnt,0\npause_limit_interval,86400\npause_limit_recovery_interval,3600\n");
+			play.Do("wait 5");
+			for (int i = 0; i < 3; i++) { play.Do("pause"); play.Do("resume"); }
+			Assert.Equal(0, Shown(play, "pause_inter"));
+			Assert.True(play.Logged("[dialog]  / 広告の表示回数が上限に達しました。"));
+			Assert.Equal(0f, Time.timeScale);
+			play.Do("dialog yes");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(1, PlayerPrefs.GetInt("admob_limit_alert"));
+		}
+	}
+}

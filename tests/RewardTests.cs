@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using VelriNex;
+using Xunit;
+
+// Reward videos (home boost, free chips), their daily limit and the offer walls, played through the Host.
+public class RewardTests
+{
+	const string Shop = "PurchaseScene/PurchaseView/Scroll/VGroupShop/";
+
+	static void OpenFree(Play play)
+	{
+		play.Do("tap CommonScene/Footer/PurchaseButton");
+		play.Do("wait 1");
+		play.Do("click " + Shop + "Coin/Bt_Free");
+	}
+
+	// The server's config with some keys given first (the first of a key wins).
+	static void Config(string lines)
+	{
+		Server.SetBind(lines + "\n" + File.ReadAllText(Path.Combine(HostGame.Root(), "001_SWorker", "Data", "conf.txt")));
+	}
+
+	// The per-video counts AppAnalyticsManager sent (its "data": Base64 of a JSON object).
+	static int Counted(Play play, string key)
+	{
+		return play.Host.Server.Requests.Where(r => r.Contains("gameinfo_analytics")).Sum(r => {
+			string json = Encoding.UTF8.GetString(Convert.FromBase64String(r.Split("data=")[1].Split('&')[0]));
+			var d = (System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(json);
+			return d.ContainsKey(key) ? Convert.ToInt32(d[key]) : 0;
+		});
+	}
+
+	[Fact]
+	public void HomeVideoBoostsProductionForItsTimeOnly()
+	{
+		using (var play = new Play(false, "Explained0=true", "Navi1=true", "Navi2=true", "prod=1000").ToMain()) {
+			play.Do("tap CommonScene/Footer/PurchaseButton");
+			play.Do("click " + Shop + "Managers/AutoProd0Manager");
+			play.Do("click ItemPopup/Bt_Buy");
+			play.Do("tap CommonScene/Footer/ProdButton");
+			play.Do("wait 1");
+			double speed = play.DM.sumSpeed;
+			Assert.True(speed > 0);
+
+			play.Do("click CommonScene/HomeMenuView/Bt_RewardVideo");
+			Assert.True(play.Logged("[dialog]  / 動画を見て5分間生産量2倍にしますか?"));
+			play.Do("dialog yes");
+			play.Do("wait 2");
+			Assert.True(play.Logged("[ad] admob reward video completed"), string.Join("\n", play.Log.TakeLast(60)));
+			Assert.Equal(2 * speed, play.DM.sumSpeed, 6);
+			Assert.StartsWith("00:04:5", GameObject.Find("CommonScene/HomeMenuView/Bt_RewardVideo/Text_Boosting").GetComponent<Text>().text);
+			Assert.Equal(0, play.Host.Server.Chips(User.uid));
+			Assert.Equal("Ad stub-fb-native-pr…", GameObject.Find("CommonScene/HomeMenuView/AdProd/Text_Title").GetComponent<Text>().text);
+
+			// The open menu holds the countdown; a second video is refused while the boost runs.
+			play.Do("click CommonScene/HomeMenuView/Bt_Open");
+			float left = App.rewardVideoBoostTime;
+			play.Do("wait 5");
+			Assert.Equal(left, App.rewardVideoBoostTime);
+			play.Do("click CommonScene/HomeMenuView/Bt_Close");
+			play.Do("click CommonScene/HomeMenuView/Bt_RewardVideo");
+			Assert.False(DialogManager.instance.pending);
+
+			play.Do("wait 300");
+			Assert.Equal(speed, play.DM.sumSpeed, 6);
+			Assert.False(GameObject.Find("CommonScene/HomeMenuView/Bt_RewardVideo/Text_Boosting").GetComponent<Text>().enabled);
+			Assert.Equal(1, Counted(play, "admob_video"));
+		}
+	}
+
+	// Each free video adds its 10 chips on the server; the 11th of the day is refused with the limit message.
+	[Fact]
+	public void FreeVideoAddsChipsUntilTheDailyLimitRefuses()
+	{
+		using (var play = new Play(false, "Explained0=true", "Navi1=true").ToMain()) {
+			OpenFree(play);
+			for (int i = 1; i <= 11; i++) {
+				play.Do("click FreePopup/Free2");
+				play.Do("dialog yes");
+				play.Do("wait 2");
+				if (System.Math.Min(i, 10) * 10 != play.Host.Server.Chips(User.uid)) Assert.Fail(string.Join("\n", play.Log.TakeLast(60)));
+			}
+			Assert.Equal(10, play.Log.Count(l => l == "[ad] admob reward video completed"));
+			Assert.True(play.Logged("[dialog]  / 動画は今日はもう見られません。"));
+			Assert.Equal(100, User.chip);
+		}
+	}
+
+	// Noah's and Audience Network's videos reward through their own callbacks; AdStir's gives nothing back to the game.
+	[Fact]
+	public void NoahAndFacebookVideosRewardAndAdstirOnlyPlays()
+	{
+		using (var play = new Play(false, "Explained0=true", "Navi1=true").ToMain()) {
+			Config("wall_order,noah_video|facebook_video|adstir\nnoah_appkey,app\nnoah_video_zone_ids,zone");
+			OpenFree(play);
+			play.Do("click FreePopup/Free1");
+			play.Do("wait 2");
+			Assert.True(play.Logged("[ad] noah reward video zone"));
+			Assert.Equal(10, play.Host.Server.Chips(User.uid));
+			play.Do("click FreePopup/Free2");
+			play.Do("wait 2");
+			Assert.True(play.Logged("[ad] audience network rewarded video stub-fb-reward"));
+			Assert.Equal(20, play.Host.Server.Chips(User.uid));
+			play.Do("click FreePopup/Free3");
+			play.Do("wait 2");
+			Assert.True(play.Logged("[ad] adstir reward video 0"));
+			Assert.Equal(20, play.Host.Server.Chips(User.uid));
+			play.Do("pause");
+			play.Do("resume");
+			Assert.Equal(1, Counted(play, "noah_video"));
+			Assert.Equal(1, Counted(play, "facebook_video"));
+		}
+	}
+
+	// The CA wall opens the signed page and its back button claims through the chip API; the Noah wall opens
+	// from the free popup and from the wall under the producers.
+	[Fact]
+	public void WallsOpenFromTheFreePopupAndTheProducersWall()
+	{
+		using (var play = new Play(false, "Explained0=true", "Navi1=true").ToMain()) {
+			play.Do("click ProdScene/Attraction/Wall");
+			Assert.NotNull(GameObject.Find("ProdScene/Attraction/WallPopup/Pattern3"));
+			play.Do("tap ProdScene/Attraction/WallPopup/Pattern3/bt_wall_3");
+			Assert.True(play.Logged("[ad] noah offer wall"));
+			play.Do("tap ProdScene/Attraction/WallPopup/bt_close");
+			Assert.Null(FilterManager.Instance.filter);
+
+			OpenFree(play);
+			play.Do("click FreePopup/Free1");
+			string user = IDManager.instance.userID;
+			string hash = string.Concat(SHA1.HashData(Encoding.UTF8.GetBytes(user + "stub-ca-key")).Select(b => b.ToString("x2")));
+			Assert.True(play.Logged("[webview] https://server.example/car/wall.php?media=1&user=" + user + "&hash=" + hash));
+			int claims = play.Host.Server.Requests.Count(r => r.Contains("chip_api"));
+			play.Do("click CARewardManager/Obj_BackApp");
+			play.Do("wait 1");
+			Assert.Null(GameObject.Find("CAReward_Wall_WebView"));
+			Assert.Equal(claims + 1, play.Host.Server.Requests.Count(r => r.Contains("chip_api")));
+			Assert.Equal(1, PlayerPrefs.GetInt("car"));
+		}
+	}
+}

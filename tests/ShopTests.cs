@@ -1,0 +1,121 @@
+using UnityEngine;
+using UnityEngine.UI;
+using VelriNex;
+using Xunit;
+
+// The shop (PurchaseScene) and status (StatusScene) screens, played through the Host.
+public class ShopTests
+{
+	const string Shop = "PurchaseScene/PurchaseView/Scroll/VGroupShop/";
+
+	static void Open(Play play, string button)
+	{
+		play.Do("tap CommonScene/Footer/" + button);
+		for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
+		play.Do("wait 1");
+	}
+
+	// GP spent so far: SetAddProd adds to both totals, a purchase takes from the current GP only.
+	static double Spent(Play play) { return play.DM.sumprod - play.DM.Prod; }
+
+	[Fact]
+	public void ManagerRunsTheProducerAloneAndTuneUpMultipliesItsSpeed()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=1000").ToMain()) {
+			play.Do("wait 1");
+			for (int i = 0; i < 4; i++) play.Do("click ProdScene/ItemList/Content/0/Root/Bt_Buy");
+			Open(play, "PurchaseButton");
+			Assert.NotNull(GameObject.Find(Shop + "Managers/AutoProd1Manager/Img_Close"));
+			Assert.Equal(0, play.DM.sumSpeed);
+
+			double spent = Spent(play);
+			play.Do("click " + Shop + "Managers/AutoProd0Manager");
+			Assert.Equal("100.0お金で自動化", GameObject.Find("ItemPopup/Explain1").GetComponent<TextMesh>().text);
+			play.Do("click ItemPopup/Bt_Buy");
+			Assert.Equal(100, Spent(play) - spent, 6);
+			Assert.Equal(1, play.DM.autoprodAuto["AutoProd0"]);
+			Assert.Equal(2.5, play.DM.sumSpeed, 6);
+
+			play.Do("click " + Shop + "Items/AutoProd0UP1");
+			play.Do("click ItemPopup/Bt_Buy");
+			Assert.Equal(150, Spent(play) - spent, 6);
+			Assert.Equal(2, play.DM.autoprodSpeed["AutoProd0"]);
+			Assert.Equal(0, play.DM.itemStatus["AutoProd0UP1"]);
+			Assert.Equal(5, play.DM.sumSpeed, 6);
+
+			play.Do("tap CommonScene/Footer/ProdButton");
+			Assert.Equal("ProdScene", SceneCreator.Instance.nowScene.name);
+			double made = play.DM.sumprod, touches = play.DM.touch;
+			play.Do("wait 4");
+			Assert.True(play.DM.sumprod >= made + 10);
+			Assert.Equal(touches, play.DM.touch);
+		}
+	}
+
+	[Fact]
+	public void TooLittleGPLeavesTheItemUnbought()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=50").ToMain()) {
+			Open(play, "PurchaseButton");
+			play.Do("click " + Shop + "Managers/AutoProd0Manager");
+			play.Do("click ItemPopup/Bt_Buy");
+			Assert.Equal(50, play.DM.Prod);
+			Assert.Equal(0, play.DM.autoprodAuto["AutoProd0"]);
+			play.Do("click ItemPopup/Bt_Cancel");
+			Assert.Null(GameObject.Find("ItemPopup"));
+			Assert.Null(FilterManager.Instance.filter);
+		}
+	}
+
+	// Chips come the player's way: the shop's free-chips button, a reward video (10 chips).
+	[Fact]
+	public void ChipBoostSetsBoostAndMultiplierAndIsRefusedWithoutChips()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			Open(play, "PurchaseButton");
+			play.Do("click " + Shop + "Coin/Bt_Free");
+			play.Do("click FreePopup/Free2");
+			play.Do("dialog yes");
+			play.Do("wait 3");
+			play.Do("click FreePopup/Bt_Close");
+			Assert.Equal(10, play.Host.Server.Chips(User.uid));
+
+			play.Do("click " + Shop + "Bt_Boost");
+			play.Do("click BoostPopup/Bt_Boost_1");
+			play.Do("wait 1");
+			Assert.Null(GameObject.Find("BoostPopup"));
+			Assert.InRange(play.DM.boost, 590, 600);
+			Assert.Equal(2, play.DM.boostX);
+			Assert.Equal(0, play.Host.Server.Chips(User.uid));
+			Assert.Equal(0, User.chip);
+			Assert.StartsWith("ブースト中!", GameObject.Find("CommonScene/Header/BoostTimer").GetComponent<TextMesh>().text);
+
+			double boost = play.DM.boost;
+			play.Do("click " + Shop + "Bt_Boost");
+			play.Do("click BoostPopup/Bt_Boost_1");
+			play.Do("wait 1");
+			Assert.Single(play.Host.Server.Requests, r => r.Contains("chip_api") && r.Contains("point=-10"));
+			Assert.Equal(boost, play.DM.boost);
+		}
+	}
+
+	[Fact]
+	public void StatusShowsDataManagerValuesAndTheCharacterLevel()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=2000", "SUMPROD=123456", "MAXPROD=5000", "TOUCH=7", "TOUCH_SUMPROD=40", "FIRSTPROD_TIME=2024/01/02").ToMain()) {
+			Open(play, "StatusButton");
+			Assert.Equal("123.4A\n5.0A\n2024/01/02\n40.0\n7.0\n", GameObject.Find("StatusScene/StatusView/Text_Right").GetComponent<Text>().text);
+			Assert.StartsWith("123.4A\n5.0A\n2024/01/02\n40.0\n7\n", GameObject.Find("StatusScene/StatusBoard").GetComponent<TextMesh>().text);
+			Assert.Equal(1, play.DM.charaLevel);
+
+			play.Do("tap StatusScene/chara1");
+			Assert.Equal("一人前", GameObject.Find("CommonScene/PopupInit/Popup/Title").GetComponent<TextMesh>().text);
+			play.Do("tap CommonScene/PopupInit/Popup/Bt_Close");
+			play.Do("tap StatusScene/Achievement/doku1/AchieveButton");
+			Assert.Equal("ほこりん", GameObject.Find("CommonScene/PopupInit/Popup/Title").GetComponent<TextMesh>().text);
+
+			play.Do("key escape");
+			Assert.Equal("ProdScene", SceneCreator.Instance.nowScene.name);
+		}
+	}
+}
