@@ -51,8 +51,7 @@ public class RewardTests
 			play.Do("click CommonScene/HomeMenuView/Bt_RewardVideo");
 			Assert.True(play.Logged("[dialog]  / 動画を見て5分間生産量2倍にしますか?"));
 			play.Do("dialog yes");
-			play.Do("wait 2");
-			Assert.True(play.Logged("[ad] admob reward video completed"), string.Join("\n", play.Log.TakeLast(60)));
+			play.Until(() => play.Logged("[ad] admob reward video completed"), 3);
 			Assert.Equal(2 * speed, play.DM.sumSpeed, 6);
 			Assert.StartsWith("00:04:5", GameObject.Find("CommonScene/HomeMenuView/Bt_RewardVideo/Text_Boosting").GetComponent<Text>().text);
 			Assert.Equal(0, play.Host.Server.Chips(User.uid));
@@ -84,7 +83,7 @@ public class RewardTests
 				play.Do("click FreePopup/Free2");
 				play.Do("dialog yes");
 				play.Do("wait 2");
-				if (System.Math.Min(i, 10) * 10 != play.Host.Server.Chips(User.uid)) Assert.Fail(string.Join("\n", play.Log.TakeLast(60)));
+				play.Until(() => play.Host.Server.Chips(User.uid) == System.Math.Min(i, 10) * 10, 10);
 			}
 			Assert.Equal(10, play.Log.Count(l => l == "[ad] admob reward video completed"));
 			Assert.True(play.Logged("[dialog]  / 動画は今日はもう見られません。"));
@@ -102,18 +101,18 @@ public class RewardTests
 			play.Do("click FreePopup/Free1");
 			play.Do("wait 2");
 			Assert.True(play.Logged("[ad] noah reward video zone"));
-			Assert.Equal(10, play.Host.Server.Chips(User.uid));
+			play.Until(() => play.Host.Server.Chips(User.uid) == 10, 10);
 			play.Do("click FreePopup/Free2");
 			play.Do("wait 2");
 			Assert.True(play.Logged("[ad] audience network rewarded video stub-fb-reward"));
-			Assert.Equal(20, play.Host.Server.Chips(User.uid));
+			play.Until(() => play.Host.Server.Chips(User.uid) == 20, 10);
 			play.Do("click FreePopup/Free3");
 			play.Do("wait 2");
 			Assert.True(play.Logged("[ad] adstir reward video 0"));
 			Assert.Equal(20, play.Host.Server.Chips(User.uid));
 			play.Do("pause");
 			play.Do("resume");
-			Assert.Equal(1, Counted(play, "noah_video"));
+			play.Until(() => Counted(play, "noah_video") == 1, 10);
 			Assert.Equal(1, Counted(play, "facebook_video"));
 		}
 	}
@@ -138,9 +137,8 @@ public class RewardTests
 			Assert.True(play.Logged("[webview] https://server.example/car/wall.php?media=1&user=" + user + "&hash=" + hash));
 			int claims = play.Host.Server.Requests.Count(r => r.Contains("chip_api"));
 			play.Do("click CARewardManager/Obj_BackApp");
-			play.Do("wait 1");
 			Assert.Null(GameObject.Find("CAReward_Wall_WebView"));
-			Assert.Equal(claims + 1, play.Host.Server.Requests.Count(r => r.Contains("chip_api")));
+			play.Until(() => play.Host.Server.Requests.Count(r => r.Contains("chip_api")) == claims + 1, 10);
 			Assert.Equal(1, PlayerPrefs.GetInt("car"));
 		}
 	}
