@@ -73,9 +73,9 @@ public class RewardTests
 		}
 	}
 
-	// Each free video adds its 10 chips on the server; the 11th of the day is refused with the limit message.
+	// Each free video adds its 10 chips on the server; the 11th is refused with the limit message.
 	[Fact]
-	public void FreeVideoAddsChipsUntilTheDailyLimitRefuses()
+	public void FreeVideoAddsChipsUntilTheLimitRefuses()
 	{
 		using (var play = new Play(false, "Explained0=true", "Navi1=true").ToMain()) {
 			OpenFree(play);
@@ -88,6 +88,15 @@ public class RewardTests
 			Assert.Equal(10, play.Log.Count(l => l == "[ad] admob reward video completed"));
 			Assert.True(play.Logged("[dialog]  / 動画は今日はもう見られません。"));
 			Assert.Equal(100, User.chip);
+
+			// An hour away (the recovery interval) lifts it.
+			play.Do("pause");
+			play.Do("wait 3600");
+			play.Do("resume");
+			play.Do("click FreePopup/Free2");
+			play.Do("dialog yes");
+			play.Do("wait 2");
+			play.Until(() => play.Host.Server.Chips(User.uid) == 110, 10);
 		}
 	}
 
