@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -12,7 +11,6 @@ using UnityEngine.UI;
 public class HostGame : IDisposable
 {
 	public GameServer.StubServer Server;
-	bool paused;
 
 	// The project's root: above the build output, else above this source file (a build elsewhere).
 	public static string Root([System.Runtime.CompilerServices.CallerFilePath] string source = "")
@@ -39,24 +37,18 @@ public class HostGame : IDisposable
 		Player.ResourcesPath = Path.Combine(root, "001_SWorker", "Resources");
 		Player.DataPath = dataPath;
 		NotificationService.Register();
+		MediaScannerConnection.Register();
 		Player.SceneBuilder = Scenes.Build;
 		Player.LoadScene("Start");
 		game.Run(1);
 		return game;
 	}
 
-	// Game time passes on the shared clock too, so the server's time follows the frames.
+	// Game time passes on the shared clock too, so the server's time follows the frames (none run while paused).
 	public void Run(float seconds)
 	{
-		AdvanceClock(seconds);
-		if (!paused) Player.Run(seconds);
-	}
-
-	static void AdvanceClock(float seconds)
-	{
-		double offset;
-		double.TryParse(Environment.GetEnvironmentVariable("GAME_CLOCK_OFFSET"), NumberStyles.Float, CultureInfo.InvariantCulture, out offset);
-		Environment.SetEnvironmentVariable("GAME_CLOCK_OFFSET", (offset + seconds).ToString(CultureInfo.InvariantCulture));
+		StubClock.Offset += seconds;
+		Player.Run(seconds);
 	}
 
 	public static GameObject Find(string path)
@@ -109,10 +101,8 @@ public class HostGame : IDisposable
 			break;
 		case "pause":
 			Player.Pause(true);
-			paused = true;
 			break;
 		case "resume":
-			paused = false;
 			Player.Pause(false);
 			Run(1);
 			break;

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 
 // The start: `dotnet run --project Host [-- --data FOLDER]`. Boots the game, then reads one typed command a line.

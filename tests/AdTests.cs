@@ -1,7 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
-using VelriNex;
 using Xunit;
 
 // Interstitials by their counts, the total-production milestone and its result popup, the interstitial limit.
@@ -15,8 +13,7 @@ public class AdTests
 		using (var play = new Play(false, "Explained0=true").ToMain()) {
 			Assert.True(AdManager.ins.isInited);
 			Assert.Equal(1, Shown(play, "start_inter"));
-			play.Do("tap CommonScene/Footer/PurchaseButton");
-			for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
+			play.Open("PurchaseButton");
 			play.Do("tap CommonScene/Footer/ProdButton");
 			play.Do("tap CommonScene/Footer/PurchaseButton");
 			Assert.Equal(0, Shown(play, "trans_inter"));
@@ -32,7 +29,7 @@ public class AdTests
 			play.Do("wait 6");
 			for (int i = 0; i < 5; i++) play.Do("tap ProdScene/TouchProd");
 			play.Until(() => GameObject.Find("ResultPopup") != null, 3);
-			Assert.Equal("1,000お金(1.0A)たまりました!", GameObject.Find("ResultPopup/Text_Title").GetComponent<Text>().text);
+			Assert.Equal("1,000お金(1.0A)たまりました!", Play.Text("ResultPopup/Text_Title"));
 			Assert.Equal(1, Shown(play, "total_prod_inter"));
 			play.Do("wait 5");
 			play.Do("click ResultPopup/Bt_Close");
@@ -59,8 +56,7 @@ public class AdTests
 			play.Do("wait 5");
 			play.Do("click ProdScene/ItemList/Content/1/NotOpen/Bt_NotOpen");
 			play.Do("click ProdScene/ItemList/Content/2/NotOpen/Bt_NotOpen");
-			play.Do("tap CommonScene/Footer/PurchaseButton");
-			for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
+			play.Open("PurchaseButton");
 			for (int i = 0; i < 3; i++) {
 				play.Do("click PurchaseScene/PurchaseView/Scroll/VGroupShop/Managers/AutoProd" + i + "Manager");
 				play.Do("click ItemPopup/Bt_Buy");
@@ -74,8 +70,7 @@ public class AdTests
 	{
 		using (var play = new Play(false, "Explained0=true").ToMain()) {
 			// The server's config with no resume interstitial allowed.
-			string conf = System.IO.File.ReadAllText(System.IO.Path.Combine(HostGame.Root(), "001_SWorker", "Data", "conf.txt"));
-			Server.SetBind(conf + "\npause_limit_cnt,0\npause_limit_interval,86400\npause_limit_recovery_interval,3600\n");
+			Play.Config("pause_limit_cnt,0\npause_limit_interval,86400\npause_limit_recovery_interval,3600");
 			play.Do("wait 5");
 			for (int i = 0; i < 3; i++) { play.Do("pause"); play.Do("resume"); }
 			Assert.Equal(0, Shown(play, "pause_inter"));

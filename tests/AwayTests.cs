@@ -17,24 +17,19 @@ public class AwayTests
 		return play.Host.Server.Requests.Where(r => r.Contains("/game_app/gameinfo_analytics.php")).ToArray();
 	}
 
-	static int Chips(Play play)
-	{
-		return play.Host.Server.Requests.Count(r => r.Contains("chip_api"));
-	}
-
 	[Fact]
 	public void ProductionWhileAwayIsAppliedOnResume()
 	{
 		using (var play = Broom()) {
 			play.Do("wait 5");
 			double before = play.DM.Prod;
-			int chips = Chips(play);
+			int chips = play.Sent("chip_api");
 			play.Do("pause");
 			play.Do("wait 600");
 			play.Do("resume");
 			play.Until(() => BackGroundManager.Instance.isCalced);
 			Assert.InRange(play.DM.Prod - before, 300, 302);
-			play.Until(() => Chips(play) == chips + 1);
+			play.Until(() => play.Sent("chip_api") == chips + 1);
 			var posts = Analytics(play);
 			Assert.Equal(2, posts.Length);
 			Assert.Contains("boot=1", posts[0]);

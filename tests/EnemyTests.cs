@@ -35,8 +35,7 @@ public class EnemyTests
 			Assert.Equal(1, play.DM.enemyBreakOnApp);
 			Assert.Equal(0, play.DM.enemyDestroy);
 
-			play.Do("tap CommonScene/Footer/StatusButton");
-			for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
+			play.Open("StatusButton");
 			Assert.Equal("-" + play.DM.enemyDestroyLog[0].ToString("N0") + "お金", Mesh("StatusScene/EnemyLog/EnemyLogButton0/LogMes").text);
 			Assert.Equal("", Mesh("StatusScene/EnemyLog/EnemyLogButton1/LogMes").text);
 			play.Do("tap StatusScene/EnemyLog/EnemyLogButton0");

@@ -90,4 +90,22 @@ public sealed class Play : IDisposable
 		if (value is IDictionary || value is IList) return Activator.CreateInstance(value.GetType(), value);
 		return value;
 	}
+
+	// A footer button's screen, opened the first time: its three Navi pages are closed.
+	public void Open(string button)
+	{
+		Do("tap CommonScene/Footer/" + button);
+		for (int i = 0; i < 3; i++) Do("tap NaviPopup/Bt_Close");
+	}
+
+	// How many requests the server saw with this part in them.
+	public int Sent(string part) { return Host.Server.Requests.Count(r => r.Contains(part)); }
+
+	public static string Text(string path) { return HostGame.Find(path).GetComponent<UnityEngine.UI.Text>().text; }
+
+	// The server's config with some keys given first (the first of a key wins).
+	public static void Config(string lines)
+	{
+		VelriNex.Server.SetBind(lines + "\n" + File.ReadAllText(Path.Combine(HostGame.Root(), "001_SWorker", "Data", "conf.txt")));
+	}
 }

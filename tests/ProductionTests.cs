@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Producing GP on the main screen: producer rows, taps, purchases, managers, boosts, readouts, saving.
@@ -16,8 +15,6 @@ public class ProductionTests
 		return play;
 	}
 
-	static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
-
 	[Fact]
 	public void TapCycleAddsTheYieldAndABuyTakesTheCost()
 	{
@@ -29,13 +26,13 @@ public class ProductionTests
 			play.Do("wait 0.5");
 			Assert.Equal(13, play.DM.Prod);
 			Assert.Equal(13, play.DM.maxprod);
-			Assert.Equal("13お金", Text("CommonScene/Header/HeaderView"));
+			Assert.Equal("13お金", Play.Text("CommonScene/Header/HeaderView"));
 			Assert.False(play.Logged("[dialog] おめでとう!"));
 			play.Do("click " + Row + "0/Root/Bt_Buy");
 			Assert.Equal(2, play.DM.autoprodNum["AutoProd0"]);
 			Assert.Equal(1.5, play.DM.Prod);
-			Assert.Equal("2個", Text(Row + "0/Root/Text_Num"));
-			Assert.Equal("-13.2", Text(Row + "0/Root/Bt_Buy/Text_Cost"));
+			Assert.Equal("2個", Play.Text(Row + "0/Root/Text_Num"));
+			Assert.Equal("-13.2", Play.Text(Row + "0/Root/Bt_Buy/Text_Cost"));
 			play.Do("tap ProdScene/TouchProd");
 			Assert.Equal(2.5, play.DM.Prod);
 			Assert.Equal("+1", GameObject.Find("ProdScene/TouchProd/DamageTemplate").GetComponent<TextMesh>().text);
@@ -57,12 +54,12 @@ public class ProductionTests
 			Assert.Equal(0, play.DM.autoprodStatus["AutoProd1"]);
 			Assert.Equal(1, play.DM.autoprodNum["AutoProd1"]);
 			Assert.Equal(900, play.DM.Prod);
-			Assert.Equal("ぞうきん Lv1", Text(Row + "1/Root/Text_Name"));
+			Assert.Equal("ぞうきん Lv1", Play.Text(Row + "1/Root/Text_Name"));
 			for (int i = 0; i < 9; i++) play.Do("click " + Row + "0/Root/Bt_Buy");
 			Assert.Equal(10, play.DM.autoprodNum["AutoProd0"]);
 			Assert.Equal(2, play.DM.autoprodLvReward["AutoProd0"]);
-			Assert.Equal("ほうき Lv2", Text(Row + "0/Root/Text_Name"));
-			Assert.Equal("20.0お金 / 2秒", Text(Row + "0/Root/Text_AutoProd"));
+			Assert.Equal("ほうき Lv2", Play.Text(Row + "0/Root/Text_Name"));
+			Assert.Equal("20.0お金 / 2秒", Play.Text(Row + "0/Root/Text_AutoProd"));
 		}
 	}
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class PurchaseTests
@@ -8,16 +7,11 @@ public class PurchaseTests
 	static Play OpenPurchaseScreen()
 	{
 		var play = new Play(false, "Explained0=true").ToMain();
-		play.Do("tap CommonScene/Footer/PurchaseButton");
-		for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
+		play.Open("PurchaseButton");
 		play.Do("click PurchaseScene/PurchaseView/Scroll/VGroupShop/Coin/Bt_IAB");
 		play.Until(() => GameObject.Find("IABPopup/Contents_Menu/Bt_Item_3") != null && !IndicatorManager.instance.IsShowing());
 		return play;
 	}
-
-	static string Text(string path) { return HostGame.Find(path).GetComponent<Text>().text; }
-
-	static int Sent(Play play, string api) { return play.Host.Server.Requests.Count(r => r.Contains("/iab_api/" + api + ".php")); }
 
 	static void Buy(Play play, int item)
 	{
@@ -31,8 +25,8 @@ public class PurchaseTests
 	public void ShowsItemsAndEmptyHistoryRefusesUnpaidBuyAndShowsNoUsage()
 	{
 		using (var play = OpenPurchaseScreen()) {
-			Assert.Equal("チップ100枚", Text("IABPopup/Contents_Menu/Bt_Item_1/Text_Title"));
-			Assert.Equal("月額360円", Text("IABPopup/Contents_Menu/Bt_Item_3/Text_Cost"));
+			Assert.Equal("チップ100枚", Play.Text("IABPopup/Contents_Menu/Bt_Item_1/Text_Title"));
+			Assert.Equal("月額360円", Play.Text("IABPopup/Contents_Menu/Bt_Item_3/Text_Cost"));
 			Assert.True(play.Logged("list:IABPopup"));
 			play.Do("click IABPopup/Bt_History");
 			play.Do("wait 2");
@@ -41,12 +35,12 @@ public class PurchaseTests
 			play.Do("click IABPopup/Bt_Menu");
 			Buy(play, 1);
 			Assert.True(play.Logged("purchaseFailedEvent"));
-			Assert.Equal(0, Sent(play, "buy"));
+			Assert.Equal(0, play.Sent("/iab_api/buy.php"));
 			Assert.Equal(0, VelriNex.User.chip);
 			Assert.False(IndicatorManager.instance.IsShowing());
 
 			play.Do("click IABPopup/Bt_UsageStatus");
-			Assert.Equal("利用中の特典はありません", Text("IABPopup/Item_Detail_Popup/Text_Detail").Trim());
+			Assert.Equal("利用中の特典はありません", Play.Text("IABPopup/Item_Detail_Popup/Text_Detail").Trim());
 			play.Do("click IABPopup/Bt_Disp_1");
 			Assert.Contains("/iab_api/disp_menu.php?data=", GameObject.Find("IABPopup/Contents_Disp").GetComponent<WebViewUtil>().url);
 			play.Do("click IABPopup/Bt_Close");
@@ -65,19 +59,19 @@ public class PurchaseTests
 			Buy(play, 3);
 			Assert.Equal(500, play.Host.Server.Chips(uid));
 			Assert.Equal(500, VelriNex.User.chip);
-			Assert.Equal(2, Sent(play, "buy"));
+			Assert.Equal(2, play.Sent("/iab_api/buy.php"));
 
 			play.Do("click IABPopup/Bt_History");
 			play.Do("wait 2");
-			Assert.Equal("成功", Text("IABPopup/Contents_History/Bt_Item_1/Text_Status"));
-			Assert.StartsWith("継続中\n", Text("IABPopup/Contents_History/Bt_Item_2/Text_Status"));
+			Assert.Equal("成功", Play.Text("IABPopup/Contents_History/Bt_Item_1/Text_Status"));
+			Assert.StartsWith("継続中\n", Play.Text("IABPopup/Contents_History/Bt_Item_2/Text_Status"));
 			play.Do("click IABPopup/Bt_UsageStatus");
-			Assert.Equal("広告なし\n生産速度2倍", Text("IABPopup/Item_Detail_Popup/Text_Detail").Trim());
+			Assert.Equal("広告なし\n生産速度2倍", Play.Text("IABPopup/Item_Detail_Popup/Text_Detail").Trim());
 
-			int verified = Sent(play, "verify_receipt");
+			int verified = play.Sent("/iab_api/verify_receipt.php");
 			play.Do("click IABPopup/Bt_Restore");
 			play.Do("wait 3");
-			Assert.Equal(verified + 1, Sent(play, "verify_receipt"));
+			Assert.Equal(verified + 1, play.Sent("/iab_api/verify_receipt.php"));
 			Assert.Equal(500, play.Host.Server.Chips(uid));
 			Assert.False(IndicatorManager.instance.IsShowing());
 		}

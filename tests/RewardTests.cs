@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -18,12 +17,6 @@ public class RewardTests
 		play.Do("tap CommonScene/Footer/PurchaseButton");
 		play.Do("wait 1");
 		play.Do("click " + Shop + "Coin/Bt_Free");
-	}
-
-	// The server's config with some keys given first (the first of a key wins).
-	static void Config(string lines)
-	{
-		Server.SetBind(lines + "\n" + File.ReadAllText(Path.Combine(HostGame.Root(), "001_SWorker", "Data", "conf.txt")));
 	}
 
 	// The per-video counts AppAnalyticsManager sent (its "data": Base64 of a JSON object).
@@ -53,9 +46,9 @@ public class RewardTests
 			play.Do("dialog yes");
 			play.Until(() => play.Logged("[ad] admob reward video completed"), 3);
 			Assert.Equal(2 * speed, play.DM.sumSpeed, 6);
-			Assert.StartsWith("00:04:5", GameObject.Find("CommonScene/HomeMenuView/Bt_RewardVideo/Text_Boosting").GetComponent<Text>().text);
+			Assert.StartsWith("00:04:5", Play.Text("CommonScene/HomeMenuView/Bt_RewardVideo/Text_Boosting"));
 			Assert.Equal(0, play.Host.Server.Chips(User.uid));
-			Assert.Equal("Ad stub-fb-native-pr…", GameObject.Find("CommonScene/HomeMenuView/AdProd/Text_Title").GetComponent<Text>().text);
+			Assert.Equal("Ad stub-fb-native-pr…", Play.Text("CommonScene/HomeMenuView/AdProd/Text_Title"));
 
 			// The open menu holds the countdown; a second video is refused while the boost runs.
 			play.Do("click CommonScene/HomeMenuView/Bt_Open");
@@ -105,7 +98,7 @@ public class RewardTests
 	public void NoahAndFacebookVideosRewardAndAdstirOnlyPlays()
 	{
 		using (var play = new Play(false, "Explained0=true", "Navi1=true").ToMain()) {
-			Config("wall_order,noah_video|facebook_video|adstir\nnoah_appkey,app\nnoah_video_zone_ids,zone");
+			Play.Config("wall_order,noah_video|facebook_video|adstir\nnoah_appkey,app\nnoah_video_zone_ids,zone");
 			OpenFree(play);
 			play.Do("click FreePopup/Free1");
 			play.Do("wait 2");
@@ -144,10 +137,10 @@ public class RewardTests
 			string user = IDManager.instance.userID;
 			string hash = string.Concat(SHA1.HashData(Encoding.UTF8.GetBytes(user + "stub-ca-key")).Select(b => b.ToString("x2")));
 			Assert.True(play.Logged("[webview] https://server.example/car/wall.php?media=1&user=" + user + "&hash=" + hash));
-			int claims = play.Host.Server.Requests.Count(r => r.Contains("chip_api"));
+			int claims = play.Sent("chip_api");
 			play.Do("click CARewardManager/Obj_BackApp");
 			Assert.Null(GameObject.Find("CAReward_Wall_WebView"));
-			play.Until(() => play.Host.Server.Requests.Count(r => r.Contains("chip_api")) == claims + 1, 10);
+			play.Until(() => play.Sent("chip_api") == claims + 1, 10);
 			Assert.Equal(1, PlayerPrefs.GetInt("car"));
 		}
 	}

@@ -19,11 +19,6 @@ public class ShareTests
 		play.Until(() => play.Host.Server.Chips(User.uid) == chips && User.chip == chips);
 	}
 
-	static void CloseNavi(Play play)
-	{
-		while (GameObject.Find("NaviPopup") != null) play.Do("tap NaviPopup/Bt_Close");
-	}
-
 	[Fact]
 	public void SharesAddChipsUntilTheDailyLimit()
 	{
@@ -32,12 +27,10 @@ public class ShareTests
 			play.Do("tap CommonScene/PopupInit/Popup/Bt_Buy");
 			Chips(play, 5);
 			Assert.True(play.Logged("[share] お掃除中! いま999.0お金たまってるよ"));
-			play.Do("tap CommonScene/Footer/StatusButton");
-			CloseNavi(play);
+			play.Open("StatusButton");
 			play.Do("click StatusScene/StatusView/Bt_Share");
 			Chips(play, 10);
-			play.Do("tap CommonScene/Footer/PurchaseButton");
-			CloseNavi(play);
+			play.Open("PurchaseButton");
 			play.Do("click PurchaseView/Scroll/VGroupShop/Coin/Bt_Share");
 			play.Do("click SharePopup/Bt_Share");
 			Chips(play, 15);
@@ -86,8 +79,7 @@ public class ShareTests
 			Chips(play, 10);
 			Assert.True(play.Logged("[url] https://server.example/review"));
 
-			play.Do("tap CommonScene/Footer/PurchaseButton");
-			CloseNavi(play);
+			play.Open("PurchaseButton");
 			play.Do("click PurchaseView/Scroll/VGroupShop/Coin/Bt_Review");
 			play.Do("click ReviewPopup/Bt_Review");
 			play.Do("wait 3");

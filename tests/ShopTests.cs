@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using VelriNex;
 using Xunit;
 
@@ -7,13 +6,6 @@ using Xunit;
 public class ShopTests
 {
 	const string Shop = "PurchaseScene/PurchaseView/Scroll/VGroupShop/";
-
-	static void Open(Play play, string button)
-	{
-		play.Do("tap CommonScene/Footer/" + button);
-		for (int i = 0; i < 3; i++) play.Do("tap NaviPopup/Bt_Close");
-		play.Do("wait 1");
-	}
 
 	// GP spent so far: SetAddProd adds to both totals, a purchase takes from the current GP only.
 	static double Spent(Play play) { return play.DM.sumprod - play.DM.Prod; }
@@ -24,7 +16,7 @@ public class ShopTests
 		using (var play = new Play(false, "Explained0=true", "prod=1000").ToMain()) {
 			play.Do("wait 1");
 			for (int i = 0; i < 4; i++) play.Do("click ProdScene/ItemList/Content/0/Root/Bt_Buy");
-			Open(play, "PurchaseButton");
+			play.Open("PurchaseButton");
 			Assert.NotNull(GameObject.Find(Shop + "Managers/AutoProd1Manager/Img_Close"));
 			Assert.Equal(0, play.DM.sumSpeed);
 
@@ -56,7 +48,7 @@ public class ShopTests
 	public void TooLittleGPLeavesTheItemUnbought()
 	{
 		using (var play = new Play(false, "Explained0=true", "prod=50").ToMain()) {
-			Open(play, "PurchaseButton");
+			play.Open("PurchaseButton");
 			play.Do("click " + Shop + "Managers/AutoProd0Manager");
 			play.Do("click ItemPopup/Bt_Buy");
 			Assert.Equal(50, play.DM.Prod);
@@ -72,7 +64,7 @@ public class ShopTests
 	public void ChipBoostSetsBoostAndMultiplierAndIsRefusedWithoutChips()
 	{
 		using (var play = new Play(false, "Explained0=true").ToMain()) {
-			Open(play, "PurchaseButton");
+			play.Open("PurchaseButton");
 			play.Do("click " + Shop + "Coin/Bt_Free");
 			play.Do("click FreePopup/Free2");
 			play.Do("dialog yes");
@@ -103,8 +95,8 @@ public class ShopTests
 	public void StatusShowsDataManagerValuesAndTheCharacterLevel()
 	{
 		using (var play = new Play(false, "Explained0=true", "prod=2000", "SUMPROD=123456", "MAXPROD=5000", "TOUCH=7", "TOUCH_SUMPROD=40", "FIRSTPROD_TIME=2024/01/02").ToMain()) {
-			Open(play, "StatusButton");
-			Assert.Equal("123.4A\n5.0A\n2024/01/02\n40.0\n7.0\n", GameObject.Find("StatusScene/StatusView/Text_Right").GetComponent<Text>().text);
+			play.Open("StatusButton");
+			Assert.Equal("123.4A\n5.0A\n2024/01/02\n40.0\n7.0\n", Play.Text("StatusScene/StatusView/Text_Right"));
 			Assert.StartsWith("123.4A\n5.0A\n2024/01/02\n40.0\n7\n", GameObject.Find("StatusScene/StatusBoard").GetComponent<TextMesh>().text);
 			Assert.Equal(1, play.DM.charaLevel);
 

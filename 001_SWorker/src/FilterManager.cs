@@ -73,13 +73,9 @@ public class FilterManager : SMonoBehaviour<FilterManager> {
 		if (isBlock) {
 			go.AddComponent<BoxCollider2D> ().size = new Vector2 (Global.BaseScreenWidth / Global.PixelToUnits, Global.BaseScreenHeight / Global.PixelToUnits);
 		}
-		Camera cam = Camera.main;
-		if (cam != null) {
-			go.transform.position = new Vector3 (cam.transform.position.x, cam.transform.position.y, z);
-			go.transform.SetParent (cam.transform, true);
-		} else {
-			go.transform.position = new Vector3 (0, 0, z);
-		}
+		Transform cam = Camera.main.transform;
+		go.transform.position = new Vector3 (cam.position.x, cam.position.y, z);
+		go.transform.SetParent (cam, true);
 		return go;
 	}
 }

@@ -19,10 +19,6 @@ public static class Global {
 
 	public static int interstitial_cnt = 0;
 
-	static Global() {
-		Init ();
-	}
-
 	public static void Init() {
 		isIPhone = Application.platform == RuntimePlatform.IPhonePlayer;
 		isAndroid = Application.platform == RuntimePlatform.Android;

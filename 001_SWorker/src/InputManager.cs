@@ -186,7 +186,7 @@ public class InputManager : SMonoBehaviour<InputManager> {
         }
         if (isTouching) {
             // The first frame of a touch records where it started. Later frames measure the drag
-            // at half scale; Story uses it and then starts a new drag origin.
+            // at half scale; Story and Main use it and then start a new drag origin.
             if (dtime == 0) {
                 dtime += Time.deltaTime;
                 startPos = TouchPosition(0);

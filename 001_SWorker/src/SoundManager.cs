@@ -8,13 +8,11 @@ public enum eSE {
 	Confirm,
 }
 
-// BGMとSEを鳴らす. 鳴らしたものは nowBGM / lastSE に残し, ログにも出す.
+// BGMとSEを鳴らす. 鳴らしたものはログにも出す.
 // 音源は bgmClips / seClips に番号順に入れておく(無ければ何も鳴らない).
 public class SoundManager : SMonoBehaviour<SoundManager> {
 	public AudioClip[] bgmClips = new AudioClip[0];
 	public AudioClip[] seClips = new AudioClip[0];
-	public eBGM nowBGM;
-	public int lastSE = -1;
 
 	AudioSource bgmSource;
 	AudioSource seSource;
@@ -28,7 +26,6 @@ public class SoundManager : SMonoBehaviour<SoundManager> {
 	}
 
 	public void PlayBGM(eBGM bgm) {
-		nowBGM = bgm;
 		bgmSource.clip = (int)bgm < bgmClips.Length ? bgmClips [(int)bgm] : null;
 		bgmSource.Play ();
 		Debug.Log ("[sound] BGM " + bgm + (bgmSource.mute ? " (mute)" : ""));
@@ -39,7 +36,6 @@ public class SoundManager : SMonoBehaviour<SoundManager> {
 	}
 
 	public void PlaySE(int se) {
-		lastSE = se;
 		if (se < seClips.Length && seClips [se] != null) {
 			seSource.PlayOneShot (seClips [se]);
 		}

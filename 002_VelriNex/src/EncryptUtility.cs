@@ -12,7 +12,7 @@ public static class EncryptUtility {
 	// 返事を JSON の値(List<object> / Dictionary<string, object> など)にする. Base64 でなければ null.
 	public static object DecodePayload(string text) {
 		try {
-			return MiniJSON.Json.Deserialize (Encoding.UTF8.GetString (Convert.FromBase64String (text.Trim ())));
+			return MiniJSON.Json.Deserialize (Base64.DecodeToString (text));
 		} catch (FormatException) {
 			return null;
 		}

@@ -14,10 +14,6 @@ public class IDManager : MonoBehaviour {
 	public string userID = string.Empty;
 
 	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy (gameObject);
-			return;
-		}
 		instance = this;
 		DontDestroyOnLoad (gameObject);
 		userID = SystemInfo.deviceUniqueIdentifier;

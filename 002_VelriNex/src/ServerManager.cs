@@ -291,7 +291,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 			});
 			yield break;
 		}
-		else if (cq.m_actionType == "resume") {
+		else {
 			VelriNex.Chip.CollectPointChip("get_point", cq.m_deltaChip, (res)=> {
 				isChipLock = false;
 				if (cq.m_callback != null) {
@@ -300,12 +300,6 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 			});
 			yield break;
 		}
-		VelriNex.Chip.CollectPointChip("get_point", cq.m_deltaChip, (res)=> {
-			isChipLock = false;
-			if (cq.m_callback != null) {
-				cq.m_callback.Invoke(true);
-			}
-		});
 	}
 
 	void OnApplicationPause(bool pauseStatus) {

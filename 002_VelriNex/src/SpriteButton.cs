@@ -17,15 +17,8 @@ public class SpriteButton : MonoBehaviour {
 	}
 
 	void Send(string funcName) {
-		if (receiver == null) {
-			Debug.Log ("SpriteButton " + name + ": no receiver");
-			return;
-		}
-		foreach (MonoBehaviour mb in receiver.GetComponents<MonoBehaviour> ()) {
-			IRecieverMessage r = mb as IRecieverMessage;
-			if (r != null) {
-				r.OnRecieve (funcName, gameObject, param);
-			}
+		foreach (IRecieverMessage r in receiver.GetComponents<IRecieverMessage> ()) {
+			r.OnRecieve (funcName, gameObject, param);
 		}
 	}
 }

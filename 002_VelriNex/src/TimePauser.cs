@@ -13,9 +13,6 @@ public class TimePauser {
 	}
 
 	public void Pause() {
-		if (target == null) {
-			return;
-		}
 		foreach (MonoBehaviour mb in target.GetComponentsInChildren<MonoBehaviour> ()) {
 			if (!mb.enabled || IndicatorManager.instance.ContainsObj (mb.gameObject)) {
 				continue;

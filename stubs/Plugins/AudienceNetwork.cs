@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace AudienceNetwork
 {
-	public enum AdSize { BANNER_HEIGHT_50, BANNER_HEIGHT_90, RECTANGLE_HEIGHT_250 }
+	public enum AdSize { BANNER_HEIGHT_50 }
 
 	public class AdView
 	{

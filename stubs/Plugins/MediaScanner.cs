@@ -1,11 +1,9 @@
 // Stand-in for Android's media scanner (android.media.MediaScannerConnection, reached through AndroidJavaClass): logs the files it would index.
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class MediaScannerConnection
 {
-	[ModuleInitializer]
-	internal static void Register()
+	public static void Register()
 	{
 		AndroidJavaObject.Register("android.media.MediaScannerConnection", args => new MediaScannerConnection());
 	}

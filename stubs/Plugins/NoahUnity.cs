@@ -21,7 +21,7 @@ namespace NoahUnity
 		public enum ResultGlossomState { VideoIsRadey, VideoIsNotRadey, VideoStartPlay, VideoFinish, VideoRewardSuccess, VideoRewardNotSuccess }
 		public enum BannerSize { SizeStandard, SizeStandardFillParentWidth }
 		public enum BannerEffect { EffectUp, EffectDown }
-		public enum Orientation { Portrait, Landscape }
+		public enum Orientation { Portrait }
 		public enum StoreType { GOOGLE_PLAY }
 
 		const string HANDLER = "Noah";

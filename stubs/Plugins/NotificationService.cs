@@ -43,30 +43,23 @@ public class NotificationService
 	{
 		double seconds = Math.Max(0, (StubClock.Now - started).TotalSeconds);
 		int visits = interval > 0 ? (int)(seconds / interval) : 0;
-		double made = 0;
 		List<string> log = new List<string>();
 		for (int v = 0; v < visits; v++)
 		{
-			Produce(interval, ref made);
+			prod += speed * interval;
 			string entry = EnemyVisit();
 			if (entry != null) log.Add(entry);
 		}
-		Produce(seconds - (double)visits * interval, ref made);
+		prod += speed * (seconds - (double)visits * interval);
+		if (prod > maxprod) maxprod = prod;
 		if (isTwoParamater) energy = Math.Max(0f, energy - damage * (float)seconds);
 		started = StubClock.Now;
 
 		CultureInfo c = CultureInfo.InvariantCulture;
 		string reply = string.Join(",", ((long)seconds).ToString(c), string.Join("|", Array.ConvertAll(have, h => h.ToString(c))),
-			prod.ToString("R", c), made.ToString("R", c), maxprod.ToString("R", c), energy.ToString("R", c));
+			prod.ToString("R", c), (speed * seconds).ToString("R", c), maxprod.ToString("R", c), energy.ToString("R", c));
 		foreach (string entry in log) reply += "," + entry;
 		return reply;
-	}
-
-	void Produce(double seconds, ref double made)
-	{
-		prod += speed * seconds;
-		made += speed * seconds;
-		if (prod > maxprod) maxprod = prod;
 	}
 
 	// An enemy chosen by its weight (enemyInfo "id,energy% prod%,weak weapons,weight") comes by: a weak weapon
@@ -80,9 +73,10 @@ public class NotificationService
 		string[] enemy = null;
 		foreach (string e in enemyInfo)
 		{
-			if (Weight(e) <= 0) continue;
+			double w = Weight(e);
+			if (w <= 0) continue;
 			enemy = e.Split(',');
-			r -= Weight(e);
+			r -= w;
 			if (r < 0) break;
 		}
 		foreach (string weapon in enemy[2].Split(' '))

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace OnePF
 {
-	public enum SearchStrategy { INSTALLER, BEST_FIT, INSTALLER_THEN_BEST_FIT }
+	public enum SearchStrategy { INSTALLER_THEN_BEST_FIT }
 
 	public class Options
 	{
@@ -62,11 +62,11 @@ namespace OnePF
 		// Test only: the next purchaseProduct of this sku succeeds.
 		public static void TestSetPurchase(string sku) { lock (recorded) allowed.Add(sku); }
 
-		// For the purchase server stand-in: was this token made by a purchase that went through (for this sku, if given)?
-		public static bool IsRecordedPurchase(string token, string sku = null)
+		// For the purchase server stand-in: was this token made by a purchase of this sku that went through?
+		public static bool IsRecordedPurchase(string token, string sku)
 		{
 			string s;
-			lock (recorded) return token != null && recorded.TryGetValue(token, out s) && (sku == null || s == sku);
+			lock (recorded) return token != null && recorded.TryGetValue(token, out s) && s == sku;
 		}
 
 		public static void mapSku(string sku, string storeName, string storeSku) { }

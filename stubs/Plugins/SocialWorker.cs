@@ -6,10 +6,10 @@ namespace SWorker
 {
 	public static class SocialWorker
 	{
-		public static void CreateChooser(string message, string imagePath = "", Action<SocialWorkerResult> onResult = null)
+		public static void CreateChooser(string message, string imagePath, Action<SocialWorkerResult> onResult)
 		{
 			Debug.Log("[share] " + message + " " + imagePath);
-			if (onResult != null) NativeCallbacks.Post(() => onResult(SocialWorkerResult.Success));
+			NativeCallbacks.Post(() => onResult(SocialWorkerResult.Success));
 		}
 	}
 }

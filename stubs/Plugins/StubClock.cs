@@ -4,15 +4,18 @@ using System.Globalization;
 
 public static class StubClock
 {
-	// DateTimeOffset.UtcNow plus the environment variable GAME_CLOCK_OFFSET (seconds, default 0).
-	public static DateTimeOffset Now
+	// DateTimeOffset.UtcNow plus the setting GAME_CLOCK_OFFSET (seconds, default 0).
+	public static DateTimeOffset Now { get { return DateTimeOffset.UtcNow.AddSeconds(Offset); } }
+
+	// The setting, which the host moves on by the game time it runs and the time the player is away.
+	public static double Offset
 	{
 		get
 		{
 			double offset;
 			string s = Environment.GetEnvironmentVariable("GAME_CLOCK_OFFSET");
-			if (!double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out offset)) offset = 0;
-			return DateTimeOffset.UtcNow.AddSeconds(offset);
+			return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out offset) ? offset : 0;
 		}
+		set { Environment.SetEnvironmentVariable("GAME_CLOCK_OFFSET", value.ToString(CultureInfo.InvariantCulture)); }
 	}
 }

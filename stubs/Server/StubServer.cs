@@ -170,13 +170,14 @@ namespace GameServer
 			string uid = Get(req, "uid");
 			lock (gate)
 			{
-				var mine = payments.Where(p => p["uid"] == uid).Select(p => p.Where(kv => kv.Key != "uid" && kv.Key != "token").ToDictionary(kv => kv.Key, kv => kv.Value)).ToList();
 				switch (api)
 				{
 					case "default_config": return Read("iab/default_config.txt");
 					case "disp_menu": case "disp_1": case "disp_2": case "disp_3": return Read("iab/disp.html");
 					case "item_payment_info": return Encode(Items());
-					case "user_payment_info": case "verify_receipt": return Encode(mine);
+					case "user_payment_info": case "verify_receipt":
+						var mine = payments.Where(p => p["uid"] == uid).Select(p => p.Where(kv => kv.Key != "uid" && kv.Key != "token").ToDictionary(kv => kv.Key, kv => kv.Value)).ToList();
+						return Encode(mine);
 					case "buy":
 						var item = Items().FirstOrDefault(i => i["data_item_id"] == Get(req, "item_id"));
 						string token = Get(req, "purchase_token");

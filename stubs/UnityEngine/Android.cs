@@ -24,7 +24,6 @@ namespace UnityEngine
 		public T Call<T>(string method, params object[] args) { return Answer<T>(Invoke(method, args)); }
 		public void CallStatic(string method, params object[] args) { Invoke(method, args); }
 		public T CallStatic<T>(string method, params object[] args) { return Answer<T>(Invoke(method, args)); }
-		public T Get<T>(string field) { return Answer<T>(Read(field)); }
 		public T GetStatic<T>(string field) { return Answer<T>(Read(field)); }
 		public void Dispose() { }
 

@@ -5,9 +5,9 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-	public enum SystemLanguage { English = 10, Japanese = 22 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum SystemLanguage { Japanese = 22 }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Application
 	{
@@ -32,17 +32,15 @@ namespace UnityEngine
 	{
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
-		internal static void Reset() { timeScale = 1f; deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0; frameCount = 0; }
+		internal static void Reset() { timeScale = 1f; deltaTime = time = realtimeSinceStartup = 0; frameCount = 0; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Player.Log(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Log(message); }
 		public static void LogException(Exception e) { Player.Log(e.ToString()); }
 	}
@@ -73,8 +71,5 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public static class SceneManager
-	{
-		public static void LoadScene(string name) { Application.LoadLevel(name); }
-	}
+	public static class SceneManager { }
 }

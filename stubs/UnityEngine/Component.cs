@@ -12,19 +12,17 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string t) { return gameObject.tag == t; }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
-		public Component GetComponent(string t) { return gameObject.GetComponent(t); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(m, arg, o); }
-		public void SendMessage(string m, SendMessageOptions o) { gameObject.SendMessage(m, null, o); }
-		public void BroadcastMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(m, arg, o); }
-		public void SendMessageUpwards(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { gameObject.SendMessageUpwards(m, arg, o); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform p = transform; p != null; p = p.parent)
+			{
+				T c = p.gameObject.GetComponent<T>();
+				if (c != null) return c;
+			}
+			return default(T);
+		}
 
 		internal virtual void Wake() { awoken = true; }
 		internal virtual void Added() { }
@@ -65,8 +63,6 @@ namespace UnityEngine
 			if (enabledRaw && !destroyed && gameObject.activeInHierarchy) Messages.Call(this, "OnEnable");
 		}
 
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
@@ -75,30 +71,16 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return Coroutine.Start(this, routine, null);
+			return Coroutine.Start(this, routine);
 		}
-		public Coroutine StartCoroutine(string method, object arg = null)
-		{
-			var e = Messages.Find(GetType(), method, arg);
-			if (e == null) { Debug.LogError("Coroutine '" + method + "' couldn't be started!"); return null; }
-			var c = Messages.Call(this, e, arg) as Coroutine;
-			if (c != null) c.methodName = method;
-			return c;
-		}
-		public void StopCoroutine(IEnumerator routine) { Coroutine.Stop(c => c.owner == this && c.root == routine); }
-		public void StopCoroutine(Coroutine routine) { Coroutine.Stop(c => c == routine); }
-		public void StopCoroutine(string method) { Coroutine.Stop(c => c.owner == this && c.methodName == method); }
-		public void StopAllCoroutines() { Coroutine.Stop(c => c.owner == this); }
+		public void StopAllCoroutines() { Coroutine.Stop(this); }
 
-		public void Invoke(string method, float time) { InvokeRepeating(method, time, 0f); }
-		public void InvokeRepeating(string method, float time, float repeatRate)
+		public void Invoke(string method, float time)
 		{
-			Player.invokes.Add(new Player.Invocation { target = this, method = method, time = Time.time + time, rate = repeatRate });
+			Player.invokes.Add(new Player.Invocation { target = this, method = method, time = Time.time + time });
 		}
 		public void CancelInvoke() { Player.invokes.RemoveAll(i => i.target == this); }
 		public void CancelInvoke(string method) { Player.invokes.RemoveAll(i => i.target == this && i.method == method); }
-		public bool IsInvoking() { return Player.invokes.Any(i => i.target == this); }
-		public bool IsInvoking(string method) { return Player.invokes.Any(i => i.target == this && i.method == method); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -107,7 +89,6 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition = new Vector3(0, 0, 0);
 		public Vector3 localScale = new Vector3(1, 1, 1);
-		public Vector3 localEulerAngles = new Vector3(0, 0, 0);
 
 		public Transform parent { get { return parentRaw; } set { SetParent(value, true); } }
 		public Transform root { get { return parentRaw == null ? this : parentRaw.root; } }
@@ -126,13 +107,6 @@ namespace UnityEngine
 			set { localPosition = parentRaw == null ? value : Div(value - parentRaw.position, parentRaw.lossyScale); }
 		}
 		public Vector3 lossyScale { get { return parentRaw == null ? localScale : Mul(parentRaw.lossyScale, localScale); } }
-		public Vector3 eulerAngles
-		{
-			get { return parentRaw == null ? localEulerAngles : parentRaw.eulerAngles + localEulerAngles; }
-			set { localEulerAngles = parentRaw == null ? value : value - parentRaw.eulerAngles; }
-		}
-		public void Translate(Vector3 v) { position = position + v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -142,18 +116,17 @@ namespace UnityEngine
 		}
 		internal void SetParentRaw(Transform p, bool stays)
 		{
-			Vector3 pos = position, scale = lossyScale, rot = eulerAngles;
+			Vector3 pos = position, scale = lossyScale;
 			if (parentRaw != null) parentRaw.children.Remove(this);
 			parentRaw = p;
 			if (p != null) p.children.Add(this);
 			if (!stays) return;
 			position = pos;
 			localScale = p == null ? scale : Div(scale, p.lossyScale);
-			eulerAngles = rot;
 		}
 		internal void CopyFrom(Transform t)
 		{
-			localPosition = t.localPosition; localScale = t.localScale; localEulerAngles = t.localEulerAngles;
+			localPosition = t.localPosition; localScale = t.localScale;
 			parentRaw = t.parentRaw;
 			if (parentRaw != null) parentRaw.children[parentRaw.children.IndexOf(t)] = this;
 			children.AddRange(t.children);
@@ -171,9 +144,7 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string path) { return Find(path); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentRaw) if (t == p) return true; return false; }
 
-		public int GetSiblingIndex() { return parentRaw == null ? 0 : parentRaw.children.IndexOf(this); }
 		public void SetSiblingIndex(int i)
 		{
 			if (parentRaw == null) return;

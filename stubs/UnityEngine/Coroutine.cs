@@ -5,46 +5,39 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
+	public abstract class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string methodName;
 		internal bool done;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object wait;
 		float until;
 		int frame;
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { owner = owner, root = routine, methodName = name };
+			var c = new Coroutine { owner = owner };
 			c.stack.Push(routine);
 			Player.coroutines.Add(c);
 			c.Advance();
 			return c;
 		}
 
-		internal static void Stop(Predicate<Coroutine> which)
+		internal static void Stop(MonoBehaviour owner)
 		{
-			foreach (Coroutine c in Player.coroutines.FindAll(which)) c.stack.Clear();
-			Player.coroutines.RemoveAll(which);
+			foreach (Coroutine c in Player.coroutines.FindAll(c => c.owner == owner)) c.stack.Clear();
+			Player.coroutines.RemoveAll(c => c.owner == owner);
 		}
 
 		internal bool Ready()
@@ -71,7 +64,7 @@ namespace UnityEngine
 					continue;
 				}
 				wait = top.Current;
-				if (wait is IEnumerator e2 && !(wait is CustomYieldInstruction)) { stack.Push(e2); continue; }
+				if (wait is IEnumerator e2) { stack.Push(e2); continue; }
 				if (wait is WaitForSeconds w) until = Time.time + w.seconds;
 				return;
 			}

@@ -24,15 +24,14 @@ namespace UnityEngine
 				prefs = new Dictionary<string, object>();
 				if (File.Exists(FilePath))
 					foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)))
-						prefs[kv.Key] = kv.Value[0] == "int" ? int.Parse(kv.Value[1], CultureInfo.InvariantCulture)
-							: kv.Value[0] == "float" ? float.Parse(kv.Value[1], CultureInfo.InvariantCulture) : (object)kv.Value[1];
+						prefs[kv.Key] = kv.Value[0] == "int" ? int.Parse(kv.Value[1], CultureInfo.InvariantCulture) : (object)kv.Value[1];
 				return prefs;
 			}
 		}
 
 		public static void Save()
 		{
-			var d = All.ToDictionary(kv => kv.Key, kv => new[] { kv.Value is int ? "int" : kv.Value is float ? "float" : "string",
+			var d = All.ToDictionary(kv => kv.Key, kv => new[] { kv.Value is int ? "int" : "string",
 				Convert.ToString(kv.Value, CultureInfo.InvariantCulture) });
 			Directory.CreateDirectory(Player.DataPath);
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(d));
@@ -41,14 +40,10 @@ namespace UnityEngine
 		static void Set(string key, object value) { All[key] = value; Save(); }
 		static T Get<T>(string key, T defaultValue) { return All.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static bool HasKey(string key) { return All.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (All.Remove(key)) Save(); }
-		public static void DeleteAll() { All.Clear(); Save(); }
 		internal static void Reset() { prefs = null; }
 	}
 

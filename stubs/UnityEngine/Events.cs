@@ -8,7 +8,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	public abstract class UnityEventBase
@@ -16,11 +15,6 @@ namespace UnityEngine.Events
 		internal class Call { public Object target; public string method; public object arg; public bool hasArg; }
 		internal List<Call> persistent = new List<Call>();
 		protected readonly List<Delegate> listeners = new List<Delegate>();
-
-		public int GetPersistentEventCount() { return persistent.Count; }
-		public string GetPersistentMethodName(int i) { return persistent[i].method; }
-		public Object GetPersistentTarget(int i) { return persistent[i].target; }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		internal void AddPersistent(Object target, string method, object arg, bool hasArg)
 		{
@@ -62,21 +56,12 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void Invoke() { InvokeAll(); }
-	}
-
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-		public void Invoke(T0 arg0) { InvokeAll(arg0); }
 	}
 
 	public class UnityEvent<T0, T1> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
 		public void Invoke(T0 arg0, T1 arg1) { InvokeAll(arg0, arg1); }
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfRaw = true, keep, inScene;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; private set; }
 		public GameObject gameObject { get { return this; } }
 
@@ -102,28 +101,12 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type t) { return components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-		public Component[] GetComponents(Type t) { return components.Where(c => t.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-		public Component GetComponentInChildren(Type t) { return GetComponentsInChildren(t, false).FirstOrDefault(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false)
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
-			return Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents(t)).ToArray();
+			return Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component GetComponentInParent(Type t)
-		{
-			for (Transform p = transform; p != null; p = p.parent)
-			{
-				Component c = p.gameObject.GetComponent(t);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public static GameObject Find(string path)
 		{
@@ -141,11 +124,9 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
+		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			return Player.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+			return Player.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		}
 
 		public void SendMessage(string method, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
@@ -154,21 +135,8 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
 		public void SendMessage(string method, SendMessageOptions o) { SendMessage(method, null, o); }
-		public void BroadcastMessage(string method, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (GameObject g in Tree().ToList()) any |= g.Deliver(method, arg);
-			if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + method + " has no receiver!");
-		}
-		public void BroadcastMessage(string method, SendMessageOptions o) { BroadcastMessage(method, null, o); }
-		public void SendMessageUpwards(string method, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = transform; t != null; t = t.parent) any |= t.gameObject.Deliver(method, arg);
-			if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + method + " has no receiver!");
-		}
 
-		internal bool Deliver(string method, object arg)
+		bool Deliver(string method, object arg)
 		{
 			bool any = false;
 			if (!activeInHierarchy) return false;
@@ -188,6 +156,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
 
+		// The methods of that name with no parameter or one, the most derived first, those without a parameter before the others.
 		static MethodInfo[] All(Type t, string name)
 		{
 			if (cache.TryGetValue((t, name), out MethodInfo[] r)) return r;
@@ -195,7 +164,7 @@ namespace UnityEngine
 			for (Type b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
 				l.AddRange(b.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.Where(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition));
-			return cache[(t, name)] = l.ToArray();
+			return cache[(t, name)] = l.OrderBy(m => m.GetParameters().Length).ToArray();
 		}
 
 		internal static MethodInfo Find(Type t, string name, object arg)
@@ -210,7 +179,7 @@ namespace UnityEngine
 					if (pt.IsByRef) pt = pt.GetElementType();
 					if (pt.IsInstanceOfType(arg)) return m;
 				}
-			return ms.FirstOrDefault(m => m.GetParameters().Length == 0) ?? ms.FirstOrDefault();
+			return ms.FirstOrDefault();
 		}
 
 		internal static object Call(MonoBehaviour target, MethodInfo m, object arg)

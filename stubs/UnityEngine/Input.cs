@@ -3,11 +3,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended = 3 }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -41,6 +40,5 @@ namespace UnityEngine
 		public static int touchCount { get { return touching ? 1 : 0; } }
 		public static Touch GetTouch(int index) { return touch; }
 		public static bool GetKey(KeyCode k) { return key == k; }
-		public static bool GetKeyDown(KeyCode k) { return key == k; }
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		string _name = "";
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
 		public override int GetHashCode() { return id; }
@@ -33,40 +32,21 @@ namespace UnityEngine
 		{
 			if (obj) Player.ScheduleDestroy(obj, Time.time + t);
 		}
-		public static void DestroyImmediate(Object obj) { if (obj) Player.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (go != null) go.keep = true;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type t) { return FindObjectsOfType(t).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type t)
 		{
-			var r = new List<Object>();
-			foreach (GameObject go in Player.objects.ToArray())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (t.IsInstanceOfType(go)) r.Add(go);
-				foreach (Component c in go.components)
-					if (t.IsInstanceOfType(c)) r.Add(c);
-			}
-			return r.ToArray();
+			return Player.ActiveComponents().Where(t.IsInstanceOfType).ToArray();
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate(original, parent, false); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{ return (T)Instantiate((Object)original, position, rotation); }
-		public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{ return Clone(original, parent, worldPositionStays, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{ return Clone(original, null, false, position); }
-
-		static Object Clone(Object original, Transform parent, bool stays, Vector3? position)
+		public static Object Instantiate(Object original)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? ((Component)original).gameObject;
@@ -75,8 +55,6 @@ namespace UnityEngine
 			copy.name = src.name + "(Clone)";
 			foreach (var kv in map.ToArray())
 				if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map);
-			if (parent != null) copy.transform.SetParentRaw(parent, stays);
-			if (position.HasValue) copy.transform.position = position.Value;
 			foreach (var go in map.Values.OfType<GameObject>()) { go.inScene = true; Player.objects.Add(go); }
 			GameObject.Activate(copy);
 			return original is GameObject ? copy : map[original];
@@ -85,11 +63,11 @@ namespace UnityEngine
 		static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
 		{
 			var go = new GameObject(src.name, false, src.transform.GetType());
-			go.tag = src.tag; go.layer = src.layer; go.activeSelfRaw = src.activeSelf;
+			go.tag = src.tag; go.activeSelfRaw = src.activeSelf;
 			map[src] = go;
 			Transform st = src.transform, t = go.transform;
 			map[st] = t;
-			t.localPosition = st.localPosition; t.localScale = st.localScale; t.localEulerAngles = st.localEulerAngles;
+			t.localPosition = st.localPosition; t.localScale = st.localScale;
 			foreach (Component c in src.components)
 			{
 				if (c is Transform) continue;
@@ -110,37 +88,44 @@ namespace UnityEngine
 			CopyObjectFields(s, d, map);
 		}
 
+		// The instance fields declared from the object's class up to the engine's core classes.
+		static IEnumerable<FieldInfo> Fields(object o)
+		{
+			for (Type t = o.GetType(); t != null && !core.Contains(t) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					yield return f;
+		}
+		// A field Unity's serializer keeps: public or [SerializeField], not [NonSerialized] nor readonly.
+		static bool Serialized(FieldInfo f)
+		{
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly;
+		}
+
 		static void CopyObjectFields(object s, object d, Dictionary<Object, Object> map)
 		{
-			for (Type t = s.GetType(); t != null && !core.Contains(t) && t != typeof(object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					bool engine = t.Assembly == typeof(Object).Assembly;
-					if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
-					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly && !engine) continue;
-					f.SetValue(d, Remap(f.GetValue(s), map));
-				}
+			foreach (FieldInfo f in Fields(s))
+				if (Serialized(f)) f.SetValue(d, Remap(f.GetValue(s), map));
 		}
 
 		// Unity's serializer leaves no serialized string, array, list or [Serializable] class field null.
 		internal static void Defaults(object o, int depth = 0)
 		{
-			for (Type t = o.GetType(); depth < 7 && t != null && !core.Contains(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			if (depth >= 7) return;
+			foreach (FieldInfo f in Fields(o))
+			{
+				Type ft = f.FieldType;
+				if (!Serialized(f) || f.GetValue(o) != null) continue;
+				if (ft == typeof(string)) f.SetValue(o, "");
+				else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+				else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
+					&& !ft.Assembly.FullName.StartsWith("System") && ft.GetConstructor(Type.EmptyTypes) != null)
 				{
-					Type ft = f.FieldType;
-					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(o) != null) continue;
-					if (ft == typeof(string)) f.SetValue(o, "");
-					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
-					else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
-						&& !ft.Assembly.FullName.StartsWith("System") && ft.GetConstructor(Type.EmptyTypes) != null)
-					{
-						object v = Activator.CreateInstance(ft);
-						Defaults(v, depth + 1);
-						f.SetValue(o, v);
-					}
+					object v = Activator.CreateInstance(ft);
+					Defaults(v, depth + 1);
+					f.SetValue(o, v);
 				}
+			}
 		}
 
 		internal static object Remap(object v, Dictionary<Object, Object> map)

@@ -1,14 +1,11 @@
-// Stand-in for the Unity engine: 2D/3D box colliders and ray hit-tests (no simulation).
+// Stand-in for the Unity engine: 2D box colliders and ray hit-tests (no 3D colliders, no simulation).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-	public class Collider2D : Behaviour
-	{
-		public bool isTrigger;
-	}
+	public class Collider2D : Behaviour { }
 
 	public class BoxCollider2D : Collider2D
 	{
@@ -33,17 +30,13 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
-		public float distance;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
 	}
 
 	public class Rigidbody2D : Component
 	{
-		public Vector2 velocity;
-		public float mass = 1f;
-		public void AddForce(Vector2 force) { velocity += force * (0.02f / mass); }
+		public void AddForce(Vector2 force) { }
 	}
 
 	public static class Physics2D
@@ -58,61 +51,30 @@ namespace UnityEngine
 		{
 			var hits = new List<BoxCollider2D>();
 			foreach (GameObject go in Player.objects)
-				if (go.activeInHierarchy && (layerMask & 1 << go.layer) != 0)
+				if (go.activeInHierarchy)
 					foreach (BoxCollider2D b in go.GetComponents<BoxCollider2D>())
 					{
 						float z = go.transform.position.z;
 						if (b.enabled && z >= minDepth && z <= maxDepth && b.Contains(origin)) hits.Add(b);
 					}
-			return hits.OrderBy(b => b.transform.position.z).Select(b => new RaycastHit2D { collider = b, point = origin }).ToArray();
+			return hits.OrderBy(b => b.transform.position.z).Select(b => new RaycastHit2D { collider = b }).ToArray();
 		}
 	}
 
 	public class Collider : Behaviour { }
 
-	public class BoxCollider : Collider
-	{
-		public Vector3 center;
-		public Vector3 size = new Vector3(1, 1, 1);
-	}
-
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics
 	{
+		// The game's views and scenes hold no 3D collider, so a 3D ray hits nothing.
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity)
 		{
-			hit = new RaycastHit { distance = float.PositiveInfinity };
-			foreach (GameObject go in Player.objects)
-				if (go.activeInHierarchy && go.layer != 2)
-					foreach (BoxCollider b in go.GetComponents<BoxCollider>())
-					{
-						float t = b.enabled ? Enter(ray, b) : -1;
-						if (t >= 0 && t <= maxDistance && t < hit.distance) hit = new RaycastHit { collider = b, distance = t, point = ray.GetPoint(t) };
-					}
-			return hit.collider != null;
-		}
-
-		static float Enter(Ray r, BoxCollider b)
-		{
-			Vector3 p = b.transform.position, s = b.transform.lossyScale;
-			float[] o = { r.origin.x, r.origin.y, r.origin.z }, d = { r.direction.x, r.direction.y, r.direction.z };
-			float[] c = { p.x + b.center.x * s.x, p.y + b.center.y * s.y, p.z + b.center.z * s.z };
-			float[] h = { Math.Abs(b.size.x * s.x) / 2, Math.Abs(b.size.y * s.y) / 2, Math.Abs(b.size.z * s.z) / 2 };
-			float lo = 0, hi = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				if (d[i] == 0) { if (Math.Abs(o[i] - c[i]) > h[i]) return -1; continue; }
-				float t1 = (c[i] - h[i] - o[i]) / d[i], t2 = (c[i] + h[i] - o[i]) / d[i];
-				lo = Math.Max(lo, Math.Min(t1, t2)); hi = Math.Min(hi, Math.Max(t1, t2));
-			}
-			return lo <= hi ? lo : -1;
+			hit = new RaycastHit();
+			return false;
 		}
 	}
 }

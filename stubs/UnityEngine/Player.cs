@@ -12,7 +12,7 @@ namespace UnityEngine
 		public static Action<string> SceneBuilder;
 		public static Action<string> Log = Console.WriteLine;
 
-		internal class Invocation { public MonoBehaviour target; public string method; public float time, rate; }
+		internal class Invocation { public MonoBehaviour target; public string method; public float time; }
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
@@ -44,23 +44,19 @@ namespace UnityEngine
 			if (paused) return;
 			WWW.Settle(10000);
 			Time.frameCount++;
-			Time.unscaledDeltaTime = 1f / 30f;
-			Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
+			Time.deltaTime = 1f / 30f * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.realtimeSinceStartup += Time.unscaledDeltaTime;
+			Time.realtimeSinceStartup += 1f / 30f;
 			Input.NextFrame();
-			Starts();
-			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.Call(mb, "Update");
+			foreach (MonoBehaviour mb in Started()) if (mb.started) Messages.Call(mb, "Update");
 			foreach (Coroutine c in coroutines.ToList())
 				if (coroutines.Contains(c) && c.Ready()) c.Advance();
 			foreach (Invocation i in invokes.Where(i => i.time <= Time.time).ToList())
 			{
-				if (i.rate > 0) i.time += i.rate; else invokes.Remove(i);
+				invokes.Remove(i);
 				if (i.target) Messages.Call(i.target, i.method);
-				else invokes.Remove(i);
 			}
-			Starts();
-			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.Call(mb, "LateUpdate");
+			foreach (MonoBehaviour mb in Started()) if (mb.started) Messages.Call(mb, "LateUpdate");
 			foreach (var d in destroys.Where(d => d.time <= Time.time).ToList())
 			{
 				destroys.Remove(d);
@@ -74,32 +70,34 @@ namespace UnityEngine
 			for (int n = (int)Math.Round(seconds * 30); n > 0; n--) Step();
 		}
 
-		static List<MonoBehaviour> Live()
+		// The components of the active objects; each list is taken as it is reached.
+		internal static IEnumerable<Component> ActiveComponents()
 		{
-			var l = new List<MonoBehaviour>();
 			foreach (GameObject go in objects.ToList())
 				if (go.activeInHierarchy)
-					foreach (Component c in go.components.ToList())
-						if (c is MonoBehaviour mb && mb.enabledRaw && mb.awoken) l.Add(mb);
-			return l;
+					foreach (Component c in go.components.ToList()) yield return c;
 		}
-		static void Starts()
+		static List<MonoBehaviour> Live()
 		{
-			for (int pass = 0; pass < 10; pass++)
+			return ActiveComponents().OfType<MonoBehaviour>().Where(mb => mb.enabledRaw && mb.awoken).ToList();
+		}
+		// Calls Start where it is due, then gives the live behaviours (all started, unless Start calls kept adding more for ten passes).
+		static List<MonoBehaviour> Started()
+		{
+			List<MonoBehaviour> live = Live();
+			for (int pass = 0; pass < 10 && live.Any(m => !m.started); pass++)
 			{
-				var todo = Live().Where(m => !m.started).ToList();
-				if (todo.Count == 0) return;
-				foreach (MonoBehaviour mb in todo)
+				foreach (MonoBehaviour mb in live)
 					if (!mb.started && !mb.destroyed && mb.isActiveAndEnabled) { mb.started = true; Messages.Call(mb, "Start"); }
+				live = Live();
 			}
+			return live;
 		}
 
 		static void SendAll(string message, object arg)
 		{
-			foreach (GameObject go in objects.ToList())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components.ToList())
-						if (c is MonoBehaviour mb && !mb.destroyed) Messages.Call(mb, message, arg);
+			foreach (MonoBehaviour mb in ActiveComponents().OfType<MonoBehaviour>())
+				if (!mb.destroyed) Messages.Call(mb, message, arg);
 		}
 		public static void Pause(bool pause)
 		{

@@ -1,11 +1,9 @@
-// Stand-in for the Unity engine: uGUI (RectTransform, Canvas, Text, Image, Button, ScrollRect); holds values, draws nothing.
+// Stand-in for the Unity engine: uGUI (RectTransform, Text, Image, Button, ScrollRect); holds values, draws nothing.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public sealed class RectTransform : Transform
 	{
 		public Vector2 sizeDelta;
@@ -15,34 +13,17 @@ namespace UnityEngine
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 	}
-
-	public sealed class Canvas : Behaviour
-	{
-		public RenderMode renderMode;
-		public int sortingOrder;
-	}
-
-	public sealed class CanvasGroup : Behaviour
-	{
-		public bool interactable = true, ignoreParentGroups;
-	}
 }
 
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour
-	{
-		public virtual bool IsActive() { return isActiveAndEnabled; }
-	}
+	public class UIBehaviour : MonoBehaviour { }
 
-	public class PointerEventData
-	{
-		public Vector2 position;
-	}
+	public class PointerEventData { }
 
 	public class EventSystem : UIBehaviour
 	{
-		public static EventSystem current { get; set; }
+		public static EventSystem current { get; private set; }
 		public GameObject currentSelectedGameObject { get; private set; }
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		void OnEnable() { current = this; }
@@ -62,18 +43,16 @@ namespace UnityEngine.UI
 		public Color color = Color.white;
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
 		public int fontSize = 14;
 		public TextAnchor alignment;
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum Type { Simple, Filled = 3 }
 		public Sprite sprite;
 		public Type type;
 		public float fillAmount = 1f;
@@ -83,16 +62,6 @@ namespace UnityEngine.UI
 	{
 		public bool interactable = true;
 		public SpriteState spriteState;
-		public bool IsInteractable()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				CanvasGroup g = t.GetComponent<CanvasGroup>();
-				if (g != null && g.enabled && !g.interactable) return false;
-				if (g != null && g.enabled && g.ignoreParentGroups) break;
-			}
-			return interactable;
-		}
 	}
 
 	public class Button : Selectable
@@ -102,7 +71,7 @@ namespace UnityEngine.UI
 		// A player's tap: selects the button and calls the listeners when it is active and interactable.
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (!IsActive() || !IsInteractable()) return;
+			if (!isActiveAndEnabled || !interactable) return;
 			if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
 			onClick.Invoke();
 		}
@@ -110,7 +79,7 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : UIBehaviour
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
+		public enum MovementType { Elastic = 1, Clamped }
 		public RectTransform content;
 		public bool horizontal = true, vertical = true;
 		public MovementType movementType = MovementType.Elastic;
