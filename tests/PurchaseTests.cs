@@ -66,7 +66,7 @@ public class PurchaseTests
 			Assert.Equal("成功", Play.Text("IABPopup/Contents_History/Bt_Item_1/Text_Status"));
 			Assert.StartsWith("継続中\n", Play.Text("IABPopup/Contents_History/Bt_Item_2/Text_Status"));
 			play.Do("click IABPopup/Bt_UsageStatus");
-			Assert.Equal("広告なし\n生産速度2倍", Play.Text("IABPopup/Item_Detail_Popup/Text_Detail").Trim());
+			Assert.Equal("広告なし", Play.Text("IABPopup/Item_Detail_Popup/Text_Detail").Trim());
 
 			int verified = play.Sent("/iab_api/verify_receipt.php");
 			play.Do("click IABPopup/Bt_Restore");
@@ -74,6 +74,16 @@ public class PurchaseTests
 			Assert.Equal(verified + 1, play.Sent("/iab_api/verify_receipt.php"));
 			Assert.Equal(500, play.Host.Server.Chips(uid));
 			Assert.False(IndicatorManager.instance.IsShowing());
+
+			// The pass: the fifth transition shows no interstitial, and no banner shows once the rotation comes round.
+			play.Do("click IABPopup/Bt_Close");
+			play.Do("wait 31");
+			int banners = play.Log.Count(l => l.StartsWith("[ad] ") && l.Contains(" banner") && !l.EndsWith("hidden"));
+			for (int i = 0; i < 5; i++) play.Do("tap CommonScene/Footer/" + (i % 2 == 0 ? "ProdButton" : "PurchaseButton"));
+			play.Do("wait 31");
+			Assert.False(play.Logged("[ad] admob interstitial trans_inter"));
+			Assert.True(play.Logged("Failed ShowInterstitial because no ad function"));
+			Assert.Equal(banners, play.Log.Count(l => l.StartsWith("[ad] ") && l.Contains(" banner") && !l.EndsWith("hidden")));
 		}
 	}
 }

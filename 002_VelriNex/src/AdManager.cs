@@ -446,6 +446,7 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 		}
 
 		ProcessRequest();
+		noAD = GV.GetBool("no_ad");
 
 		if (interDeactiveTimer > 0f)
 		{
