@@ -54,16 +54,24 @@ public class ShareTests
 	}
 
 	[Fact]
-	public void ScreenshotIsWrittenScannedAndShared()
+	public void ScreenshotIsWrittenScannedAndSharedForChipsUntilTheDailyLimit()
 	{
 		using (var play = Player()) {
-			play.Do("tap CommonScene/Header/CaptureScreenShotButton");
+			for (int share = 1; share <= 4; share++) {
+				play.Do("tap CommonScene/Header/CaptureScreenShotButton");
+				play.Do("wait 2");
+				string shot = Play.Data + "/Img/src.png";
+				Assert.True(File.Exists(shot));
+				Assert.True(play.Logged("[media] scan " + shot));
+				play.Do("tap CommonScene/PopupInit/Popup/Bt_Buy");
+				Assert.True(play.Logged("[share] お掃除中! いま999.0お金たまってるよ https://server.example/share " + shot));
+				if (share < 4) Chips(play, 5 * share);
+			}
+			play.Until(() => DialogManager.instance.pending);
+			Assert.True(play.Logged("シェアのごほうびは上限です。"));
+			play.Do("dialog yes");
 			play.Do("wait 2");
-			string shot = Play.Data + "/Img/src.png";
-			Assert.True(File.Exists(shot));
-			Assert.True(play.Logged("[media] scan " + shot));
-			play.Do("tap CommonScene/PopupInit/Popup/Bt_Buy");
-			Assert.True(play.Logged("[share] お掃除中! いま999.0お金たまってるよ https://server.example/share " + shot));
+			Assert.Equal(15, play.Host.Server.Chips(User.uid));
 		}
 	}
 
