@@ -119,19 +119,12 @@ public class RewardTests
 		}
 	}
 
-	// The CA wall opens the signed page and its back button claims through the chip API; the Noah wall opens
-	// from the free popup and from the wall under the producers.
+	// The CA wall opens the signed page from the free popup and its back button claims through the chip API (the
+	// wall under the producers: ShareTests).
 	[Fact]
-	public void WallsOpenFromTheFreePopupAndTheProducersWall()
+	public void CAWallOpensFromTheFreePopupAndClaims()
 	{
 		using (var play = new Play(false, "Explained0=true", "Navi1=true").ToMain()) {
-			play.Do("click ProdScene/Attraction/Wall");
-			Assert.NotNull(GameObject.Find("ProdScene/Attraction/WallPopup/Pattern3"));
-			play.Do("tap ProdScene/Attraction/WallPopup/Pattern3/bt_wall_3");
-			Assert.True(play.Logged("[ad] noah offer wall"));
-			play.Do("tap ProdScene/Attraction/WallPopup/bt_close");
-			Assert.Null(FilterManager.Instance.filter);
-
 			OpenFree(play);
 			play.Do("click FreePopup/Free1");
 			string user = IDManager.instance.userID;

@@ -4,7 +4,7 @@ using UnityEngine;
 using VelriNex;
 using Xunit;
 
-// Sharing (share chips within the daily limit), the screenshot share and the review prompt.
+// Sharing (share chips within the daily limit), the screenshot share, the review prompt and the row below the producers.
 public class ShareTests
 {
 	static Play Player()
@@ -85,6 +85,29 @@ public class ShareTests
 			play.Do("wait 3");
 			Assert.Equal(2, play.Log.Count(l => l == "[url] https://server.example/review"));
 			Assert.Equal(10, play.Host.Server.Chips(User.uid));
+		}
+	}
+
+	// The row below the producers: Review, Wall and IAB open their popups at each tap.
+	[Fact]
+	public void AttractionRowOpensItsPopupsEachTime()
+	{
+		using (var play = Player()) {
+			for (int i = 0; i < 2; i++) {
+				play.Do("tap ProdScene/Attraction/Review");
+				play.Do("click ReviewPopup/Bt_Review");
+				play.Do("wait 3");
+				play.Do("click ReviewPopup/Bt_Close");
+				play.Do("tap ProdScene/Attraction/Wall");
+				play.Do("tap WallPopup/Pattern3/bt_wall_3");
+				play.Do("tap WallPopup/bt_close");
+			}
+			Assert.Equal(2, play.Log.Count(l => l == "[url] https://server.example/review"));
+			Assert.Equal(10, play.Host.Server.Chips(User.uid));
+			Assert.Equal(2, play.Log.Count(l => l == "[ad] noah offer wall"));
+			Assert.Null(FilterManager.Instance.filter);
+			play.Do("tap ProdScene/Attraction/IAB");
+			play.Until(() => GameObject.Find("IABPopup/Contents_Menu/Bt_Item_3") != null && !IndicatorManager.instance.IsShowing());
 		}
 	}
 
