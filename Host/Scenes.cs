@@ -14,10 +14,13 @@ public static class Scenes
 			New("IDManager", typeof(IDManager));
 			New("ManagerManager", typeof(ManagerManager));
 			New("StartBehaviour", typeof(StartBehaviour));
-			var indicator = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/Indicator"));
+			// IndicatorManager's indicator: a sprite over the screen, in front of every view, whose collider takes the taps.
 			var manager = New("IndicatorManager");
-			indicator.name = "Indicator";
-			indicator.transform.SetParent(manager.transform);
+			var indicator = Child(manager, "Indicator");
+			indicator.transform.position = new Vector3(0, 0, -95);
+			indicator.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Image/Indicator/img1");
+			indicator.AddComponent<BoxCollider2D>().size = new Vector2(6.4f, 11.36f);
+			indicator.AddComponent<FollowCamera>();
 			manager.AddComponent<IndicatorManager>().indicator = indicator;
 			New("AD_NoahManager", typeof(AD_NoahManager));
 			var facebook = New("FacebookManager");

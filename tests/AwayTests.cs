@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Away from the app: pause, time passing on the shared clock, resume.
+// Away from the app: pause, time passing on the shared clock, resume; the indicators.
 public class AwayTests
 {
 	// A player past the tutorial whose broom (AutoProd0: 1 GP every 2 s) runs by itself (its manager bought).
@@ -76,6 +76,23 @@ public class AwayTests
 			Assert.All(GameObject.Find("ManagerManager").GetComponentsInChildren<MonoBehaviour>(), mb => Assert.True(mb.enabled));
 			Assert.Contains("total_ad_cnt=1", Analytics(play).Last());
 			Assert.Equal(starts + 4, PlayerPrefs.GetInt("nowStartUpCnt")); // ReviewManager.CheckPoint_Pause counts each resume
+
+			// While IndicatorManager lists a request, its indicator covers the screen and takes the taps.
+			IndicatorManager.instance.Show("test");
+			play.Do("tap CommonScene/Footer/PurchaseButton");
+			GameObject indicator = IndicatorManager.instance.indicator;
+			Assert.True(indicator.activeSelf && indicator.GetComponent<SpriteRenderer>().enabled && indicator.GetComponent<BoxCollider2D>().enabled);
+			Assert.Null(GameObject.Find("NaviPopup"));
+			IndicatorManager.instance.Hide("test");
+			play.Open("PurchaseButton");
+			Assert.Equal("PurchaseScene", SceneCreator.Instance.nowScene.name);
+			// FilterManager's indicator is the Indicator view, drawn until HideIndicator.
+			FilterManager.Instance.ShowIndicator(10);
+			play.Do("wait 1");
+			Assert.All(Indicator.instance.gameObject.GetComponentsInChildren<Renderer>(), r => Assert.True(r.enabled));
+			FilterManager.Instance.HideIndicator();
+			play.Do("wait 1");
+			Assert.All(Indicator.instance.gameObject.GetComponentsInChildren<Renderer>(), r => Assert.False(r.enabled));
 		}
 	}
 
