@@ -31,6 +31,7 @@ public static class Scenes
 			New("InAppBillingManager", typeof(InAppBillingManager));
 			var amoad = New("AMoAdIndicator", typeof(AMoAdIndicatorController));
 			Child(amoad, "Bt_Close").AddComponent<Button>().onClick.AddListener(amoad.GetComponent<AMoAdIndicatorController>().OnClose);
+			UnityEngine.Object.Instantiate(Resources.Load("CommonScene/StoryManager")).name = "StoryManager";
 			break;
 		case "Title":
 			MainCamera();

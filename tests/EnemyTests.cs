@@ -105,24 +105,30 @@ public class EnemyTests
 		}
 	}
 
+	// Each story, begun with an enemy on screen, leaves Main with one manager of each kind; the enemy goes with CommonScene.
 	[Fact]
-	public void AfterAStoryTheNewEnemyManagerSpawnsAndItsEnemiesAreTappedAway()
+	public void AfterEachStoryMainHasOneSetOfManagersAndItsEnemiesAreTappedAway()
 	{
 		using (var play = new Play(false, "Explained0=true", "prod=1000").ToMain()) {
-			play.Until(() => EnemyManager.Instance.isAppear, 70);
-			StoryManager.Instance.ChangeStoryScene(2);
-			play.Do("wait 5");
-			Assert.Equal("Story", Application.loadedLevelName);
-			play.Do("tap StoryManager/skipButton(Clone)");
-			play.Until(() => GameObject.Find("CommonScene/EnemyManager") != null);
+			for (int story = 0; story < 2; story++) {
+				play.Until(() => EnemyManager.Instance.isAppear, 70);
+				StoryManager.Instance.ChangeStoryScene(2);
+				play.Do("wait 5");
+				Assert.Equal("Story", Application.loadedLevelName);
+				play.Do("tap StoryManager/skipButton(Clone)");
+				play.Until(() => GameObject.Find("CommonScene/EnemyManager") != null);
+			}
+			Assert.Single(Object.FindObjectsOfType<EnemyManager>());
+			Assert.Single(Object.FindObjectsOfType<StoryManager>());
+			Assert.Single(Object.FindObjectsOfType<AutoSave>());
 			var em = EnemyManager.Instance;
 			Assert.Same(GameObject.Find("CommonScene/EnemyManager"), em.gameObject);
 			play.Until(() => em.isAppear, 70);
 			play.Do("tap CommonScene/EnemyManager/" + em.obj.name);
-			play.Do("wait 35");
 			Assert.False(em.isAppear);
-			Assert.Equal(new[] { "倒した", "逃げた" }, play.DM.enemyStatusLog.Take(2));
-			Assert.Equal(2, play.DM.enemyBreakOnApp);
+			Assert.Equal(new[] { "倒した", null }, play.DM.enemyStatusLog.Take(2));
+			Assert.Equal(1, play.DM.enemyBreakOnApp);
+			Assert.False(play.Logged("Exception"));
 		}
 	}
 }

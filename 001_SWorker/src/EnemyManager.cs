@@ -24,8 +24,6 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 
     void Start() {
         DontDestroyOnLoad(gameObject);
-        // Back from "Story" a new CommonScene brings a new EnemyManager; the kept one holds the old SceneCreator.
-        instance = this;
         DM = DataManager.Instance;
         SC = SceneCreator.Instance;
         EM = ExplainManager.Instance;

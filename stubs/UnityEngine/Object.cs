@@ -35,7 +35,9 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.keep = true;
+			// Only a root is kept (with its children); on a child Unity warns and it goes with its root.
+			if (go != null && go.transform.parent != null) Debug.Log("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+			else if (go != null) go.keep = true;
 		}
 
 		public static Object FindObjectOfType(Type t) { return FindObjectsOfType(t).FirstOrDefault(); }

@@ -24,9 +24,6 @@ namespace UnityEngine
 		public static void LoadScene(string name)
 		{
 			pendingLevel = null;
-			// A kept object under a root that is not kept leaves it for the root, so it survives the load.
-			foreach (GameObject go in objects.Where(g => g.keep && g.transform.parent != null && !g.transform.root.gameObject.keep).ToList())
-				go.transform.SetParent(null);
 			foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.keep).ToList()) DestroyNow(go);
 			Application.loadedLevelName = name;
 			deferred = new List<MonoBehaviour>();
