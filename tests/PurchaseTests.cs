@@ -78,12 +78,13 @@ public class PurchaseTests
 			// The pass: the fifth transition shows no interstitial, and no banner shows once the rotation comes round.
 			play.Do("click IABPopup/Bt_Close");
 			play.Do("wait 31");
-			int banners = play.Log.Count(l => l.StartsWith("[ad] ") && l.Contains(" banner") && !l.EndsWith("hidden"));
+			System.Func<int> banners = () => play.Log.Count(l => l.StartsWith("[ad] ") && l.Contains(" banner") && !l.EndsWith("hidden"));
+			int shown = banners();
 			for (int i = 0; i < 5; i++) play.Do("tap CommonScene/Footer/" + (i % 2 == 0 ? "ProdButton" : "PurchaseButton"));
 			play.Do("wait 31");
 			Assert.False(play.Logged("[ad] admob interstitial trans_inter"));
 			Assert.True(play.Logged("Failed ShowInterstitial because no ad function"));
-			Assert.Equal(banners, play.Log.Count(l => l.StartsWith("[ad] ") && l.Contains(" banner") && !l.EndsWith("hidden")));
+			Assert.Equal(shown, banners());
 		}
 	}
 }
