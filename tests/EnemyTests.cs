@@ -70,7 +70,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void AnEscapeIsLoggedAndCountedAsABreakAsWritten()
+	public void AnEscapeIsLoggedAndNotCountedAsABreak()
 	{
 		using (var play = new Play(false, "Explained0=true", "prod=1000").ToMain()) {
 			var em = EnemyManager.Instance;
@@ -81,9 +81,31 @@ public class EnemyTests
 			Assert.Equal(name, play.DM.enemyNameLog[0]);
 			Assert.Equal("逃げた", play.DM.enemyStatusLog[0]);
 			Assert.Equal(0, play.DM.enemyDamageLog[0]);
-			Assert.Equal(1, play.DM.enemyBreakOnApp);
+			Assert.Equal(0, play.DM.enemyBreakOnApp);
+			Assert.False(play.Logged("[sound] SE 5"));
 			play.Do("wait 50");
 			Assert.False(em.isAppear);
+		}
+	}
+
+	// A weapon defeats only an enemy weak to it (column 8), and uses one of the stock.
+	[Fact]
+	public void AWeaponDefeatsOnlyAnEnemyWeakToIt()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=1000").ToMain()) {
+			foreach (var row in play.DM.tableEnemy.Values) row[8] = "Touch";
+			var em = EnemyManager.Instance;
+			play.Until(() => em.isAppear, 70);
+			var enemy = em.obj.GetComponent<EnemyTemplate>();
+			var check = typeof(EnemyTemplate).GetMethod("CheckWeakWeapon", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			play.DM.WeaponNum["broom1"] = 1;
+			Assert.False((bool)check.Invoke(enemy, new object[] { "broom1" }));
+			Assert.True(em.isAppear);
+			Assert.Equal(1, play.DM.WeaponNum["broom1"]);
+			enemy.weakWeapon = new[] { "broom1" };
+			Assert.True((bool)check.Invoke(enemy, new object[] { "broom1" }));
+			Assert.False(em.isAppear);
+			Assert.Equal(0, play.DM.WeaponNum["broom1"]);
 		}
 	}
 

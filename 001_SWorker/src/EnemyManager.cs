@@ -181,7 +181,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
     /// Resets the spawn timer and sends a log entry. Damage is logged as 0 unless the two-parameter
     /// mode is on.
     /// </summary>
-    public void OnDisappear(string status, float damage, double destroy,bool isBreak = true) {
+    public void OnDisappear(string status, float damage, double destroy,bool isBreak = false) {
         
 		timer = 0;
         isAppear = false;

@@ -190,8 +190,8 @@ public class EnemyTemplate : MonoBehaviour
     private bool CheckWeakWeapon(string str)
     {
         string key = string.Empty;
-        // Takes the first weapon key contained in str. An empty key matches no entry, so false is
-        // returned.
+        // Takes the first weapon key contained in str. An empty key matches no entry, and a weapon
+        // the enemy is not weak to does not defeat it, so false is returned.
         foreach (KeyValuePair<string, int> keyValuePair in DM.WeaponNum)
         {
             if (str.IndexOf(keyValuePair.Key) >= 0)
@@ -200,7 +200,7 @@ public class EnemyTemplate : MonoBehaviour
                 break;
             }
         }
-        if (!DM.WeaponNum.ContainsKey(key))
+        if (!DM.WeaponNum.ContainsKey(key) || Array.IndexOf(weakWeapon, key) < 0)
         {
             return false;
         }
