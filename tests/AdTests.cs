@@ -65,6 +65,27 @@ public class AdTests
 		}
 	}
 
+	// A count the server gives as no number keeps the default of 10 for a producer's tap and an item purchase.
+	[Fact]
+	public void ANonNumericServerCountKeepsTheDefaultOfTen()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=1000000000").ToMain()) {
+			Play.Config("tap_interstitial_cnt,none\nitem_interstitial_cnt,none");
+			play.Do("wait 6");
+			for (int i = 0; i < 10; i++) {
+				Assert.Equal(0, Shown(play, "tap_inter"));
+				play.Do("click ProdScene/ItemList/Content/0/Bt_Icon");
+				play.Do("wait 2.2");
+			}
+			Assert.Equal(1, Shown(play, "tap_inter"));
+			play.Open("PurchaseButton");
+			play.Do("click PurchaseScene/PurchaseView/Scroll/VGroupShop/Managers/AutoProd0Manager");
+			play.Do("click ItemPopup/Bt_Buy");
+			Assert.Equal(1, play.DM.autoprodAuto["AutoProd0"]);
+			Assert.Equal(0, Shown(play, "item_inter"));
+		}
+	}
+
 	[Fact]
 	public void InterstitialOverItsLimitRaisesTheLimitAlertInstead()
 	{

@@ -168,8 +168,10 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
         tap_interstitial_cnt++;
         
         int tap_interstitial_cnt_limit = 10;
-        // TryParse always writes the out value, so the 10 is replaced. A non-numeric bind gives 0.
-        int.TryParse(Server.GetBind("tap_interstitial_cnt",0),out tap_interstitial_cnt_limit);
+        // TryParse always writes the out value, so a missing or non-numeric bind puts the 10 back.
+        if(!int.TryParse(Server.GetBind("tap_interstitial_cnt",0),out tap_interstitial_cnt_limit)){
+            tap_interstitial_cnt_limit = 10;
+        }
         
         // The counter is static, so taps on every row add to the same count before an
         // interstitial.

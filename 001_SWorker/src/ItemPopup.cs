@@ -73,19 +73,21 @@ public class ItemPopup : MonoBehaviour {
 		if ( ExplainManager.Instance != null && ExplainManager.Instance.isExplained[10] == true ) {
 			skipAd = false;
 		}
-		if ( skipAd ) { return; }
+		if ( skipAd ) { SoundManager.Instance.PlaySE (eSE.Confirm); return; }
 
 		item_interstitial_cnt++;
 		int interstitial_disp_threshold = 10;
 		// The server value replaces the default of 10; if it fails to parse, TryParse sets it to
-		// 0, so every purchase reaches the threshold.
-		int.TryParse(Server.GetBind("item_interstitial_cnt", 0), out interstitial_disp_threshold);
+		// 0, so the default is put back.
+		if ( !int.TryParse(Server.GetBind("item_interstitial_cnt", 0), out interstitial_disp_threshold) ) {
+			interstitial_disp_threshold = 10;
+		}
 		// Example: with threshold 10, every tenth purchase shows the ad and resets the count.
 		if ( item_interstitial_cnt >= interstitial_disp_threshold ) {
 			item_interstitial_cnt = 0;
 			AdManager.ins.ShowInterstitial( "item_inter", null );
 		}
-		// Skipped purchases return early above, so this sound plays only on the ad path.
+		// Purchases that skip the ad count play the same sound in the early return above.
 		SoundManager.Instance.PlaySE (eSE.Confirm);
 	}
 

@@ -135,8 +135,10 @@ public class TouchProd : MonoBehaviour
 		}
 		tap_interstitial_cnt++;
 		int tapMax = 10;
-		// If the server value does not parse, TryParse sets tapMax to 0, so every tap shows an ad.
-		int.TryParse (Server.GetBind ("tap_interstitial_cnt", 0), out tapMax);
+		// If the server value does not parse, TryParse sets tapMax to 0, so the default is put back.
+		if (!int.TryParse (Server.GetBind ("tap_interstitial_cnt", 0), out tapMax)) {
+			tapMax = 10;
+		}
 		if (tap_interstitial_cnt >= tapMax) {
 			tap_interstitial_cnt = 0;
 			AdManager.ins.ShowInterstitial ("tap_inter");
