@@ -110,4 +110,45 @@ public class ShopTests
 			Assert.Equal("ProdScene", SceneCreator.Instance.nowScene.name);
 		}
 	}
+
+	// The back key held for several frames goes back once.
+	[Fact]
+	public void HoldingTheBackKeyGoesBackOnce()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			play.Open("StatusButton");
+			for (int i = 0; i < 4; i++) Player.PressKey(KeyCode.Escape);
+			play.Do("wait 0.5");
+			Assert.Equal("ProdScene", SceneCreator.Instance.nowScene.name);
+			Assert.Single(play.Log, l => l == "Use Back Key");
+		}
+	}
+
+	// A manager still locked (its parent item, column 8, unbought) opens without its buy button.
+	[Fact]
+	public void ALockedManagerCannotBeBought()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=1000").ToMain()) {
+			play.DM.tableItem["AutoProd0Manager"][8] = "AutoProd0UP1";
+			play.Open("PurchaseButton");
+			Assert.Equal((int)PurchaseView.TABLE_ITEMSTATUS.LOCKING, play.DM.itemStatus["AutoProd0Manager"]);
+			play.Do("click " + Shop + "Managers/AutoProd0Manager");
+			Assert.Null(GameObject.Find("ItemPopup/Bt_Buy"));
+			Assert.NotNull(GameObject.Find("ItemPopup/Bt_Close"));
+		}
+	}
+
+	// A stage item (type 3) at state 4, drawn closed, turns bought once its producer is owned, with no error.
+	[Fact]
+	public void AClosedStageItemIsBoughtOnceItsProducerIsOwned()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=1000").ToMain()) {
+			play.Do("wait 1");
+			play.Do("click ProdScene/ItemList/Content/0/Root/Bt_Buy");
+			play.DM.itemStatus["AutoProd0UP1"] = 4;
+			play.Do("wait 1");
+			Assert.Equal(0, play.DM.itemStatus["AutoProd0UP1"]);
+			Assert.False(play.Logged("Exception"));
+		}
+	}
 }

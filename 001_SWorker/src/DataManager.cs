@@ -544,7 +544,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 				}
 
 				if(status == 4
-					&& autoprodNum[tableItems.Key] > 0
+					&& autoprodNum[tableItems.Key.Substring(0, tableItems.Key.Length - 3)] > 0
 				){
 					status = 0;
 					itemStatus[tableItems.Key] = 0;

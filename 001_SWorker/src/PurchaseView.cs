@@ -223,9 +223,8 @@ public class PurchaseView : MonoBehaviour {
                             if(statusMode == (int)TABLE_ITEMSTATUS.HIDING && currentManagerNum > 0)
                                 SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.LOCKING;
 
-                            // Indexes autoprodNum with the item key itself, which throws if that
-                            // key is missing from autoprodNum.
-                            if(statusMode == 4 && SMonoBehaviour<DataManager>.Instance.autoprodNum[o.Key] > 0)
+                            // Indexes autoprodNum with the stage key, as above.
+                            if(statusMode == 4 && SMonoBehaviour<DataManager>.Instance.autoprodNum[currentManagerKey] > 0)
                                 SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BOUGHT;
                                 
                         }
@@ -467,7 +466,10 @@ public class PurchaseView : MonoBehaviour {
                     Math.FormatFourLength(needProd),
                     currentTable[6]
                 );
-                iP_DidBuy = DidBuy_Manager;
+                // A locked manager opens without a buy callback, as a locked tune-up does.
+                if (statusMode != (int)TABLE_ITEMSTATUS.LOCKING){
+                    iP_DidBuy = DidBuy_Manager;
+                }
                 break;
             }
         }
