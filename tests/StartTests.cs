@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,51 @@ public class StartTests
 		using (var play = new Play(true).ToMain()) {
 			Assert.True(ExplainManager.Instance.isExplained[5]);
 			Assert.Equal("ProdScene", SceneCreator.Instance.nowScene.name);
+		}
+	}
+
+	// Switching to the scene already shown leaves no loading indicator behind.
+	[Fact]
+	public void SwitchingToTheCurrentSceneHidesTheIndicator()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			SceneCreator.Instance.CreateDirectories("ProdScene", 1);
+			Assert.False(Indicator.instance.isUse);
+		}
+	}
+
+	// A scene left with mode 2 is destroyed, and a later switch to it builds it anew.
+	[Fact]
+	public void SceneLeftWithModeTwoIsBuiltAgain()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			var sc = SceneCreator.Instance;
+			sc.CreateDirectories("StatusScene", 1);
+			sc.CreateDirectories("ProdScene", 1);
+			sc.CreateDirectories("StatusScene", 1);
+			sc.CreateDirectories("ProdScene", 2);
+			play.Do("wait 0.1");
+			sc.CreateDirectories("StatusScene", 1);
+			Assert.NotNull(GameObject.Find("StatusScene/StatusView"));
+		}
+	}
+
+	// A prefab two folders below its scene in the hierarchy list is loaded from its full path.
+	[Fact]
+	public void PrefabsNestedTwoFoldersDeepAreBuilt()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			string resources = Player.ResourcesPath, dir = Path.Combine(Play.Data, "res");
+			Directory.CreateDirectory(Path.Combine(dir, "Deep", "A", "B"));
+			File.WriteAllText(Path.Combine(dir, "Deep", "A", "B", "Leaf.prefab"), "Leaf : Transform\n");
+			Player.ResourcesPath = dir;
+			try {
+				SceneCreator.Instance.dirList = new TextAsset(Encoding.UTF8.GetBytes("Deep/A\nDeep/A/B\nDeep/A/B/Leaf.prefab"));
+				SceneCreator.Instance.CreateDirectories("Deep", 1);
+			} finally {
+				Player.ResourcesPath = resources;
+			}
+			Assert.NotNull(GameObject.Find("Deep/A/B/Leaf"));
 		}
 	}
 }

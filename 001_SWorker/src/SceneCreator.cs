@@ -77,9 +77,10 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         FM = SMonoBehaviour<FilterManager>.Instance;
         FM.ShowIndicator(10);
 
-        // Switching to the current scene returns early, which leaves the indicator shown.
+        // Switching to the current scene returns early, and the indicator is hidden again.
         if (nowScene != null && nowScene.name == scene)
         {
+            FM.HideIndicator();
             return;
         }
         if (dirList == null)
@@ -107,12 +108,13 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
             this.nowScene = this.cache[scene];
         }
         // Mode 0 leaves the old scene active, mode 1 caches and hides it, and mode 2 destroys it
-        // without caching.
+        // and drops it from the cache, so a later switch rebuilds it.
         if (mode == 0)
         {
         }
         else if (mode == 2)
         {
+            this.cache.Remove(gameObject2.name);
             UnityEngine.Object.Destroy(gameObject2);
         }
         else if (mode == 1)
@@ -178,7 +180,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
                 GameObject gameObject3 = new GameObject();
                 gameObject3.transform.parent = parent.transform;
                 gameObject3.name = text3;
-                this.CreateDirectories_(text3, gameObject3, list2.ToArray(), dir + "/" + text3);
+                this.CreateDirectories_(text3, gameObject3, list2.ToArray(), relativePath + "/" + text3);
             }
         }
     }
