@@ -110,4 +110,15 @@ public class ShopTests
 			Assert.Equal("ProdScene", SceneCreator.Instance.nowScene.name);
 		}
 	}
+
+	// The first-earn date and its time take two rows on the right, beside its label and the blank row below it.
+	[Fact]
+	public void StatusViewValuesLineUpWithTheirLabels()
+	{
+		using (var play = new Play(false, "Explained0=true", "TOUCH=7", "FIRSTPROD_TIME=2024/01/02 10:20:30").ToMain()) {
+			play.Open("StatusButton");
+			Assert.Equal("総お金\n最大お金\nはじめてかせいだ日\n\nタップでかせいだお金\nタップ回数\n", Play.Text("StatusScene/StatusView/Text_Left"));
+			Assert.Equal("2024/01/02\n10:20:30\n0.0\n7.0\n", Play.Text("StatusScene/StatusView/Text_Right").Split('\n', 3)[2]);
+		}
+	}
 }

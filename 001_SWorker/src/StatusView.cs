@@ -47,7 +47,8 @@ public class StatusView : MonoBehaviour {
             "{0}\n{1}\n{2}\n{3}\n{4}\n",
             Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.sumprod),
             Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.maxprod),
-            SMonoBehaviour<DataManager>.Instance.firstProdTime,
+            // The date and the time go on separate lines, beside the label and the blank line after it.
+            SMonoBehaviour<DataManager>.Instance.firstProdTime.Replace(" ", "\n"),
             Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.touchSumProd),
             Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.touch)
         );
