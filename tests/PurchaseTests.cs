@@ -87,4 +87,20 @@ public class PurchaseTests
 			Assert.Equal(shown, banners());
 		}
 	}
+
+	// With the server unreachable the config request fails: the indicator goes away and the popup can be closed.
+	[Fact]
+	public void FailedConfigRequestHidesTheIndicator()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			play.Open("PurchaseButton");
+			play.Host.Server.Stop();
+			play.Do("click PurchaseScene/PurchaseView/Scroll/VGroupShop/Coin/Bt_IAB");
+			play.Do("wait 3");
+			Assert.True(play.Logged("/iab_api/default_config.php"));
+			Assert.False(IndicatorManager.instance.IsShowing());
+			play.Do("click IABPopup/Bt_Close");
+			Assert.Null(GameObject.Find("IABPopup"));
+		}
+	}
 }

@@ -198,6 +198,12 @@ public class IABPopup : MonoBehaviour {
 			// fail.
 			config.Add (keyValue [0], keyValue [1].Replace ("\\", System.Environment.NewLine));
 		}
+		// Without config nothing more can be shown, so the indicator is hidden and no items are
+		// requested.
+		if (config.Count == 0) {
+			IndicatorManager.instance.Hide (this.gameObject);
+			return;
+		}
 		// Every key read from here on must be in the server config, or the dictionary lookup
 		// throws.
 		uiImage_Coin.enabled = config ["enable_ui_image_coin"] == "1";
@@ -349,11 +355,14 @@ public class IABPopup : MonoBehaviour {
 			return;
 		}
 		RequestData requestData = requestQueue [0];
-		// A failed request is logged and dropped; its handler never runs, so the indicator may
-		// stay shown.
+		// A failed request is logged and its handler gets no text, so it takes its failure path and
+		// the indicator is hidden.
 		if (requestData.www.error != null) {
 			Debug.Log (requestData.www.url);
 			Debug.LogError (requestData.www.error);
+			if (requestData.action != null) {
+				requestData.action (string.Empty);
+			}
 			requestData.www.Dispose ();
 			requestQueue.RemoveAt (0);
 			return;
