@@ -70,6 +70,7 @@ public class Achievement : MonoBehaviour
 		int oldKeyCnt = -1;
 		int type = 0;
 		int typeCnt = 0;
+		oldType = 0;
 		//実績に権限が次ので除外
 		string[] keys = new string[] {"AutoProd15Manager","AutoProd16Manager","AutoProd17Manager","AutoProd18Manager","AutoProd19Manager"
 			,"AutoProd15","AutoProd16","AutoProd17","AutoProd18","AutoProd19"

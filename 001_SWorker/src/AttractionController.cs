@@ -25,9 +25,9 @@ public class AttractionController : MonoBehaviour {
         if (Server.GetBind("admode_wall", 0) == "1" && ReviewManager.instance.InvisibleWallButton()) list.Add(OBJ_Wall);
         if (Server.GetBind("admode_iab", 0) == "1") list.Add(OBJ_IAB);
 
-        // Layout is redone only when the number of buttons changes, not when a different set has
-        // the same count.
-        if (oldCount != list.Count)
+        // Layout is redone when the number of buttons changes, or when a listed button is still
+        // hidden because a different set has the same count.
+        if (oldCount != list.Count || list.Exists(go => !go.activeSelf))
         {
             oldCount = list.Count;
 

@@ -17,6 +17,7 @@ public class FollowCamera : MonoBehaviour {
         if (cam == null)
         {
             Debug.LogError("not found");
+            return;
         }
 
         Vector3 current = this.transform.position;
@@ -37,6 +38,7 @@ public class FollowCamera : MonoBehaviour {
         if (cam == null)
         {
             Debug.LogError("not found");
+            return;
         }
 
         Vector3 current = this.transform.position;
