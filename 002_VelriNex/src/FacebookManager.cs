@@ -91,6 +91,10 @@ public class FacebookManager : MonoBehaviour
         }
         else
         {
+            if (this.rewardedVideoAd != null)
+            {
+                this.rewardedVideoAd.Dispose();
+            }
             this.rewardedVideoAd = new RewardedVideoAd(Server.GetBind("facebook_rewardview"));
             this.rewardedVideoAd.Register(this.gameObject);
             rewardedAdStatus = REWARDED_AD_STATUS.Loading;
@@ -139,19 +143,20 @@ public class FacebookManager : MonoBehaviour
 
             IndicatorManager.instance.Show(gameObject);
 
-            // The lock taken here is released only by the fail or close delegates.
+            // The lock taken here is released by the fail or close delegates, or by the timeout's
+            // CloseRewardedVideoAd.
             AdManager.LockNoAD(gameObject.name);
 
             float waitCloseInter = 5.0f;
-            // The parsed timeout goes into interTimeoutTimer, not waitCloseInter or
-            // rewardedVideoTimeoutTimer.
-            if (float.TryParse(Server.GetBind("interstitial_timeout_facebook"), out interTimeoutTimer))
+            // A missing or non-numeric bind falls back to 5 seconds; the load is given up after it.
+            if (float.TryParse(Server.GetBind("interstitial_timeout_facebook"), out waitCloseInter))
             {
             }
             else
             {
                 waitCloseInter = 5.0f;
             }
+            rewardedVideoTimeoutTimer = waitCloseInter;
         }
     }
     public void ShowRewardedVideoAd()
@@ -168,11 +173,15 @@ public class FacebookManager : MonoBehaviour
     public void CloseRewardedVideoAd()
     {
         if (this.rewardedVideoAd != null &&
-            rewardedAdStatus == REWARDED_AD_STATUS.DidLoad)
+            (rewardedAdStatus == REWARDED_AD_STATUS.Loading || rewardedAdStatus == REWARDED_AD_STATUS.DidLoad))
         {
             this.rewardedVideoAd.Dispose();
             IndicatorManager.instance.Hide(this.gameObject);
             rewardedAdStatus = REWARDED_AD_STATUS.Ready;
+
+            AdManager.instance.DelayInterCallback();
+
+            AdManager.UnlockNoAD(gameObject.name);
         }
     }
     #endregion
@@ -207,6 +216,10 @@ public class FacebookManager : MonoBehaviour
         else
         {
             Debug.Log("Request Banner");
+            if (this.adView != null)
+            {
+                this.adView.Dispose();
+            }
             this.adView = new AdView(Server.GetBind("facebook_banner"), AdSize.BANNER_HEIGHT_50);
             this.adView.Register(this.gameObject);
             adviewStatus = ADVIEW_STATUS.Loading;
@@ -256,6 +269,10 @@ public class FacebookManager : MonoBehaviour
         else
         {
             Debug.Log("Request Interstitial");
+            if (this.interstitialAd != null)
+            {
+                this.interstitialAd.Dispose();
+            }
             this.interstitialAd = new InterstitialAd(Server.GetBind("facebook_" + AdManager.instance.interstitial_type));
             this.interstitialAd.Register(this.gameObject);
             interStatus = INTERSTITIAL_STATUS.Loading;
@@ -302,8 +319,7 @@ public class FacebookManager : MonoBehaviour
             IndicatorManager.instance.Show(gameObject);
 
             float waitCloseInter = 5.0f;
-            // A missing or non-numeric bind falls back to 5 seconds; the value is then not used
-            // further here.
+            // A missing or non-numeric bind falls back to 5 seconds; the load is given up after it.
             if (float.TryParse(Server.GetBind("interstitial_timeout_facebook"), out waitCloseInter))
             {
             }
@@ -311,6 +327,7 @@ public class FacebookManager : MonoBehaviour
             {
                 waitCloseInter = 5.0f;
             }
+            interTimeoutTimer = waitCloseInter;
         }
     }
     public void ShowInterstitial()
@@ -325,11 +342,13 @@ public class FacebookManager : MonoBehaviour
     public void CloseInterstitial()
     {
         if (this.interstitialAd != null &&
-            interStatus == INTERSTITIAL_STATUS.DidLoad)
+            (interStatus == INTERSTITIAL_STATUS.Loading || interStatus == INTERSTITIAL_STATUS.DidLoad))
         {
             this.interstitialAd.Dispose();
             IndicatorManager.instance.Hide(this.gameObject);
             interStatus = INTERSTITIAL_STATUS.Ready;
+
+            AdManager.instance.DelayInterCallback();
         }
     }
     public void ShowBanner()
@@ -375,14 +394,18 @@ public class FacebookManager : MonoBehaviour
         }
         if (nativeAdLists.ContainsKey(nativeAdID))
         {
-            // A loaded ad is kept when cache is true; otherwise it is disposed and replaced by a
-            // fresh request.
+            // A loaded ad is kept when cache is true; otherwise it, like one still loading or
+            // failed, is disposed and replaced by a fresh request.
             if (nativeAdLists[nativeAdID].nativeAdStatus == NATIVE_AD_STATUS.DidLoad)
             {
                 if (cache)
                 {
                     return;
                 }
+                nativeAdLists[nativeAdID].nativeAd.Dispose();
+            }
+            else if (nativeAdLists[nativeAdID].nativeAdStatus != NATIVE_AD_STATUS.Ready)
+            {
                 nativeAdLists[nativeAdID].nativeAd.Dispose();
             }
         }
@@ -459,9 +482,9 @@ public class FacebookManager : MonoBehaviour
                         texts[i] = obj.GetComponent<Text>();
                         if (i == 0)
                         {
-                            // Titles of 20 characters or more are cut to 20 and given an ellipsis,
+                            // Titles over 20 characters are cut to 20 and given an ellipsis,
                             // e.g. 25 characters become 20 plus "…".
-                            if (values[i].Length >= 20)
+                            if (values[i].Length > 20)
                             {
                                 texts[i].text = values[i].Substring(0, 20) + "…";
                             }
@@ -602,8 +625,8 @@ public class FacebookManager : MonoBehaviour
             #region interstitial
             if (interStatus == INTERSTITIAL_STATUS.Loading)
             {
-                // While loading, the timer counts down per frame; at zero CloseInterstitial is
-                // called, which acts only on DidLoad.
+                // While loading, the timer counts down per frame; at zero CloseInterstitial gives
+                // up the load.
                 interTimeoutTimer -= Time.deltaTime;
                 if (interTimeoutTimer <= 0)
                 {
