@@ -1,4 +1,7 @@
+using System.Collections;
 using System.Linq;
+using System.Reflection;
+using AudienceNetwork;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +82,51 @@ public class AdTests
 			play.Do("dialog yes");
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(1, PlayerPrefs.GetInt("admob_limit_alert"));
+		}
+	}
+
+	// The server's interstitial delay holds each interstitial picked, and none is shown when the start one is off.
+	[Fact]
+	public void ServerDelayHoldsEachPickedInterstitialOnly()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			// The ad manager's start-up read again with the server's delay set and the start interstitial off.
+			Play.Config("delay_inter_time,3\nis_start_interstitial,0");
+			AdManager.ins.StartCoroutine((IEnumerator)typeof(AdManager).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AdManager.ins, null));
+			play.Do("wait 5");
+			Assert.Equal(1, Shown(play, "start_inter"));
+			for (int i = 0; i < 30; i++) play.Do("tap ProdScene/TouchProd");
+			play.Do("wait 1");
+			Assert.Equal(0, Shown(play, "tap_inter"));
+			play.Do("wait 3");
+			Assert.Equal(1, Shown(play, "tap_inter"));
+		}
+	}
+
+	// An Audience Network load that never answers is given up after interstitial_timeout_facebook (5 s).
+	[Fact]
+	public void AudienceNetworkLoadsThatNeverAnswerAreGivenUp()
+	{
+		using (var play = new Play(false, "Explained0=true").ToMain()) {
+			var fb = FacebookManager.instance;
+			FieldInfo inter = typeof(FacebookManager).GetField("interstitialAd", BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo video = typeof(FacebookManager).GetField("rewardedVideoAd", BindingFlags.NonPublic | BindingFlags.Instance);
+			fb.RequestInterstitial();
+			((InterstitialAd)inter.GetValue(fb)).InterstitialAdDidLoad = null;
+			play.Do("wait 2");
+			Assert.Equal(FacebookManager.INTERSTITIAL_STATUS.Loading, fb.interStatus);
+			play.Do("wait 4");
+			Assert.Equal(FacebookManager.INTERSTITIAL_STATUS.Ready, fb.interStatus);
+			Assert.False(IndicatorManager.instance.ContainsObj(fb.gameObject));
+
+			fb.RequestRewardedVideoAd();
+			((RewardedVideoAd)video.GetValue(fb)).RewardedVideoAdDidLoad = null;
+			play.Do("wait 2");
+			Assert.Equal(FacebookManager.REWARDED_AD_STATUS.Loading, fb.rewardedAdStatus);
+			play.Do("wait 4");
+			Assert.Equal(FacebookManager.REWARDED_AD_STATUS.Ready, fb.rewardedAdStatus);
+			Assert.False(IndicatorManager.instance.ContainsObj(fb.gameObject));
+			Assert.False(AdManager.IsLockingNoAD());
 		}
 	}
 }

@@ -31,6 +31,7 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 		CHARTBOOST,
 		CHARTBOOST_VIDEO,
 		ADSTIR,
+		ADSTIR_VIDEO,
 		ADSTIR_GOOGLEADX,
 		NOAH_VIDEO,
 		ADMOB_VIDEO,
@@ -128,6 +129,7 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 
 	// インター表示抑制用
 	private float delayInter = 0f;
+	private float delayInterTime = 0f; // the server's delay_inter_time
 	private Action delayCallback = null;
 	private float interDeactiveTimer = 0f;
 
@@ -319,7 +321,7 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 
 		int.TryParse(Server.GetBind(BANNER_AD_SWITCHING_SECONDS_KEY), out bannerAdSwitchingSeconds);
 		int.TryParse(Server.GetBind(PAUSE_CNT_KEY), out pauseCntMAX);
-		float.TryParse(Server.GetBind("delay_inter_time"), out delayInter);
+		float.TryParse(Server.GetBind("delay_inter_time"), out delayInterTime);
 		// Each range "a-b" fills two slots, e.g. "1-10|11-50" gives {1,10,11,50}. An empty entry
 		// leaves both slots at 0.
 		string[] ranges = Server.GetBind(AI_RANGE_KEY).Split("|"[0]);
@@ -698,8 +700,8 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 		string inter_type = this.interstitial_type.Replace("_inter", string.Empty);
 		float[] rates = new float[interTypeNames.Length];
 		float totalRate = 0f;
-		// Rates are indexed by interTypeNames, not by the InterTypes enum. The two differ from
-		// "adstir_video" onward, so noUseTypes compares enum values against name indices.
+		// Rates are indexed by interTypeNames, whose order the InterTypes enum follows, so
+		// noUseTypes compares enum values against name indices.
 		for (int i = 0; i < rates.Length; i++)
 		{
 			bool show = true;
@@ -771,6 +773,7 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 				// The chosen ad is shown from Update after delayInter runs out, so the indicator
 				// stays visible until then. When no delay is configured, a 0.1 second delay is
 				// used.
+				delayInter = delayInterTime;
 				if (delayInter <= 0f)
 				{
 					delayInter = 0.1f;
@@ -1066,6 +1069,9 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 				break;
 			case 11: // facebook_video
 				ShowInterFacebookRewardedVideo();
+				break;
+			default: // amoad, amoad_webview, chartboost, chartboost_video: nothing to show
+				DelayInterCallback();
 				break;
 		}
 	}
