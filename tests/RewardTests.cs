@@ -19,6 +19,8 @@ public class RewardTests
 		play.Do("click " + Shop + "Coin/Bt_Free");
 	}
 
+	static bool Banner(string line) { return line == "[ad] admob banner" || line == "[ad] adstir banner adstir_banner"; }
+
 	// The per-video counts AppAnalyticsManager sent (its "data": Base64 of a JSON object).
 	static int Counted(Play play, string key)
 	{
@@ -135,6 +137,23 @@ public class RewardTests
 			Assert.Null(GameObject.Find("CAReward_Wall_WebView"));
 			play.Until(() => play.Sent("chip_api") == claims + 1, 10);
 			Assert.Equal(1, PlayerPrefs.GetInt("car"));
+		}
+	}
+
+	// The wall under the producers hides the banners while it is open; its back button brings them back.
+	[Fact]
+	public void CAWallsBackButtonBringsTheBannersBack()
+	{
+		using (var play = new Play(false, "Explained0=true", "prod=999").ToMain()) {
+			play.Do("wait 2");
+			play.Do("tap ProdScene/Attraction/Wall");
+			play.Do("tap WallPopup/Pattern3/bt_wall_1");
+			play.Do("wait 1");
+			Assert.NotNull(GameObject.Find("CAReward_Wall_WebView"));
+			int banners = play.Log.Count(Banner);
+			play.Do("click CARewardManager/Obj_BackApp");
+			play.Do("wait 31");
+			Assert.True(play.Log.Count(Banner) > banners);
 		}
 	}
 }

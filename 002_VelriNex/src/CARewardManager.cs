@@ -102,7 +102,8 @@ public class CARewardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The reward call and the teardown run regardless of whether a web view is open.
+    /// The reward call and the teardown run regardless of whether a web view is open; closing an
+    /// open one also restores the banners paused in OnOpen.
     /// </summary>
     public void OnClose()
     {
@@ -115,6 +116,10 @@ public class CARewardManager : MonoBehaviour
         if (this.w != null)
         {
             GameObject.Destroy(this.w.gameObject);
+            if (AdManager.ins != null)
+            {
+                AdManager.ins.ResumeShowingBanner();
+            }
         }
     }
     void OnApplicationPause(bool pauseStatus)
