@@ -303,7 +303,8 @@ public class ReviewManager : MonoBehaviour {
 
     /// <summary>
     /// Counts launches inside a time window set by the server clock. It reports true once the count
-    /// reaches limitStartUpCnt within the window, and false if the time request fails.
+    /// reaches limitStartUpCnt within the window, and false if the time request fails or the window
+    /// has run out (a new one starts).
     /// </summary>
     private IEnumerator GetStartUpCnt(System.Action<bool> callback)
     {
@@ -354,6 +355,7 @@ public class ReviewManager : MonoBehaviour {
             // 制限時間の更新
             PlayerPrefs.SetInt("nowStartUpCnt",0);
             PlayerPrefs.SetString("limitLeadTime",""+(nowTime+dt));
+            callback(false);
         }
     }
 
