@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using VelriNex;
 using Xunit;
 
 public class StartTests
@@ -27,6 +28,54 @@ public class StartTests
 		using (var play = new Play(true).ToMain()) {
 			Assert.True(ExplainManager.Instance.isExplained[5]);
 			Assert.Equal("ProdScene", SceneCreator.Instance.nowScene.name);
+		}
+	}
+
+	// The title tap goes to the frontmost collider by world z, also when one behind sits under a parent at another depth.
+	[Fact]
+	public void TitleTapPicksTheFrontmostObject()
+	{
+		using (var play = new Play()) {
+			play.Until(() => GameObject.Find("Bt_Bg") != null && GameObject.Find("TitleView").GetComponent<TitleView>().uiImage_Tap.enabled);
+			var card = new GameObject("Card");
+			card.transform.parent = new GameObject("Back").transform;
+			card.transform.parent.position = new Vector3(0, 0, 5);
+			card.transform.localPosition = new Vector3(0, 0, -3);
+			card.AddComponent<BoxCollider2D>().size = new Vector2(6.4f, 11.36f);
+			play.Do("tap Bt_Bg");
+			play.Until(() => Application.loadedLevelName != "Title", 5);
+		}
+	}
+
+	// The first ShowIndicator makes the Indicator view, which stays shown until HideIndicator.
+	[Fact]
+	public void NewIndicatorStaysShown()
+	{
+		using (var play = new Play().ToMain()) {
+			Indicator.instance = null;
+			FilterManager.Instance.ShowIndicator(10);
+			play.Do("wait 1");
+			Assert.All(Indicator.instance.gameObject.GetComponentsInChildren<Renderer>(), r => Assert.True(r.enabled));
+		}
+	}
+
+	// A failed download leaves the next one to be carried out; a chip action with nothing to send leaves the queue going.
+	[Fact]
+	public void ServerGoesOnAfterAFailedDownloadAndATicketUse()
+	{
+		using (var play = new Play()) {
+			ServerManager sm = ServerManager.instance;
+			play.Until(() => sm.isServerInited);
+			sm.Download(Server.APP_ROOT + "/missing.txt", "missing.txt", "txt", 5f);
+			play.Until(() => sm.status == 0, 5);
+			play.Do("dialog yes");
+			sm.Download(Server.APP_ROOT + "/conf.txt", "conf.txt", "txt", 5f);
+			play.Until(() => sm.status == 0, 5);
+			Assert.True(File.Exists(Path.Combine(Play.Data, "conf.txt")));
+			bool done = false;
+			sm.ChipAPI("use_ticket", 0, null);
+			sm.ChipAPI("addchip", 5, res => done = res);
+			play.Until(() => done, 5);
 		}
 	}
 }

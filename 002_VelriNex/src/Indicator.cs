@@ -50,7 +50,6 @@ public class Indicator : MonoBehaviour
             sprites[i] = Resources.Load<Sprite>("Image/Indicator/img" + (i + 1));
         }
         animeCnt = 0;
-        isUse = false;
     }
 
     // Update is called once per frame

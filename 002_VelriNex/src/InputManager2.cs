@@ -43,17 +43,16 @@ public class InputManager2 : MonoBehaviour {
 			{
 				if(hits[i] == false) continue;
 
-				// A later hit replaces the current pick only when its local z is below the current
-				// object's world z. OnButtonDown fires for each replacement, so it can run more
-				// than once per tap.
-				if(obj != null && obj.transform.position.z <= hits[i].transform.localPosition.z) continue;
+				// A later hit replaces the current pick only when its world z is below the current
+				// object's, so the frontmost object is picked. OnButtonDown fires once, for the pick.
+				if(obj != null && obj.transform.position.z <= hits[i].transform.position.z) continue;
 
 				obj = hits[i].collider.gameObject;
-				if(obj && OnButtonDown != null)
-				{
-					OnButtonDown(obj);
-				}
 
+			}
+			if(obj && OnButtonDown != null)
+			{
+				OnButtonDown(obj);
 			}
 		}
 		if (Input.GetMouseButton (0)) {

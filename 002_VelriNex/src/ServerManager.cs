@@ -259,9 +259,11 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 	/// <param name="cq">Cq.</param>
 	IEnumerator _ChipAPI(ChipQueue cq) {
 		if (cq.m_actionType == "use_ticket") {
+			isChipLock = false;
 			yield break;
 		}
 		else if (cq.m_actionType == "use_time") {
+			isChipLock = false;
 			yield break;
 		}
 		else if (cq.m_actionType == "add_time") {
@@ -434,7 +436,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 			} else if (System.IO.File.Exists(Application.persistentDataPath + "/zip/" + name)) {
 				//zipファイルはあるのに解凍されていない
 				status = 0;
-				Zipper.UnZip(Directoryfilename + ".zip");
+				Zipper.UnZip(Application.persistentDataPath + "/zip/" + name);
 				return true;
 			}
 		}
@@ -480,6 +482,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 		filename = name;
 		dataType = type;
 		status = 1;
+		isShowError = false;
 		progress = 0;
 		splitcnt = split;
 		return true;
@@ -539,6 +542,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 				isShowError = true;
 			}
 		}
+		www.Dispose();
 	}
 
 	/// <summary>
