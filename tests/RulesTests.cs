@@ -56,9 +56,28 @@ public class RulesTests : IDisposable
 		Assert.DoesNotContain(",", File.ReadAllText(Memorizer.SAVE_FILEPATH));
 		Memorizer.list.Clear();
 		Memorizer.Load();
-		Assert.Equal(new[] { 1, 2, 0 }, Memorizer.GetArray<int>("have"));
+		Assert.Equal(new[] { 1, 2 }, Memorizer.GetArray<int>("have"));
 		Assert.Equal(new[] { true, false }, Memorizer.GetBoolArray("flags"));
 		Assert.Equal("a,b\nc", Base64.DecodeToString(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("a,b\nc"))));
+	}
+
+	// User's settings file: what Save writes, Load reads back; Clear drops them for good.
+	[Fact]
+	public void UserSettingsLoadBackAndClear()
+	{
+		User.confPath = Path.Combine(Directory.CreateTempSubdirectory().FullName, "savedata.txt");
+		User.Load();
+		User.SetData("check_data", "1");
+		User.SetData("volume", "3");
+		User.Save();
+		User.Load();
+		Assert.Equal("3", User.GetData("volume"));
+		User.Clear();
+		User.SetData("volume", "5");
+		User.Save(true);
+		User.Load();
+		Assert.Equal(string.Empty, User.GetData("check_data"));
+		Assert.Equal("5", User.GetData("volume"));
 	}
 
 	[Fact]

@@ -95,8 +95,9 @@ public static class Memorizer {
     public static T[] GetArray<T>(string key) {
         string data = list[key].Replace("[", string.Empty).Replace("]", string.Empty);
         string[] splitData = data.Split(new string[1] { "," }, StringSplitOptions.None);
-        T[] ret = new T[splitData.Length];
-        for (int i = 0; i < splitData.Length; i++) {
+        // The last piece is the empty one after the trailing comma SetArray writes.
+        T[] ret = new T[splitData.Length - 1];
+        for (int i = 0; i < ret.Length; i++) {
             // If a piece fails to convert, its element keeps default(T).
             TryParse<T>(splitData[i], ref ret[i]);
         }

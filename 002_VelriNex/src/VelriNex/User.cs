@@ -44,7 +44,7 @@ namespace VelriNex
 		    	File.WriteAllText(confPath,string.Empty);
 		    }
 
-		    string text = File.ReadAllText(confPath);
+		    string text = Base64.DecodeToString(File.ReadAllText(confPath));
 		    savedata = new Dictionary<string,string>();
 		
 		    string[] lines = text.Split( '\n' );
@@ -102,6 +102,7 @@ namespace VelriNex
         //セーブデータを削除する
         public static void Clear(){
             Base64.WriteAllText(confPath,string.Empty);
+            savedata = new Dictionary<string,string>();
         }
 
 		//	設定項目書き込み
@@ -126,8 +127,12 @@ namespace VelriNex
 
         public static string GetDeviceID()
         {
-        AndroidJavaObject telephonyMgr = new AndroidJavaObject("android.telephony.TelephonyManager");
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject telephonyMgr = activity.Call<AndroidJavaObject>("getSystemService", "phone"))
+        {
         return telephonyMgr.Call<string>("getDeviceId");
+        }
         }
 
     }

@@ -53,6 +53,7 @@ namespace VelriNex
     		tex = new Texture2D(16, 16, TextureFormat.ARGB32, false);
     		if(!File.Exists(path)){
                 Debug.Log("Failed GetSprite : not found file : "+path);
+                Object.Destroy(tex);
 	            return null;
 		    }
 
