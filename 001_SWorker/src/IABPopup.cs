@@ -339,6 +339,10 @@ public class IABPopup : MonoBehaviour {
 	}
 
 	public void Update () {
+		// Nothing runs until the billing manager is there, as _Init waits for it.
+		if (InAppBillingManager.instance == null) {
+			return;
+		}
 		// Leaves for the loading scene on the first tap after the immediate-purchase mode turns
 		// off.
 		if( !InAppBillingManager.instance.ikinariIABMode && oldIkinariIABMode && ButtonUtility.IsFirstTap () ){
@@ -508,6 +512,10 @@ public class IABPopup : MonoBehaviour {
 		if(SMonoBehaviour<FilterManager>.Instance != null){
 			SMonoBehaviour<FilterManager>.Instance.HideFilter ();
 		}
+		foreach (RequestData requestData in requestQueue) {
+			requestData.www.Dispose ();
+		}
+		requestQueue.Clear ();
 		GameObject.Destroy (this.gameObject);
 	}
 
