@@ -364,7 +364,11 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 		// isInited is set only through the interstitial's completion callback, including every
 		// early-out path.
 		AdManager.ins.ShowInterstitial("start_inter", delegate { isInited = true; });
-		int.TryParse(Server.GetBind("tap_interstitial_cnt"), out tap_interstitial_cnt);
+		// A missing or non-numeric bind keeps the default of 50 taps.
+		if (!int.TryParse(Server.GetBind("tap_interstitial_cnt"), out tap_interstitial_cnt))
+		{
+			tap_interstitial_cnt = 50;
+		}
 		careward_key = Server.GetBind("careward_key");
 		tapjoy_stage_cpe = Server.GetBind("tapjoy_stage_cpe");
 
