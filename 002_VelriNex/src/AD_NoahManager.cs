@@ -306,8 +306,7 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 			return;
 		}
 		string result = decodedJson["result"].ToString();
-		string text2 = "OnDelete\n" + Noah.ConvertResultState(int.Parse(result));
-		Debug.Log(text2);
+		Debug.Log("OnDelete\n" + Noah.ConvertResultState(int.Parse(result)));
 		switch (Noah.ConvertResultState(int.Parse(result))) {
 		case Noah.ResultState.Unconnected:
 			Retry();
@@ -372,10 +371,10 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 		}
 		string result = decodedJson["result"].ToString();
 		string goods_count = decodedJson["goods_count"].ToString();
-		string text2 = "OnPurchased\n" + Noah.ConvertResultState(int.Parse(result));
+		string message = "OnPurchased\n" + Noah.ConvertResultState(int.Parse(result));
 		if (int.Parse(goods_count) > 0) {
 			for (int i = 0; i < int.Parse(goods_count); i++) {
-				text2 = text2 + "\n" + decodedJson["goods_id" + i].ToString();
+				message = message + "\n" + decodedJson["goods_id" + i].ToString();
 			}
 		}
 
@@ -633,8 +632,8 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 			AdManager.UnlockNoAD(name);
 			break;
 		}
-		string d = "OnVideoAdsAvailabilityChange" + "\n" + resultType;
-		Debug.Log("OnVideoAdsAvailabilityChange" + d);
+		string message = "OnVideoAdsAvailabilityChange" + "\n" + resultType;
+		Debug.Log("OnVideoAdsAvailabilityChange" + message);
 	}
 
 	private void GlossomVideoPlayCallBack(Hashtable hashTable) {
@@ -661,8 +660,8 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 			}
 			break;
 		}
-		string d = "OnVideoAdsPlay" + "\n" + resultType;
-		Debug.Log("OnVideoAdsPlay" + d);
+		string message = "OnVideoAdsPlay" + "\n" + resultType;
+		Debug.Log("OnVideoAdsPlay" + message);
 	}
 
 	private void GlossomVideoRewardCallBack(Hashtable hashTable) {
@@ -684,8 +683,8 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 		case Noah.ResultGlossomState.VideoRewardNotSuccess:
 			break;
 		}
-		string d = "OnVideoAdsReward" + "\n" + resultType;
-		Debug.Log("OnVideoAdsReward" + d);
+		string message = "OnVideoAdsReward" + "\n" + resultType;
+		Debug.Log("OnVideoAdsReward" + message);
 	}
 
 	#endregion

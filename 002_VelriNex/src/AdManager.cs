@@ -211,20 +211,20 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 	{
 		// Entries are filtered, then joined with "|". When wall is true, "noah" is dropped while
 		// its wall check fails. An empty result means no usable network.
-		string[] o = order.Split("|"[0]);
+		string[] entries = order.Split("|"[0]);
 
 		order = string.Empty;
-		for (int i = 0; i < o.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
 			if (wall)
 			{
-				if (o[i] == "noah" && !AD_NoahManager.instance.IsOpenWallCheck())
+				if (entries[i] == "noah" && !AD_NoahManager.instance.IsOpenWallCheck())
 				{
 					continue;
 				}
 			}
 
-			order += o[i];
+			order += entries[i];
 			order += "|";
 		}
 		order = order.Trim('|');
@@ -373,16 +373,15 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 		tapjoy_stage_cpe = Server.GetBind("tapjoy_stage_cpe");
 
 		// サーバ時間取得.
-		RequestData param;
-		param = new RequestData();
-		param.www = new WWW(URL_TIME);
-		param.action = (text, p) =>
+		RequestData request = new RequestData();
+		request.www = new WWW(URL_TIME);
+		request.action = (text, p) =>
 		{
 			long.TryParse(text, out baseTime);
 			gameTime = baseTime;
 			deviceTime = Time.realtimeSinceStartup;
 		};
-		requestQueue.Add(param);
+		requestQueue.Add(request);
 
 		// The clock loop starts only after the time request has been queued.
 		yield return StartCoroutine(IUpdate());
@@ -631,16 +630,15 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 			return;
 		}
 
-		RequestData param;
-		param = new RequestData();
-		param.www = new WWW(URL_TIME);
-		param.action = (string text, Dictionary<string, string> p) =>
+		RequestData request = new RequestData();
+		request.www = new WWW(URL_TIME);
+		request.action = (string text, Dictionary<string, string> p) =>
 		{
 			long.TryParse(text, out baseTime);
 			gameTime = baseTime;
 			deviceTime = Time.realtimeSinceStartup;
 		};
-		requestQueue.Add(param);
+		requestQueue.Add(request);
 
 		// A resume counts as a pause event, and an interstitial is shown every pauseCntMAX
 		// resumes. The server time is requested again on both pause and resume.
@@ -1050,28 +1048,28 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 	{
 		switch (type)
 		{
-			case 0: // admob
+			case (int)InterTypes.ADMOB:
 				ConfirmLimitAction(inter_type, ShowInterAdMob);
 				break;
-			case 5: // adstir
+			case (int)InterTypes.ADSTIR:
 				ShowInterAdStir();
 				break;
-			case 6: // adstir_video
+			case (int)InterTypes.ADSTIR_VIDEO:
 				ShowInterAdStirVideo();
 				break;
-			case 7: // adstir_googleadx
+			case (int)InterTypes.ADSTIR_GOOGLEADX:
 				ShowInterAdStirADX();
 				break;
-			case 8: // noah_video
+			case (int)InterTypes.NOAH_VIDEO:
 				ShowInterNoahVideo();
 				break;
-			case 9: // admob_video
+			case (int)InterTypes.ADMOB_VIDEO:
 				ShowInterAdMobVideo();
 				break;
-			case 10: // facebook
+			case (int)InterTypes.FACEBOOK:
 				ShowInterFacebookInter();
 				break;
-			case 11: // facebook_video
+			case (int)InterTypes.FACEBOOK_VIDEO:
 				ShowInterFacebookRewardedVideo();
 				break;
 			default: // amoad, amoad_webview, chartboost, chartboost_video: nothing to show
@@ -1252,14 +1250,12 @@ public class AdManager : MonoBehaviour, IRecieverMessage
 
 	private void _InitTotalProdInter(double x)
 	{
-		string path = string.Empty;
-		path = string.Format(PATH_MASTER_TOTAL_PROD_INTER, Server.APP_ROOT, User.languageDir, "CSVAndroid");
+		string path = string.Format(PATH_MASTER_TOTAL_PROD_INTER, Server.APP_ROOT, User.languageDir, "CSVAndroid");
 
 		Dictionary<string, string> param = new Dictionary<string, string>();
 		param.Add("x", string.Empty + x);
 
-		RequestData data;
-		data = new RequestData();
+		RequestData data = new RequestData();
 		data.www = new WWW(path);
 		data.action = (string text, Dictionary<string, string> p) =>
 		{
