@@ -46,14 +46,14 @@ public class Achievement : MonoBehaviour
 	{
 		if (!isUpdate)
 			return;
-		int num = 0;
+		int cnt = 0;
 		foreach (var p in DM.achievement) {
 			if (p.Value == 0)
 				continue;
-			num++;
+			cnt++;
 		}
-		if (achieved != num) {
-			achieved = num;
+		if (achieved != cnt) {
+			achieved = cnt;
 			PutOn ();
 		}
 	}
@@ -114,31 +114,31 @@ public class Achievement : MonoBehaviour
 			// Excluded keys still get an empty folder and count toward typeCnt but show no icon.
 			if (isBreak)
 				continue;
-			GameObject obj = Instantiate (icon) as GameObject;
-			obj.transform.parent = folder [putCnt].transform;
-			obj.name = p.Key;
+			GameObject iconObj = Instantiate (icon) as GameObject;
+			iconObj.transform.parent = folder [putCnt].transform;
+			iconObj.name = p.Key;
 			// The icon sits 45 px inside its button cell, which is 110 px square.
-			obj.GetComponent<CommonSetting> ().x = ofx + uv * ((typeCnt - 1) % xMax) + 45.0f;
-			obj.GetComponent<CommonSetting> ().y = ofy + bv * ((typeCnt - 1) / xMax) + 45.0f;
-			obj.GetComponent<CommonSetting> ().z = z - 1.0f;
-			string path = "PurchaseScene/TuneUpItem/TuneUpItem/" + obj.name + ".png";
+			iconObj.GetComponent<CommonSetting> ().x = ofx + uv * ((typeCnt - 1) % xMax) + 45.0f;
+			iconObj.GetComponent<CommonSetting> ().y = ofy + bv * ((typeCnt - 1) / xMax) + 45.0f;
+			iconObj.GetComponent<CommonSetting> ().z = z - 1.0f;
+			string path = "PurchaseScene/TuneUpItem/TuneUpItem/" + iconObj.name + ".png";
 			// Type 0 achievements are enemies, so their icon comes from the enemy folder.
 			if (type == 0) {
-				path = "ProdScene/EnemyManager/" + obj.name + ".png";
+				path = "ProdScene/EnemyManager/" + iconObj.name + ".png";
 			}
-			obj.GetComponent<SpriteSetting> ().isDynamicSprite = true;
-			obj.GetComponent<SpriteSetting> ().path = path;
-			obj.SetActive (true);
+			iconObj.GetComponent<SpriteSetting> ().isDynamicSprite = true;
+			iconObj.GetComponent<SpriteSetting> ().path = path;
+			iconObj.SetActive (true);
 
-			GameObject obj2 = Instantiate (button) as GameObject;
-			obj2.transform.parent = folder [putCnt].transform;
-			obj2.name = "AchieveButton";
-			obj2.GetComponent<CommonSetting> ().x = ofx + uv * ((typeCnt - 1) % xMax);
-			obj2.GetComponent<CommonSetting> ().y = ofy + bv * ((typeCnt - 1) / xMax);
+			GameObject buttonObj = Instantiate (button) as GameObject;
+			buttonObj.transform.parent = folder [putCnt].transform;
+			buttonObj.name = "AchieveButton";
+			buttonObj.GetComponent<CommonSetting> ().x = ofx + uv * ((typeCnt - 1) % xMax);
+			buttonObj.GetComponent<CommonSetting> ().y = ofy + bv * ((typeCnt - 1) / xMax);
 
-			obj2.GetComponent<CommonSetting> ().z = z;
-			obj2.GetComponent<AchievementButton> ().Icon = obj;
-			obj2.SetActive (true);
+			buttonObj.GetComponent<CommonSetting> ().z = z;
+			buttonObj.GetComponent<AchievementButton> ().Icon = iconObj;
+			buttonObj.SetActive (true);
 			putCnt++;
 		}
 		oldPutCnt = putCnt;

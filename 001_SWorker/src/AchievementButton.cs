@@ -89,11 +89,11 @@ public class AchievementButton : MonoBehaviour
 			} else if (PopupInit.Instance.shareType == "achievement") {
 				// Tries the large variant first, e.g. "a.png" becomes "aL.png", and falls back to
 				// the normal image when no sprite loads.
-				string d = PopupInit.Instance.path.Replace (".png", "L.png");
-				Debug.Log (d);
-				Sprite sp = Util.GetSprite (d, new Vector2 (0.5f, 0.5f));
+				string largePath = PopupInit.Instance.path.Replace (".png", "L.png");
+				Debug.Log (largePath);
+				Sprite sp = Util.GetSprite (largePath, new Vector2 (0.5f, 0.5f));
 				if (sp != null) {
-					Intent.Share (text, url, Application.persistentDataPath + "/Img/" + d, Server.GetBind ("facebook_url", 0), "line://msg/image/" + Application.persistentDataPath + "/Img/" + d);
+					Intent.Share (text, url, Application.persistentDataPath + "/Img/" + largePath, Server.GetBind ("facebook_url", 0), "line://msg/image/" + Application.persistentDataPath + "/Img/" + largePath);
 				} else {
 					Intent.Share (text, url, Application.persistentDataPath + "/Img/" + PopupInit.Instance.path, Server.GetBind ("facebook_url", 0), "line://msg/image/" + Application.persistentDataPath + "/Img/" + PopupInit.Instance.path);
 				}

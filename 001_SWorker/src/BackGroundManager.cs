@@ -59,12 +59,12 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
 
             // Weapon counts are stored in tableWeapon order; OnBackGroundCalc reads them back by
             // position in the same order.
-            NM.h = new int[DM.tableWeapon.Count];
+            NM.weaponNums = new int[DM.tableWeapon.Count];
             int j = 0;
             foreach (KeyValuePair<string, string[]> pair in DM.tableWeapon)
             {
-                NM.h[j] = DM.weaponNum[pair.Key];
-                Debug.Log("Device: weaponNum[" + j + "]: " + NM.h[j]);
+                NM.weaponNums[j] = DM.weaponNum[pair.Key];
+                Debug.Log("Device: weaponNum[" + j + "]: " + NM.weaponNums[j]);
                 j++;
             }
 
@@ -84,13 +84,13 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             Debug.Log("Device: maxprod: " + DM.maxprod + ", speed: " + backgroundSpeed * DM.sumSpeed + ", prod: " + DM.Prod + ", energy: " + DM.energy + ", damage: " + DM.damage);
             // The speed passed here is scaled by backgroundSpeed; the resume call passes the
             // unscaled DM.Speed.
-            NM.StartPause(true, NM.h, notification_interval, DM.maxprod, backgroundSpeed * DM.sumSpeed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, enemyInfo, message);
+            NM.StartPause(true, NM.weaponNums, notification_interval, DM.maxprod, backgroundSpeed * DM.sumSpeed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, enemyInfo, message);
 
             // The pause time is derived as the last resume time plus the time spent in the app
             // since then, not read from a clock.
             DM.onPauseTime = DM.onResumeTime + DM.OnAppTime;
             Debug.Log("Device: onPause: " + DM.onPauseTime);
-            // Stays false until OnBackGroundCalc finishes the settlement with flag true.
+            // Stays false until OnBackGroundCalc finishes the settlement with apply true.
             isCalced = false;
             DM.isQuitBack = "true";
             DM.SaveSaveData();
@@ -98,18 +98,18 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
         }
         else
         {
-            StartCoroutine(Test());
+            StartCoroutine(Resume());
         }
     }
 
-    private IEnumerator Test()
+    private IEnumerator Resume()
     {
         DataManager DM = DataManager.Instance;
         ServerManager SM = ServerManager.Instance;
         NotificationManager NM = NotificationManager.Instance;
 
         // Tells NotificationManager the app is back before the server time is fetched.
-        NM.StartPause(false, NM.h, notification_interval, DM.maxprod, DM.Speed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, null, null);
+        NM.StartPause(false, NM.weaponNums, notification_interval, DM.maxprod, DM.Speed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, null, null);
         SM.isShowError = false;
         yield return StartCoroutine(SM.GetNowTime());
         // With no server time, nothing computed in the background is applied.
@@ -138,7 +138,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             }
             else
             {
-                yield return StartCoroutine(OnBackGroundCalc(NM.h, NM._prod, NM._sumprod, NM._maxprod, NM._energy, NM.log, true));
+                yield return StartCoroutine(OnBackGroundCalc(NM.weaponNums, NM._prod, NM._sumprod, NM._maxprod, NM._energy, NM.log, true));
             }
         }
         else
@@ -149,10 +149,10 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
     }
 
     /// <summary>
-    /// With flag true, applies the background results: prod, energy, weapons and the enemy log.
-    /// With flag false, it applies nothing and isCalced stays false.
+    /// With apply true, applies the background results: prod, energy, weapons and the enemy log.
+    /// With apply false, it applies nothing and isCalced stays false.
     /// </summary>
-    public IEnumerator OnBackGroundCalc(int[] h, double prod, double sumprod, double maxprod, float energy, List<string> log, bool flag)
+    public IEnumerator OnBackGroundCalc(int[] weaponNums, double prod, double sumprod, double maxprod, float energy, List<string> log, bool apply)
     {
         DataManager DM;
         while (true)
@@ -169,8 +169,8 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
         // Indexed by the third log field: 0 is escaped and 1 is defeated.
         string[] statusData = { "逃げた", "倒した" };
 
-        Debug.Log("Device: prod, sumprod, maxprod, energy, log, flag: " + prod + "," + sumprod + "," + maxprod + "," + energy + "," + log + "," + flag);
-        if (flag)
+        Debug.Log("Device: prod, sumprod, maxprod, energy, log, apply: " + prod + "," + sumprod + "," + maxprod + "," + energy + "," + log + "," + apply);
+        if (apply)
         {
             Debug.Log("Device: バックグラウンドに行く前の数 :" + oldProd);
             Debug.Log("Device: バックグラウンドに行く前の体力 :" + oldEnergy);
@@ -183,8 +183,8 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             int i = 0;
             foreach (KeyValuePair<string, string[]> pair in DM.tableWeapon)
             {
-                // h must hold one value per tableWeapon entry, in the same order used on pause.
-                DM.WeaponNum[pair.Key] = h[i++];
+                // weaponNums must hold one value per tableWeapon entry, in the same order used on pause.
+                DM.WeaponNum[pair.Key] = weaponNums[i++];
                 Debug.Log("Device: WeaponNum[" + pair.Key + "]: " + DM.weaponNum[pair.Key]);
             }
             DM.maxprod = maxprod;
@@ -194,26 +194,26 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                 {
                     // Each log line is "id|damage destroy|status", with the second field split on
                     // a space.
-                    string[] log2 = text.Split("|"[0]);
-                    float damage = float.Parse(log2[1].Split(" "[0])[0]);
-                    double temp = double.Parse(log2[1].Split(" "[0])[1]);
+                    string[] fields = text.Split("|"[0]);
+                    float damage = float.Parse(fields[1].Split(" "[0])[0]);
+                    double rawDestroy = double.Parse(fields[1].Split(" "[0])[1]);
                     // Destroy is rounded to one decimal place through a formatted string before it
                     // is accumulated.
-                    string destroy = temp.ToString("N1");
-                    double d = double.Parse(destroy);
+                    string destroy = rawDestroy.ToString("N1");
+                    double roundedDestroy = double.Parse(destroy);
                     if (Global.isTwoParamater)
                     {
-                        DM.logID = DM.PushEnemyLog("doku" + log2[0], statusData[int.Parse(log2[2])], damage, d);
+                        DM.logID = DM.PushEnemyLog("doku" + fields[0], statusData[int.Parse(fields[2])], damage, roundedDestroy);
                         DM.enemyDamage += damage;
-                        DM.enemyDestroy += d;
+                        DM.enemyDestroy += roundedDestroy;
                     }
                     else
                     {
-                        DM.logID = DM.PushEnemyLog("doku" + log2[0], statusData[int.Parse(log2[2])], 0f, d);
-                        DM.enemyDestroy += d;
+                        DM.logID = DM.PushEnemyLog("doku" + fields[0], statusData[int.Parse(fields[2])], 0f, roundedDestroy);
+                        DM.enemyDestroy += roundedDestroy;
                     }
                     DM.CountEncountEnemy();
-                    if (int.Parse(log2[2]) == 1)
+                    if (int.Parse(fields[2]) == 1)
                     {
                         DM.BreakEnemyOnBack();
                     }
@@ -239,7 +239,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             yield break;
         }
         FilterManager.Instance.HideIndicator();
-        // Only reached after a successful flag-true settlement.
+        // Only reached after a successful settlement with apply true.
         isCalced = true;
 
         Debug.Log("Device: バックグラウンドで増えた数: " + (DM.Prod - oldProd));

@@ -323,7 +323,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 	// Update is called once per frame
 	void Update() {
 		if(Application.loadedLevelName != "Main"){ return; }
-		if(SMonoBehaviour<FilterManager>.Instance != null && SMonoBehaviour<FilterManager>.Instance.filter != null){ return; }
+		if(FilterManager.Instance != null && FilterManager.Instance.filter != null){ return; }
 
 		onAppTimer += Time.deltaTime;
 		// The counter resets to 0 instead of subtracting 1, so leftover time is lost and OnAppTime
@@ -370,17 +370,17 @@ public class DataManager : SMonoBehaviour<DataManager> {
 							// the full form is also shown.
 							if(totalProd >= 1000000000000){
 								resultPopup.uiText_Title.text = string.Format(
-									SMonoBehaviour<DataManager>.Instance.tableSomething["ResultPopup"][1],
+									DataManager.Instance.tableSomething["ResultPopup"][1],
 									VelriNex.Math.FormatFourLength(totalProd)
 								);
 							}else{
 								resultPopup.uiText_Title.text = string.Format(
-									SMonoBehaviour<DataManager>.Instance.tableSomething["ResultPopup"][3],
+									DataManager.Instance.tableSomething["ResultPopup"][3],
 									VelriNex.Math.FormatFull(totalProd, 1000000000000),
 									VelriNex.Math.FormatFourLength(totalProd)
 								);
 							}
-							resultPopup.uiText_Disp.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ResultPopup"][2];
+							resultPopup.uiText_Disp.text = DataManager.Instance.tableSomething["ResultPopup"][2];
 						}
 					}
 				);
@@ -635,7 +635,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 			//ただし、仕様上完全な計算はできないので、バックグラウンド中にタメポを使う真似はやめてぐだされ
 			if(isQuitBack == "true"){
 				Debug.Log("アプリが落ちていたので時間差でデータを再現します");
-				yield return StartCoroutine(SMonoBehaviour<BackGroundManager>.Instance.OnBackGroundCalc(null, 0, 0, 0, 0, null, false));
+				yield return StartCoroutine(BackGroundManager.Instance.OnBackGroundCalc(null, 0, 0, 0, 0, null, false));
 			}else{
 				Debug.Log("アプリが落ちてはいません。");
 			}
@@ -681,10 +681,10 @@ public class DataManager : SMonoBehaviour<DataManager> {
 
 		// These counts must not exceed the lengths of isExplained and isExplainedAfterTutorial.
 		for (int i=0;i<30; i++) {
-			Memorizer.SetString ("Explained" + i, SMonoBehaviour<ExplainManager>.Instance.isExplained [i] ? "true" : "false");
+			Memorizer.SetString ("Explained" + i, ExplainManager.Instance.isExplained [i] ? "true" : "false");
 		}
 		for (int i=0;i<20; i++) {
-			Memorizer.SetString ("Navi" + i, SMonoBehaviour<ExplainManager>.Instance.isExplainedAfterTutorial [i] ? "true" : "false");
+			Memorizer.SetString ("Navi" + i, ExplainManager.Instance.isExplainedAfterTutorial [i] ? "true" : "false");
 		}
 		
 		//プレイヤーデータ
@@ -1441,8 +1441,8 @@ public class DataManager : SMonoBehaviour<DataManager> {
 	//何もせずに転生した時にやる処理
 	private void ReStart(){
 		if(Global.isTwoParamater  == false){ return; }
-		SMonoBehaviour<SceneCreator>.Instance.CreateDirectories("ProdScene",1);
-		SMonoBehaviour<MainCameraSetting>.Instance.ChangeLimitBottom(-100 * tableProdNum + 160f, 0);
+		SceneCreator.Instance.CreateDirectories("ProdScene",1);
+		MainCameraSetting.Instance.ChangeLimitBottom(-100 * tableProdNum + 160f, 0);
 		string[] ss = {"残念","へーまんは死んでしまいました。", "", "ok"};
 		//死亡時に表示するメッセージを指定
 
@@ -1451,7 +1451,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		tensei++;
 		isDead = true;
 		
-		SMonoBehaviour<FilterManager>.Instance.HideIndicator();
+		FilterManager.Instance.HideIndicator();
 	}
 
 	//----------------------------------------------------------

@@ -68,8 +68,8 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 		isAppear = true;
 		DM.CountEncountEnemy();
 		int n = 1;
-		GameObject o = Resources.Load (prefabName) as GameObject;
-		obj = GameObject.Instantiate (o) as GameObject;
+		GameObject prefab = Resources.Load (prefabName) as GameObject;
+		obj = GameObject.Instantiate (prefab) as GameObject;
 		obj.name = "doku" + n;
 		key = obj.name;
 
@@ -79,7 +79,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 
 		obj.transform.FindChild ("Explain18").gameObject.SetActive (true);
 
-		SMonoBehaviour<SoundManager>.Instance.PlaySE (4);
+		SoundManager.Instance.PlaySE (4);
 	}
 
     /// <summary>
@@ -135,8 +135,8 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 				}
 			}
 
-            GameObject o = Resources.Load(prefabName) as GameObject;
-            obj = GameObject.Instantiate(o) as GameObject;
+            GameObject prefab = Resources.Load(prefabName) as GameObject;
+            obj = GameObject.Instantiate(prefab) as GameObject;
 			obj.name = "doku" + n;
 			key = obj.name;
 
@@ -151,28 +151,28 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 		
 
     void ProdScene() {
-        if (!!obj) {
+        if (obj) {
             obj.GetComponent<Renderer>().enabled = true;
         }
-        if (!!spore) {
+        if (spore) {
             spore.GetComponent<Renderer>().enabled = true;
         }
     }
 
     void PurchaseScene() {
-        if (!!obj) {
+        if (obj) {
             obj.GetComponent<Renderer>().enabled = false;
         }
-        if (!!spore) {
+        if (spore) {
             spore.GetComponent<Renderer>().enabled = false;
         }
     }
 
     void StatusScene() {
-        if (!!obj) {
+        if (obj) {
             obj.GetComponent<Renderer>().enabled = false;
         }
-        if (!!spore) {
+        if (spore) {
             spore.GetComponent<Renderer>().enabled = false;
         }
     }
@@ -206,20 +206,20 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 	/// Column 7 holds two space-separated percentages: the first is for energy, the second for
 	/// prod. The amount is split across attackCnt, so attackCnt must not be 0.
 	/// </summary>
-	public float OnDamage(string str, int attackCnt, float energy){
+	public float OnDamage(string enemyKey, int attackCnt, float energy){
 		if(!Global.isTwoParamater) return 0;
 
-		if(DM.TableEnemyAt(str).Length < 8) return 0;
+		if(DM.TableEnemyAt(enemyKey).Length < 8) return 0;
 
 		// For example, "20 10" with energy 500 and 4 attacks gives 20/100*500/4 = 25.
-		float res = float.Parse(DM.TableEnemyAt(str) [7].Split(' ')[0]) / 100f * energy / attackCnt;
+		float res = float.Parse(DM.TableEnemyAt(enemyKey) [7].Split(' ')[0]) / 100f * energy / attackCnt;
 		DM.SetSubEnergy(res, true);
 		return res;
 	}
-	public double OnDestroyed(string str, int attackCnt, double prod){
-		if(DM.TableEnemyAt(str).Length < 8) return 0;
+	public double OnDestroyed(string enemyKey, int attackCnt, double prod){
+		if(DM.TableEnemyAt(enemyKey).Length < 8) return 0;
 
-		double res = (double)float.Parse (DM.TableEnemyAt (str) [7].Split (' ') [1]) / 100.0 * prod / attackCnt;
+		double res = float.Parse (DM.TableEnemyAt (enemyKey) [7].Split (' ') [1]) / 100.0 * prod / attackCnt;
 		DM.SetSubProd (res, true);
 		return res;
 	}

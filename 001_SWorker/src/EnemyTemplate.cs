@@ -147,7 +147,7 @@ public class EnemyTemplate : MonoBehaviour
             oneDestroy = destroy;
         }
         attackCount--;
-        GameObject gameObject = VelriNex.Util.CreateGameObject("Lib/EnemyManager/DamageTemplate", "DamageTemplate", transform);
+        GameObject damageObj = VelriNex.Util.CreateGameObject("Lib/EnemyManager/DamageTemplate", "DamageTemplate", transform);
         TextData textData = new TextData();
         textData.color = Color.red;
         textData.pos = transform.position;
@@ -157,7 +157,7 @@ public class EnemyTemplate : MonoBehaviour
             "PurchaseScene",
             "StatusScene"
         };
-        gameObject.SendMessage("Init", textData);
+        damageObj.SendMessage("Init", textData);
     }
 
     public void Disappear()

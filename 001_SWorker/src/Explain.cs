@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Explain : MonoBehaviour {
 
-    DialogManager DM;
+    DialogManager dialog;
     public int num;
     public int nextNum;
     public bool isDialog;
@@ -18,7 +18,7 @@ public class Explain : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        DM = DialogManager.instance;
+        dialog = DialogManager.instance;
 
         if (isDialog) {
             string title = DataManager.Instance.tableSomething ["Explain" + num] [1];
@@ -26,11 +26,11 @@ public class Explain : MonoBehaviour {
 
 			//受信時の時間差対策
             if(nextNum == 13 || nextNum == 19){
-	            DM.ShowSubmitDialog (title, msg, (bool b) => {
+	            dialog.ShowSubmitDialog (title, msg, (bool b) => {
 					isDelayDialog = true;
 	            });
 			}else{
-	            DM.ShowSubmitDialog (title, msg, (bool b) => {
+	            dialog.ShowSubmitDialog (title, msg, (bool b) => {
 	            });			
 			}
 

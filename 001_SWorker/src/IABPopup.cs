@@ -312,8 +312,8 @@ public class IABPopup : MonoBehaviour {
 	}
 
 	public void Start () {
-		if( SMonoBehaviour<FilterManager>.Instance != null ){ 
-			SMonoBehaviour<FilterManager>.Instance.ShowFilter (-79);
+		if( FilterManager.Instance != null ){ 
+			FilterManager.Instance.ShowFilter (-79);
 		}
 		
 		StartCoroutine (_Init ());
@@ -331,8 +331,8 @@ public class IABPopup : MonoBehaviour {
 	}
 	
 	private void TransMainScene () {
-		if(SMonoBehaviour<FilterManager>.Instance != null){ 
-			SMonoBehaviour<FilterManager>.Instance.HideFilter ();
+		if(FilterManager.Instance != null){ 
+			FilterManager.Instance.HideFilter ();
 		}
 		Application.LoadLevel ("Loading");
 		this.gameObject.SetActive(false);
@@ -509,8 +509,8 @@ public class IABPopup : MonoBehaviour {
 	}
 
 	public void Action_Close () {
-		if(SMonoBehaviour<FilterManager>.Instance != null){
-			SMonoBehaviour<FilterManager>.Instance.HideFilter ();
+		if(FilterManager.Instance != null){
+			FilterManager.Instance.HideFilter ();
 		}
 		foreach (RequestData requestData in requestQueue) {
 			requestData.www.Dispose ();

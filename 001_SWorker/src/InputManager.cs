@@ -112,7 +112,7 @@ public class InputManager : SMonoBehaviour<InputManager> {
 
     public bool GetHit3DObject() {
         ray3D = Camera.main.ScreenPointToRay(TouchPosition(0));
-        return Physics.Raycast(ray3D, out hit3D); ;
+        return Physics.Raycast(ray3D, out hit3D);
     }
 
     public void Touch3DObject() {

@@ -185,10 +185,10 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
         // cntTouch belongs to this instance, so explanation 2 is requested on the first tap of
         // each row.
         if(cntTouch == 1){
-            SMonoBehaviour<ExplainManager>.Instance.Explain(2);   
+            ExplainManager.Instance.Explain(2);   
         }
 
-        SMonoBehaviour<SoundManager>.Instance.PlaySE(0);
+        SoundManager.Instance.PlaySE(0);
     }
 
     public void OnBuy()
@@ -250,7 +250,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
             DM.autoprodTimer[key] = 0.0f;
             DM.autoprodTime[key] = autoprodTime;
 
-            SMonoBehaviour<StatusObject>.Instance.openProd += 1;
+            StatusObject.Instance.openProd += 1;
         }
 
         AdManager.ins.ShowAutoProdInter(autoprodNum); 
@@ -265,7 +265,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
         
         if(!isFirstBuy){
             
-            SMonoBehaviour<StatusObject>.Instance.openProd += 1;
+            StatusObject.Instance.openProd += 1;
             isFirstBuy = true;
             Debug.Log("isFirstBuy");
             EM.Explain(5);
@@ -291,9 +291,9 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
             key = "AutoProd" + tmp;
         }
 
-        DM = SMonoBehaviour<DataManager>.Instance;
-        SM = SMonoBehaviour<SoundManager  >.Instance;
-        EM = SMonoBehaviour<ExplainManager>.Instance;
+        DM = DataManager.Instance;
+        SM = SoundManager.Instance;
+        EM = ExplainManager.Instance;
 
         // If explanation 4 was already seen, the first-buy branch in OnBuy is skipped.
         if(EM.isExplained[4])

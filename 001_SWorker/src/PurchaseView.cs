@@ -75,13 +75,13 @@ public class PurchaseView : MonoBehaviour {
     /// count check in DispItemButtons would not match.
     /// </summary>
     void Start(){
-        tableItemKeys = new string[SMonoBehaviour<DataManager>.Instance.tableItem.Keys.Count];
-        SMonoBehaviour<DataManager>.Instance.tableItem.Keys.CopyTo(tableItemKeys, 0);
+        tableItemKeys = new string[DataManager.Instance.tableItem.Keys.Count];
+        DataManager.Instance.tableItem.Keys.CopyTo(tableItemKeys, 0);
         createItemCnt = 0;
 
         // Explain step 15 done but 16 not means the manager tutorial is running: the list is
         // scrolled to its middle and the hint is shown.
-        if(SMonoBehaviour<ExplainManager>.Instance.isExplained[15] && !SMonoBehaviour<ExplainManager>.Instance.isExplained[16]){
+        if(ExplainManager.Instance.isExplained[15] && !ExplainManager.Instance.isExplained[16]){
             uiScrollRect.verticalNormalizedPosition = 0.5f;
             objExplain.SetActive(true);
         } else {
@@ -92,25 +92,25 @@ public class PurchaseView : MonoBehaviour {
         // Share is always shown.
         objBt_Free.SetActive(false);
         Text ot = objBt_Free.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = SMonoBehaviour<DataManager>.Instance.tableSomething["FreePopup"][1];
+        ot.text = DataManager.Instance.tableSomething["FreePopup"][1];
 
         objBt_IAB.SetActive(false);
         ot = objBt_IAB.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = SMonoBehaviour<DataManager>.Instance.tableSomething["IABPopup"][1];
+        ot.text = DataManager.Instance.tableSomething["IABPopup"][1];
 
         objBt_Review.SetActive(false);
         ot = objBt_Review.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ReviewPopup"][1];
+        ot.text = DataManager.Instance.tableSomething["ReviewPopup"][1];
 
         objBt_Share.SetActive(true);
         ot = objBt_Share.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = SMonoBehaviour<DataManager>.Instance.tableSomething["SharePopup"][1];
+        ot.text = DataManager.Instance.tableSomething["SharePopup"][1];
 
-        uiText_HeaderCoin.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ShopLineLabel"][1];
-        uiText_HeaderBoost.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ShopLineLabel"][2];
-        uiText_HeaderNavi.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ShopLineLabel"][3];
-        uiText_HeaderManager.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ShopLineLabel"][5];
-        uiText_HeaderItem.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ShopLineLabel"][4];
+        uiText_HeaderCoin.text = DataManager.Instance.tableSomething["ShopLineLabel"][1];
+        uiText_HeaderBoost.text = DataManager.Instance.tableSomething["ShopLineLabel"][2];
+        uiText_HeaderNavi.text = DataManager.Instance.tableSomething["ShopLineLabel"][3];
+        uiText_HeaderManager.text = DataManager.Instance.tableSomething["ShopLineLabel"][5];
+        uiText_HeaderItem.text = DataManager.Instance.tableSomething["ShopLineLabel"][4];
     }
     /// <summary>
     /// Server flags can only turn buttons on; once shown, a button stays visible even if the flag
@@ -127,8 +127,8 @@ public class PurchaseView : MonoBehaviour {
             objBt_Review.SetActive(true);
         }
 
-        if(SMonoBehaviour<DataManager>.Instance.boost > 0){
-            uiText_Boost.text = string.Format("ブースト中!\n残り時間:{0}!!", SMonoBehaviour<DataManager>.Instance.FormalizeTimer(SMonoBehaviour<DataManager>.Instance.boost, string.Empty));
+        if(DataManager.Instance.boost > 0){
+            uiText_Boost.text = string.Format("ブースト中!\n残り時間:{0}!!", DataManager.Instance.FormalizeTimer(DataManager.Instance.boost, string.Empty));
         } else {
             uiText_Boost.text = string.Empty;
         }
@@ -147,8 +147,8 @@ public class PurchaseView : MonoBehaviour {
     private void UpdateItemButtons(){
         foreach (KeyValuePair<string, GameObject> o in objItems)
         {
-            string[] currentTable = SMonoBehaviour<DataManager>.Instance.TableItemAt(o.Key);
-            int statusMode = SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key];
+            string[] currentTable = DataManager.Instance.TableItemAt(o.Key);
+            int statusMode = DataManager.Instance.itemStatus[o.Key];
             if(statusMode == -1)
                 int.TryParse(currentTable[2], out statusMode);
 
@@ -158,8 +158,8 @@ public class PurchaseView : MonoBehaviour {
             // checks below.
             string[] parentItemTable = new string[1];
             int parentItemStatus = 0;
-            if(SMonoBehaviour<DataManager>.Instance.tableItem.ContainsKey(parentItemKey)){
-                parentItemTable = SMonoBehaviour<DataManager>.Instance.TableItemAt(parentItemKey);
+            if(DataManager.Instance.tableItem.ContainsKey(parentItemKey)){
+                parentItemTable = DataManager.Instance.TableItemAt(parentItemKey);
                 int.TryParse(parentItemTable[2], out parentItemStatus);
             }
 
@@ -170,14 +170,14 @@ public class PurchaseView : MonoBehaviour {
                     if (statusMode == (int)TABLE_ITEMSTATUS.HIDING && currentTable[8] != string.Empty)
                     {
                         // タップアップのボタンに連鎖して、武器UPも表示条件を満たす
-                        if(parentItemStatus == 0 || SMonoBehaviour<DataManager>.Instance.itemStatus[parentItemKey] == (int)TABLE_ITEMSTATUS.BOUGHT)
-                            SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.LOCKING;
+                        if(parentItemStatus == 0 || DataManager.Instance.itemStatus[parentItemKey] == (int)TABLE_ITEMSTATUS.BOUGHT)
+                            DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.LOCKING;
                     }
 
                     // 購入期限のタップアップが表示条件を満たしている
-                    if (statusMode == (int)TABLE_ITEMSTATUS.LOCKING && SMonoBehaviour<DataManager>.Instance.touch >= double.Parse(currentTable[7]))
+                    if (statusMode == (int)TABLE_ITEMSTATUS.LOCKING && DataManager.Instance.touch >= double.Parse(currentTable[7]))
                     {
-                        SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
+                        DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
                     }
 
                     break;
@@ -188,8 +188,8 @@ public class PurchaseView : MonoBehaviour {
                     int currentManagerNum = 0;
                     int neededManagerNum = 0;
 
-                    if(SMonoBehaviour<DataManager>.Instance.autoprodNum.ContainsKey(currentManagerKey)){
-                        currentManagerNum = SMonoBehaviour<DataManager>.Instance.autoprodNum[currentManagerKey];
+                    if(DataManager.Instance.autoprodNum.ContainsKey(currentManagerKey)){
+                        currentManagerNum = DataManager.Instance.autoprodNum[currentManagerKey];
                     }
 
                     // Keys without "UP" are stage unlock entries: owning at least one manager
@@ -197,9 +197,9 @@ public class PurchaseView : MonoBehaviour {
                     if(o.Key.IndexOf("UP") == -1) {
                         // ステージ解放Itemボタンは、Managerの在庫が1つ以上あればロック解除
                         if(currentManagerNum > 0){
-                            SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BOUGHT;
+                            DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BOUGHT;
                         } else {
-                            SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = 4;
+                            DataManager.Instance.itemStatus[o.Key] = 4;
                         }
 
                     } else {
@@ -212,20 +212,20 @@ public class PurchaseView : MonoBehaviour {
                             // 条件アイテムを購入済み
                             if(currentManagerNum >= neededManagerNum){
                                 if (currentTable[8] != string.Empty){
-                                    if(parentItemStatus == 0 || SMonoBehaviour<DataManager>.Instance.itemStatus[parentItemKey] == (int)TABLE_ITEMSTATUS.BOUGHT)
-                                        SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
+                                    if(parentItemStatus == 0 || DataManager.Instance.itemStatus[parentItemKey] == (int)TABLE_ITEMSTATUS.BOUGHT)
+                                        DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
                                 } else
-                                    SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
+                                    DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
                             }
 
                             // These checks read the state from the start of the pass, so they can
                             // overwrite the BUYABLE just set above.
                             if(statusMode == (int)TABLE_ITEMSTATUS.HIDING && currentManagerNum > 0)
-                                SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.LOCKING;
+                                DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.LOCKING;
 
                             // Indexes autoprodNum with the stage key, as above.
-                            if(statusMode == 4 && SMonoBehaviour<DataManager>.Instance.autoprodNum[currentManagerKey] > 0)
-                                SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BOUGHT;
+                            if(statusMode == 4 && DataManager.Instance.autoprodNum[currentManagerKey] > 0)
+                                DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BOUGHT;
                                 
                         }
                     }
@@ -238,17 +238,17 @@ public class PurchaseView : MonoBehaviour {
 
                     // 条件アイテムを購入済み
                     if(statusMode == (int)TABLE_ITEMSTATUS.LOCKING && currentTable[8] != string.Empty){
-                        if(parentItemStatus == 0 || SMonoBehaviour<DataManager>.Instance.itemStatus[parentItemKey] == (int)TABLE_ITEMSTATUS.BOUGHT)
-                            SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
+                        if(parentItemStatus == 0 || DataManager.Instance.itemStatus[parentItemKey] == (int)TABLE_ITEMSTATUS.BOUGHT)
+                            DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BUYABLE;
                     }
                                 
                     // 対象のAutoProdを所持
-                    if(statusMode == (int)TABLE_ITEMSTATUS.HIDING && SMonoBehaviour<DataManager>.Instance.autoprodNum[currentAutoProdKey] > 0)
-                        SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.LOCKING;
+                    if(statusMode == (int)TABLE_ITEMSTATUS.HIDING && DataManager.Instance.autoprodNum[currentAutoProdKey] > 0)
+                        DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.LOCKING;
                     
                     // Throws if autoprodNum has no entry for the key without "Manager".
-                    if(statusMode == 4 && SMonoBehaviour<DataManager>.Instance.autoprodNum[currentAutoProdKey] > 0)
-                        SMonoBehaviour<DataManager>.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BOUGHT;
+                    if(statusMode == 4 && DataManager.Instance.autoprodNum[currentAutoProdKey] > 0)
+                        DataManager.Instance.itemStatus[o.Key] = (int)TABLE_ITEMSTATUS.BOUGHT;
 
                     break;
             }
@@ -288,7 +288,7 @@ public class PurchaseView : MonoBehaviour {
     private void DispItemButtons(){
         for(int i=0;i<8;i++){
             // 表示条件を満たしたアイテムをボタンにして表示する
-            if(createItemCnt == SMonoBehaviour<DataManager>.Instance.tableItem.Count){
+            if(createItemCnt == DataManager.Instance.tableItem.Count){
                 inited = true;
                 return;
             }
@@ -307,9 +307,9 @@ public class PurchaseView : MonoBehaviour {
             if(currentKey.IndexOf("Manager") >= 0)
                 currentItemType = 1;
 
-            int statusMode = SMonoBehaviour<DataManager>.Instance.itemStatus[currentKey];
+            int statusMode = DataManager.Instance.itemStatus[currentKey];
             if(statusMode == -1)
-                int.TryParse(SMonoBehaviour<DataManager>.Instance.TableItemAt(currentKey)[2], out statusMode);
+                int.TryParse(DataManager.Instance.TableItemAt(currentKey)[2], out statusMode);
 
             GameObject newItemButton;
             if (currentItemType == 0){
@@ -337,7 +337,7 @@ public class PurchaseView : MonoBehaviour {
     /// Nothing here responds until explain step 18 is done, or while a NaviPopup exists.
     /// </summary>
     public void Action_Control(string buttonInfo){
-        if(!SMonoBehaviour<ExplainManager>.Instance.isExplained[18])
+        if(!ExplainManager.Instance.isExplained[18])
             return;
 
         GameObject itemPopup = GameObject.Find("NaviPopup");
@@ -383,14 +383,14 @@ public class PurchaseView : MonoBehaviour {
         // aaaButtonのaaa部分を取得する
         var buttonName = ButtonUtility.GetObjName(buttonInfo);
 
-        if(!SMonoBehaviour<ExplainManager>.Instance.isExplained[15])
+        if(!ExplainManager.Instance.isExplained[15])
             return;
 
-        if(SMonoBehaviour<ExplainManager>.Instance.isExplained[15] && !SMonoBehaviour<ExplainManager>.Instance.isExplained[16] && buttonName != "AutoProd0Manager")
+        if(ExplainManager.Instance.isExplained[15] && !ExplainManager.Instance.isExplained[16] && buttonName != "AutoProd0Manager")
             return;
 
-        string[] currentTable = SMonoBehaviour<DataManager>.Instance.TableItemAt(buttonName);
-        int statusMode = SMonoBehaviour<DataManager>.Instance.itemStatus[buttonName];
+        string[] currentTable = DataManager.Instance.TableItemAt(buttonName);
+        int statusMode = DataManager.Instance.itemStatus[buttonName];
         if(statusMode == -1)
             int.TryParse(currentTable[2], out statusMode);
         // Hidden and state 4 items open nothing.
@@ -420,8 +420,8 @@ public class PurchaseView : MonoBehaviour {
         // An empty description takes text and price from the prod table and is treated as already
         // bought, so no buy callback is set.
         if(description == string.Empty){
-            description = SMonoBehaviour<DataManager>.Instance.TableProdAt(buttonName)[1];
-            needProd = double.Parse(SMonoBehaviour<DataManager>.Instance.TableProdAt(buttonName)[3]);
+            description = DataManager.Instance.TableProdAt(buttonName)[1];
+            needProd = double.Parse(DataManager.Instance.TableProdAt(buttonName)[3]);
             statusMode = (int)TABLE_ITEMSTATUS.BOUGHT;
         }
 
@@ -429,7 +429,7 @@ public class PurchaseView : MonoBehaviour {
         // Bought items show the price in a caption and pass a null callback, so the popup cannot
         // buy again.
         if(statusMode == (int)TABLE_ITEMSTATUS.BOUGHT){
-            purchaseCaption = string.Format(SMonoBehaviour<DataManager>.Instance.tableSomething["ItemPurchased"][1],
+            purchaseCaption = string.Format(DataManager.Instance.tableSomething["ItemPurchased"][1],
                 Math.FormatFourLength(needProd)
             );
 
@@ -441,12 +441,12 @@ public class PurchaseView : MonoBehaviour {
                 // The caption for a locked tune-up joins column 9 and column 7, the needed manager
                 // count.
                 if (statusMode == (int)TABLE_ITEMSTATUS.LOCKING){
-                    purchaseCaption = string.Format(SMonoBehaviour<DataManager>.Instance.tableSomething["ItemUnlockAutoProdText"][1],
+                    purchaseCaption = string.Format(DataManager.Instance.tableSomething["ItemUnlockAutoProdText"][1],
                         Math.FormatFourLength(needProd),
                         currentTable[9] + currentTable[7]
                     );
                 } else {
-                    purchaseCaption = string.Format(SMonoBehaviour<DataManager>.Instance.tableSomething["ItemOpenText"][1],
+                    purchaseCaption = string.Format(DataManager.Instance.tableSomething["ItemOpenText"][1],
                         Math.FormatFourLength(needProd),
                         currentTable[6]
                     );
@@ -457,12 +457,12 @@ public class PurchaseView : MonoBehaviour {
             case (int)TABLE_ITEMTYPE.MANAGER:
                 // The first manager popup during the tutorial moves the explain sequence to step
                 // 16.
-                if(SMonoBehaviour<ExplainManager>.Instance.isExplained[15] && !SMonoBehaviour<ExplainManager>.Instance.isExplained[16]){
+                if(ExplainManager.Instance.isExplained[15] && !ExplainManager.Instance.isExplained[16]){
                     Debug.Log("Managerを初めて購入した");
-                    SMonoBehaviour<ExplainManager>.Instance.Explain(16);
+                    ExplainManager.Instance.Explain(16);
                 }
 
-                purchaseCaption = string.Format(SMonoBehaviour<DataManager>.Instance.tableSomething["ItemOpenText"][1],
+                purchaseCaption = string.Format(DataManager.Instance.tableSomething["ItemOpenText"][1],
                     Math.FormatFourLength(needProd),
                     currentTable[6]
                 );
@@ -490,29 +490,29 @@ public class PurchaseView : MonoBehaviour {
     /// </summary>
     public void DidBuy_TuneUp(string key){
         Debug.Log(key);
-        string[] currentTable = SMonoBehaviour<DataManager>.Instance.TableItemAt(key);
+        string[] currentTable = DataManager.Instance.TableItemAt(key);
         string relationStageKey = key.Substring(0, key.Length - 3);
         double needProd = double.Parse(currentTable[3]);
 
-        if(SMonoBehaviour<DataManager>.Instance.Prod < needProd)
+        if(DataManager.Instance.Prod < needProd)
             return;
         // Currency is taken before the state changes; nothing after this point can fail back and
         // refund it.
-        SMonoBehaviour<DataManager>.Instance.SetSubProd(needProd, false);
+        DataManager.Instance.SetSubProd(needProd, false);
 
-        SMonoBehaviour<DataManager>.Instance.itemStatus[key] = (int)TABLE_ITEMSTATUS.BOUGHT;
-        SMonoBehaviour<DataManager>.Instance.itemNum[key] = 1;
+        DataManager.Instance.itemStatus[key] = (int)TABLE_ITEMSTATUS.BOUGHT;
+        DataManager.Instance.itemNum[key] = 1;
         // Bought tune-ups lower the stage's autoprodStatus by one and multiply its speed by the
         // factor in column 4; for example 2.0 on a speed of 3 gives 6.
-        SMonoBehaviour<DataManager>.Instance.autoprodStatus[relationStageKey]--;
+        DataManager.Instance.autoprodStatus[relationStageKey]--;
 
-        SMonoBehaviour<DataManager>.Instance.autoprodSpeed[relationStageKey] *= double.Parse(SMonoBehaviour<DataManager>.Instance.TableItemAt(key)[4]);
+        DataManager.Instance.autoprodSpeed[relationStageKey] *= double.Parse(DataManager.Instance.TableItemAt(key)[4]);
 
         // Achievement
-        if(SMonoBehaviour<DataManager>.Instance.achievement.ContainsKey(key) && SMonoBehaviour<DataManager>.Instance.achievement[key] == 0)
-            SMonoBehaviour<DataManager>.Instance.achievement[key] = 1;
+        if(DataManager.Instance.achievement.ContainsKey(key) && DataManager.Instance.achievement[key] == 0)
+            DataManager.Instance.achievement[key] = 1;
 
-        SMonoBehaviour<FilterManager>.Instance.HideFilter();
+        FilterManager.Instance.HideFilter();
         Destroy(objItemPopup);
     }
     /// <summary>
@@ -522,33 +522,33 @@ public class PurchaseView : MonoBehaviour {
     public void DidBuy_Manager(string key){
         Debug.Log(key);
         string relationStageKey = key.Replace("Manager", string.Empty);
-        string[] currentTable = SMonoBehaviour<DataManager>.Instance.TableItemAt(key);
+        string[] currentTable = DataManager.Instance.TableItemAt(key);
         double needProd = double.Parse(currentTable[3]);
 
-        if(SMonoBehaviour<DataManager>.Instance.Prod < needProd)
+        if(DataManager.Instance.Prod < needProd)
             return;
-        SMonoBehaviour<DataManager>.Instance.SetSubProd(needProd, false);
+        DataManager.Instance.SetSubProd(needProd, false);
 
-        SMonoBehaviour<DataManager>.Instance.itemStatus[key] = (int)TABLE_ITEMSTATUS.BOUGHT;
-        SMonoBehaviour<DataManager>.Instance.itemNum[key] = 1;
-        SMonoBehaviour<DataManager>.Instance.autoprodAuto[relationStageKey] = 1;
+        DataManager.Instance.itemStatus[key] = (int)TABLE_ITEMSTATUS.BOUGHT;
+        DataManager.Instance.itemNum[key] = 1;
+        DataManager.Instance.autoprodAuto[relationStageKey] = 1;
         // The timer starts full: base time times the level reward factor, for example 10 × 0.8 =
         // 8.
-        SMonoBehaviour<DataManager>.Instance.autoprodTimer[relationStageKey] = SMonoBehaviour<DataManager>.Instance.autoprodTime[relationStageKey] * SMonoBehaviour<DataManager>.Instance.autoprodTimeLvReward[relationStageKey];
+        DataManager.Instance.autoprodTimer[relationStageKey] = DataManager.Instance.autoprodTime[relationStageKey] * DataManager.Instance.autoprodTimeLvReward[relationStageKey];
 
         // 解説【Managerを購入Click】
-        if(SMonoBehaviour<ExplainManager>.Instance.isExplained[16] && !SMonoBehaviour<ExplainManager>.Instance.isExplained[17]){
+        if(ExplainManager.Instance.isExplained[16] && !ExplainManager.Instance.isExplained[17]){
             Debug.Log("Managerを初めて購入した");
-            SMonoBehaviour<ExplainManager>.Instance.Explain(17);
+            ExplainManager.Instance.Explain(17);
             objExplain.SetActive(false);
         }
 
-        SMonoBehaviour<FilterManager>.Instance.HideFilter();
+        FilterManager.Instance.HideFilter();
         Destroy(objItemPopup);
     }
 
     public void OpenBoost(){
-        if(!SMonoBehaviour<ExplainManager>.Instance.isExplained[18])
+        if(!ExplainManager.Instance.isExplained[18])
             return;
 
         GameObject boostPopup = Instantiate(Resources.Load("Prefab/BoostPopup")) as GameObject;
@@ -557,7 +557,7 @@ public class PurchaseView : MonoBehaviour {
     }
 
     public void OpenNavi(){
-        SMonoBehaviour<StoryManager>.Instance.ChangeStoryScene(2);
+        StoryManager.Instance.ChangeStoryScene(2);
     }
 
     public void OpenFree(){

@@ -11,13 +11,13 @@ public class ReviewPopup : MonoBehaviour {
     public TextMesh tmExplain1;
 
     void Start(){
-        SMonoBehaviour<FilterManager>.Instance.ShowFilter((float)-79);
-        tmTitle.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ReviewPopup"][2];
-        tmExplain1.text = SMonoBehaviour<DataManager>.Instance.tableSomething["ReviewPopup"][3];
+        FilterManager.Instance.ShowFilter(-79);
+        tmTitle.text = DataManager.Instance.tableSomething["ReviewPopup"][2];
+        tmExplain1.text = DataManager.Instance.tableSomething["ReviewPopup"][3];
     }
 
     public void Action_Close(){
-        SMonoBehaviour<FilterManager>.Instance.HideFilter();
+        FilterManager.Instance.HideFilter();
         Destroy(this.gameObject);
     }
 

@@ -74,7 +74,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
             AdManager.ins.ShowInterstitial("trans_inter", null, null);
         }
 
-        FM = SMonoBehaviour<FilterManager>.Instance;
+        FM = FilterManager.Instance;
         FM.ShowIndicator(10);
 
         // Switching to the current scene returns early, and the indicator is hidden again.

@@ -26,31 +26,31 @@ public class StatusView : MonoBehaviour {
     private string tuneUPPath = "PurchaseScene/TuneUpItem/TuneUpItem/";
 
     void Start(){
-        tableAchievementKeys = new string[SMonoBehaviour<DataManager>.Instance.tableAchievement.Keys.Count];
-        SMonoBehaviour<DataManager>.Instance.tableAchievement.Keys.CopyTo(tableAchievementKeys, 0);
+        tableAchievementKeys = new string[DataManager.Instance.tableAchievement.Keys.Count];
+        DataManager.Instance.tableAchievement.Keys.CopyTo(tableAchievementKeys, 0);
         createItemCnt = 0;
 
-        uiText_HeaderStatus.text = SMonoBehaviour<DataManager>.Instance.tableSomething["StatusLineLabel"][1];
-        uiText_HeaderAchievement.text = SMonoBehaviour<DataManager>.Instance.tableSomething["StatusLineLabel"][2];
+        uiText_HeaderStatus.text = DataManager.Instance.tableSomething["StatusLineLabel"][1];
+        uiText_HeaderAchievement.text = DataManager.Instance.tableSomething["StatusLineLabel"][2];
     }
     void Update(){
         uiText_Left.text = string.Format(
             "{0}\n{1}\n{2}\n\n{3}\n{4}\n",
-            SMonoBehaviour<DataManager>.Instance.tableSomething["StatusBoard"][2],
-            SMonoBehaviour<DataManager>.Instance.tableSomething["StatusBoard"][3],
-            SMonoBehaviour<DataManager>.Instance.tableSomething["StatusBoard"][4],
-            SMonoBehaviour<DataManager>.Instance.tableSomething["StatusBoard"][5],
-            SMonoBehaviour<DataManager>.Instance.tableSomething["StatusBoard"][6]
+            DataManager.Instance.tableSomething["StatusBoard"][2],
+            DataManager.Instance.tableSomething["StatusBoard"][3],
+            DataManager.Instance.tableSomething["StatusBoard"][4],
+            DataManager.Instance.tableSomething["StatusBoard"][5],
+            DataManager.Instance.tableSomething["StatusBoard"][6]
         );
 
         uiText_Right.text = string.Format(
             "{0}\n{1}\n{2}\n{3}\n{4}\n",
-            Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.sumprod),
-            Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.maxprod),
+            Math.FormatFourLength(DataManager.Instance.sumprod),
+            Math.FormatFourLength(DataManager.Instance.maxprod),
             // The date and the time go on separate lines, beside the label and the blank line after it.
-            SMonoBehaviour<DataManager>.Instance.firstProdTime.Replace(" ", "\n"),
-            Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.touchSumProd),
-            Math.FormatFourLength(SMonoBehaviour<DataManager>.Instance.touch)
+            DataManager.Instance.firstProdTime.Replace(" ", "\n"),
+            Math.FormatFourLength(DataManager.Instance.touchSumProd),
+            Math.FormatFourLength(DataManager.Instance.touch)
         );
 
         DispItemButtons();
@@ -67,8 +67,8 @@ public class StatusView : MonoBehaviour {
             string currentKey = o.Key;
             // Throws if the achievement table and the achievement state dictionary do not have the
             // same keys.
-            string[] currentTable = SMonoBehaviour<DataManager>.Instance.tableAchievement[o.Key];
-            int currentStatus = SMonoBehaviour<DataManager>.Instance.achievement[o.Key];
+            string[] currentTable = DataManager.Instance.tableAchievement[o.Key];
+            int currentStatus = DataManager.Instance.achievement[o.Key];
 
             // タイプ
             int getTypeNum = 0;
@@ -108,13 +108,13 @@ public class StatusView : MonoBehaviour {
     private void DispItemButtons(){
         for (int i=0;i<100;i++){
             // 表示条件を満たしたアイテムをボタンにして表示する
-            if(createItemCnt == SMonoBehaviour<DataManager>.Instance.tableAchievement.Count){
+            if(createItemCnt == DataManager.Instance.tableAchievement.Count){
                 inited = true;
                 return;
             }
 
             string currentKey = tableAchievementKeys[createItemCnt];
-            string[] currentTable = SMonoBehaviour<DataManager>.Instance.tableAchievement[currentKey];
+            string[] currentTable = DataManager.Instance.tableAchievement[currentKey];
 
             // タイプ
             int getTypeNum = 0;
@@ -142,7 +142,7 @@ public class StatusView : MonoBehaviour {
             GameObject closeIcon = newItemButton.FindDeep("Img_Close", true);
 
             Image button = imgIcon.GetComponent <Image>();
-            int currentStatus = SMonoBehaviour<DataManager>.Instance.achievement[currentKey];
+            int currentStatus = DataManager.Instance.achievement[currentKey];
             if (currentStatus == 0){    // 解放条件を満たしていない
                 createItemCnt++;
                 button.sprite = null;
@@ -170,7 +170,7 @@ public class StatusView : MonoBehaviour {
         var buttonName = ButtonUtility.GetObjName(buttonInfo);
 
 
-        string[] currentTable = SMonoBehaviour<DataManager>.Instance.tableAchievement[buttonName];
+        string[] currentTable = DataManager.Instance.tableAchievement[buttonName];
         objItemPopup = Instantiate(Resources.Load("Prefab/ItemPopup")) as GameObject;
         objItemPopup.name = "ItemPopup";
         ItemPopup iPC = objItemPopup.GetComponent <ItemPopup>();
@@ -191,10 +191,10 @@ public class StatusView : MonoBehaviour {
     }
     public void Action_Share(){
         App.isPostBoost = true;
-        string text = SMonoBehaviour<DataManager>.Instance.Rep(Server.GetBind("share_text", 0), SMonoBehaviour<DataManager>.Instance.Prod);
+        string text = DataManager.Instance.Rep(Server.GetBind("share_text", 0), DataManager.Instance.Prod);
         SWorker.SocialWorker.CreateChooser(text, Application.persistentDataPath + "/title.png", delegate(SWorker.SocialWorkerResult result) {
             if(result == SWorker.SocialWorkerResult.Success)
-                SMonoBehaviour<SNSManager>.Instance.OnPostFacebook("OK");
+                SNSManager.Instance.OnPostFacebook("OK");
         });
     }
 }

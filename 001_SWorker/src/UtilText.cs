@@ -10,9 +10,9 @@ public class UtilText : MonoBehaviour {
         TextMesh tm = this.GetComponent<TextMesh>();
         // The text is set only when the row exists and the column is in range. A negative
         // columnNum throws.
-        if(SMonoBehaviour<DataManager>.Instance.tableSomething.ContainsKey(rowKey)
-        && columnNum < SMonoBehaviour<DataManager>.Instance.tableSomething[rowKey].Length){
-            tm.text = SMonoBehaviour<DataManager>.Instance.tableSomething[rowKey][columnNum];
+        if(DataManager.Instance.tableSomething.ContainsKey(rowKey)
+        && columnNum < DataManager.Instance.tableSomething[rowKey].Length){
+            tm.text = DataManager.Instance.tableSomething[rowKey][columnNum];
         }
     }
 }

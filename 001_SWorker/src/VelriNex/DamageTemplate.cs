@@ -54,7 +54,7 @@ public class DamageTemplate : MonoBehaviour {
 		// The text is removed as soon as the current scene's name matches any entry in the list.
 		if(m_veilScene != null){
 			for(int i=0; i<m_veilScene.Length; i++){
-				if(SMonoBehaviour<SceneCreator>.Instance.nowScene.name == m_veilScene[i]){
+				if(SceneCreator.Instance.nowScene.name == m_veilScene[i]){
 					GameObject.Destroy (gameObject);
 					break;
 				}

@@ -15,7 +15,7 @@ namespace RENBENEX {
         private static GameObject m_instance = null;
 
         public static string msg = string.Empty;
-        public int[] h;
+        public int[] weaponNums;
         public double _prod;
         public double _sumprod;
         public double _maxprod;
@@ -69,8 +69,8 @@ namespace RENBENEX {
                 background_interval = double.Parse(ret[0]);
                 string[] have_array_string = ret[1].Split('|');
                 for (int i = 0; i < have_array_string.Length; i++) {
-                    // h is not resized here, so it must already have a slot for every holding.
-                    h[i] = int.Parse(have_array_string[i]);
+                    // weaponNums is not resized here, so it must already have a slot for every holding.
+                    weaponNums[i] = int.Parse(have_array_string[i]);
                 }
 
                 // 単価小数第一位まで
