@@ -438,7 +438,7 @@ public class FacebookManager : MonoBehaviour
             {
                 break;
             }
-            var objButton = GameObjectExtensions.FindDeep(objNativeAd, "Button_" + (buttonIndex + 1), true);
+            var objButton = objNativeAd.FindDeep("Button_" + (buttonIndex + 1), true);
             if (objButton != null)
             {
                 buttons[buttonIndex] = objButton.GetComponent<Button>();
@@ -476,7 +476,7 @@ public class FacebookManager : MonoBehaviour
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    var obj = GameObjectExtensions.FindDeep(nativeAdLists[nativeAdID].objNativeAd, objNames[i], true);
+                    var obj = nativeAdLists[nativeAdID].objNativeAd.FindDeep(objNames[i], true);
                     if (obj != null)
                     {
                         texts[i] = obj.GetComponent<Text>();
@@ -510,7 +510,7 @@ public class FacebookManager : MonoBehaviour
             {
                 if (objNativeAd != null)
                 {
-                    var obj = GameObjectExtensions.FindDeep(nativeAdLists[nativeAdID].objNativeAd, "Image_AdChoice", true);
+                    var obj = nativeAdLists[nativeAdID].objNativeAd.FindDeep("Image_AdChoice", true);
                     if (obj != null)
                     {
                         var image = obj.GetComponent<Image>();
@@ -522,7 +522,7 @@ public class FacebookManager : MonoBehaviour
             {
                 if (objNativeAd != null)
                 {
-                    var obj = GameObjectExtensions.FindDeep(nativeAdLists[nativeAdID].objNativeAd, "Image_Icon", true);
+                    var obj = nativeAdLists[nativeAdID].objNativeAd.FindDeep("Image_Icon", true);
                     if (obj != null)
                     {
                         var image = obj.GetComponent<Image>();
@@ -534,7 +534,7 @@ public class FacebookManager : MonoBehaviour
             {
                 if (objNativeAd != null)
                 {
-                    var obj = GameObjectExtensions.FindDeep(nativeAdLists[nativeAdID].objNativeAd, "Image_Cover", true);
+                    var obj = nativeAdLists[nativeAdID].objNativeAd.FindDeep("Image_Cover", true);
                     if (obj != null)
                     {
                         var image = obj.GetComponent<Image>();
