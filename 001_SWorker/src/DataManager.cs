@@ -136,7 +136,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 
 	public double sumSpeed;
 
-	private string touchprodName = "touchProd0";
+	private string touchprodName = DEFAULT_TOUCHPROD;
 	public string TouchprodName{
 		get{ return touchprodName; }
 		set{ touchprodName = value; }
@@ -362,9 +362,9 @@ public class DataManager : SMonoBehaviour<DataManager> {
 							if(AppAnalyticsManager.instance != null){
 								AppAnalyticsManager.instance.result_cnt ++;
 							}
-							GameObject t = Instantiate(Resources.Load("Prefab/ResultPopup")) as GameObject;
-							t.name = "ResultPopup";
-							ResultPopup resultPopup = t.GetComponent<ResultPopup>() as ResultPopup;
+							GameObject popupObject = Instantiate(Resources.Load("Prefab/ResultPopup")) as GameObject;
+							popupObject.name = "ResultPopup";
+							ResultPopup resultPopup = popupObject.GetComponent<ResultPopup>();
 
 							// At 10^12 or more only the four-digit format is shown. Below that,
 							// the full form is also shown.
@@ -391,12 +391,11 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		
 		//-------------------------------------------
 
-		double buff = 0;
-		// This local shadows the prod field. It holds one product's yield for this frame, and the
-		// field changes only through SetAddProd.
-		double prod = 0;
-		double autoprodSpeed = 0;
-		double prodTime = 1;
+		double prodInit = 0;
+		// One product's yield for this frame; the prod field changes only through SetAddProd.
+		double cycleProd = 0;
+		double productSpeed = 0;
+		double exSpeedRate = 1;
 		int buyReach = 0;
 		string[] keys = new string[autoprodTimer.Keys.Count];
 		
@@ -405,28 +404,28 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		sumSpeed = 0;
 
 		foreach( var key in keys ){
-			double.TryParse( TableProdAt( key )[6], out buff );
-			autoprodSpeed = this.autoprodSpeed[key];
+			double.TryParse( TableProdAt( key )[6], out prodInit );
+			productSpeed = autoprodSpeed[key];
 			
 			buyReach = 0;
-			prodTime = 1;
+			exSpeedRate = 1;
 			//購入数が（debug_buy_cnt）を満たしているか
 			if( 
 				int.TryParse( VelriNex.Server.GetBind( "debug_" + key + "_buy_cnt", 0 ), out buyReach )
 				&& autoprodNum[key] >= buyReach
 			){ 
 				//（debug_ex_speed_rate）倍にする
-				double.TryParse( VelriNex.Server.GetBind( "debug_" + key + "_ex_speed_rate", 0 ), out prodTime );
+				double.TryParse( VelriNex.Server.GetBind( "debug_" + key + "_ex_speed_rate", 0 ), out exSpeedRate );
 			}
 
 			// Example: a base of 2 from table column 6, speed 3, 4 owned, factor 1 and level
 			// reward 2 gives 48 per cycle.
-			prod = buff * autoprodSpeed * autoprodNum[key] * prodTime * autoprodLvReward[key];
+			cycleProd = prodInit * productSpeed * autoprodNum[key] * exSpeedRate * autoprodLvReward[key];
 			double time = autoprodTime[key] * autoprodTimeLvReward[key] ;
 			if(AutoProdAuto[key] != 0){
 				// The theoretical rate per second for products that are not manual. The timer below
 				// runs faster by the reward-video factor, so the rate grows by it.
-				sumSpeed += prod / ( time / VelriNex.App.rewardVideoBoostUP );
+				sumSpeed += cycleProd / ( time / VelriNex.App.rewardVideoBoostUP );
 			}
 				
 			if(autoprodTimer[key] > 0){
@@ -437,12 +436,12 @@ public class DataManager : SMonoBehaviour<DataManager> {
 				if(autoprodTimer[key] <= 0){
 					if(AutoProdAuto[key] == 0){
 						autoprodTimer[key] = 0;
-						CreateNumberPopup(prod);
+						CreateNumberPopup(cycleProd);
 					}else{
 						autoprodTimer[key] = time;
 					}
-					speed += prod;
-					stackProd += prod * (boost > 0?boostX:1);
+					speed += cycleProd;
+					stackProd += cycleProd * (boost > 0?boostX:1);
 				}
 			}
 		}
@@ -452,7 +451,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		if(stackProd > 0){
 			// calcProd is the whole stack, so the stack empties to 0 every frame and each frame's
 			// output is added in one call.
-			double calcProd = (double)stackProd;//ボタンを１秒間に１回押したのと同じ効果
+			double calcProd = stackProd;//ボタンを１秒間に１回押したのと同じ効果
 			SetAddProd(calcProd);
 			stackProd -= calcProd;
 		}
@@ -485,7 +484,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 			int type	= int.Parse(tableItems.Value[1]);
 			int status	= itemStatus[tableItems.Key] == -1 ? int.Parse(tableItems.Value[2]) : itemStatus[tableItems.Key];
 			if(itemAnnotation[tableItems.Key] == "true") Global.isAnnotation = true;
-			if(type == 1){	//タップで稼ぐタイプのタップ数により解読させる
+			if(type == (int)TABLE_ITEM_TYPE.TOUCHPROD){	//タップで稼ぐタイプのタップ数により解読させる
 				
 				if(status == 3
 					&& tableItems.Value[8] != string.Empty
@@ -520,7 +519,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 					Global.isAnnotation = true;
 				}
 			}
-			if(type == 3){ //何かのAutoがどれくらいの数に至っているか
+			if(type == (int)TABLE_ITEM_TYPE.AUTOPROD_UP){ //何かのAutoがどれくらいの数に至っているか
 
 				if (status == 2
 					&& autoprodNum[tableItems.Key.Substring(0, tableItems.Key.Length - 3)] >= int.Parse(tableItems.Value[7])
@@ -679,11 +678,10 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		}
 		Memorizer.SetString ("check_data", "1");
 
-		// These counts must not exceed the lengths of isExplained and isExplainedAfterTutorial.
-		for (int i=0;i<30; i++) {
+		for (int i=0;i<ExplainManager.Instance.MaxExplain; i++) {
 			Memorizer.SetString ("Explained" + i, ExplainManager.Instance.isExplained [i] ? "true" : "false");
 		}
-		for (int i=0;i<20; i++) {
+		for (int i=0;i<ExplainManager.Instance.isExplainedAfterTutorialMAX; i++) {
 			Memorizer.SetString ("Navi" + i, ExplainManager.Instance.isExplainedAfterTutorial [i] ? "true" : "false");
 		}
 		
@@ -1010,14 +1008,14 @@ public class DataManager : SMonoBehaviour<DataManager> {
 	/// two empty. Longer rows are kept as they are.
 	/// </summary>
 	public Dictionary<string, string[]> GetParseCheckedCSV(string csvdata, int skipline, int needCellLength){
-		int flg = 0;
+		int skippedLines = 0;
 		//改行の取得
 		var array = csvdata.Split ('\n'); 
 
 		Dictionary<string, string[]> table = new Dictionary<string, string[]>();
 		foreach (string line in array) {
-			if (flg != skipline) {
-				flg++;
+			if (skippedLines != skipline) {
+				skippedLines++;
 				continue;
 			}
 			if(line == string.Empty){ continue; }//空行はスキップ
@@ -1028,14 +1026,13 @@ public class DataManager : SMonoBehaviour<DataManager> {
 			// so a replaced backslash does not change the padding.
 			if(cells[0] == string.Empty || table.ContainsKey(cells[0])){ continue; }//キー空白、キー重複はあり得ないはずなのでスキップ
 
-			string cell = string.Empty;
-			cell = line.Replace('\\', '\n');
+			string row = line.Replace('\\', '\n');
 			//空文字列の補完
 			int countemptycell = needCellLength - cells.Length;
 			for(int i = 0; i < countemptycell; i++){
-				cell += ',';
+				row += ',';
 			}
-			table.Add (cells[0], cell.Split(','));
+			table.Add (cells[0], row.Split(','));
 		}
 
 		return table;
@@ -1049,18 +1046,18 @@ public class DataManager : SMonoBehaviour<DataManager> {
 	private IEnumerator LoadTable(){
 		string[] loadtext = new string[tableName.Length];
 
-		autoprodStatus = new Dictionary<string, int> (); ;
-		autoprodNum = new Dictionary<string, int> (); ;
-		autoprodSpeed = new Dictionary<string, double> (); ;
-		itemStatus = new Dictionary<string, int> (); ;
-		itemNum = new Dictionary<string, int> (); ;
-		itemAnnotation = new Dictionary<string, string>(); ;
-		weaponStatus = new Dictionary<string, int> (); ;
-		weaponNum = new Dictionary<string, int> (); ;
-		weaponLimit = new Dictionary<string, int> (); ;
-		achievement = new Dictionary<string, int> (); ;
-		tableCharaStatus = new Dictionary<string, string[]> (); ;
-		tableSomething = new Dictionary<string, string[]> (); ;
+		autoprodStatus = new Dictionary<string, int> ();
+		autoprodNum = new Dictionary<string, int> ();
+		autoprodSpeed = new Dictionary<string, double> ();
+		itemStatus = new Dictionary<string, int> ();
+		itemNum = new Dictionary<string, int> ();
+		itemAnnotation = new Dictionary<string, string>();
+		weaponStatus = new Dictionary<string, int> ();
+		weaponNum = new Dictionary<string, int> ();
+		weaponLimit = new Dictionary<string, int> ();
+		achievement = new Dictionary<string, int> ();
+		tableCharaStatus = new Dictionary<string, string[]> ();
+		tableSomething = new Dictionary<string, string[]> ();
 
 		for (int i = 0; i < tableName.Length; i++) {
 			string fullpath = string.Format ("{0}/{1}{2}", path, VelriNex.User.languageDir, tableName[i]);
@@ -1088,12 +1085,12 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		Dictionary<string, string[]> tableProdLvReward = GetParseCheckedCSV (t, 1, 4);
 		
 		foreach(KeyValuePair<string, string[]> table in tableProdLvReward){
-			LvRewardData temp	 = new LvRewardData();
-			temp.key			 = table.Value[1];
-			int.TryParse( table.Value[2], out temp.lv );
-			double.TryParse( table.Value[3], out temp.prodUP );
-			double.TryParse( table.Value[4], out temp.timeUP );
-			tableLvReward.Add(temp);
+			LvRewardData reward	 = new LvRewardData();
+			reward.key			 = table.Value[1];
+			int.TryParse( table.Value[2], out reward.lv );
+			double.TryParse( table.Value[3], out reward.prodUP );
+			double.TryParse( table.Value[4], out reward.timeUP );
+			tableLvReward.Add(reward);
 		}
 		// This runs after LoadTableProd has filled autoprodNum, which CheckLvReward reads. It uses
 		// Add, so it must run only once per session or duplicate keys would throw.
@@ -1300,7 +1297,7 @@ public class DataManager : SMonoBehaviour<DataManager> {
 			foreach(KeyValuePair<string, string[]> tableItems in tableItem){
 				itemStatus.Add(tableItems.Key, iSta[i]);
 				itemNum.Add(tableItems.Key, iNum[i]);
-				itemAnnotation.Add(tableItems.Key, iAn[i] == true? "true" : "false");
+				itemAnnotation.Add(tableItems.Key, iAn[i]? "true" : "false");
 				i++;
 			}
 		}else{
@@ -1357,9 +1354,9 @@ public class DataManager : SMonoBehaviour<DataManager> {
 					achievement.Add(tableAchievements.Key, 0);
 				}
 
-				int agc = 0;
-				int.TryParse( tableAchievements.Value[3], out agc );
-				if(agc == 0 || tableAchievements.Key == "story0"){
+				int achievementType = 0;
+				int.TryParse( tableAchievements.Value[3], out achievementType );
+				if(achievementType == 0 || tableAchievements.Key == "story0"){
 					achievement[tableAchievements.Key] = 1;
 				}
 			}
@@ -1375,9 +1372,9 @@ public class DataManager : SMonoBehaviour<DataManager> {
 			}
 		}else{
 			foreach(KeyValuePair<string, string[]> tableAchievements in tableAchievement){
-				int agc = 0;
-				int.TryParse( tableAchievements.Value[3], out agc );
-				if(agc == 0 || tableAchievements.Key == "story0"){
+				int achievementType = 0;
+				int.TryParse( tableAchievements.Value[3], out achievementType );
+				if(achievementType == 0 || tableAchievements.Key == "story0"){
 					achievement.Add(tableAchievements.Key, 1);
 				}else{
 					achievement.Add(tableAchievements.Key, 0);
@@ -1395,8 +1392,8 @@ public class DataManager : SMonoBehaviour<DataManager> {
 		tableSomething = GetParseCheckedCSV (t, 1, 3);
 		// Every key in tableSomething is added to the shared language table. Add throws if the key
 		// is already there.
-		foreach(var sm in tableSomething){
-			VelriNex.App.lang.Add(sm.Key, sm.Value[1]);
+		foreach(var row in tableSomething){
+			VelriNex.App.lang.Add(row.Key, row.Value[1]);
 		}
 		double.TryParse(tableSomething["EndDialog"][3], out endProd);
 	}

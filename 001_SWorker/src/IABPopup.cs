@@ -89,7 +89,7 @@ public class IABPopup : MonoBehaviour {
 			return;
 		}
 		int i = 1;
-		foreach (Transform child in GameObjectExtensions.FindDeep(Contents_History, "Contents_History").transform) {
+		foreach (Transform child in Contents_History.FindDeep("Contents_History").transform) {
 			// The template item stays as the clone source, and every other child is removed.
 			if (child.gameObject == History_Item) {
 				continue;
@@ -99,12 +99,12 @@ public class IABPopup : MonoBehaviour {
 		foreach (Dictionary<string, object> data in jsonData) {
 			GameObject go = GameObject.Instantiate (History_Item);
 			go.SetActive (true);
-			go.transform.SetParent (GameObjectExtensions.FindDeep(Contents_History, "Contents_History").transform);
+			go.transform.SetParent (Contents_History.FindDeep("Contents_History").transform);
 			// Each new entry is put first, so the list shows the rows in reverse response order.
 			go.transform.SetAsFirstSibling ();
 			go.name = "Bt_Item_" + i;
 			go.transform.localScale = new Vector3 (1f, 1f, 1f);
-			Text text_Title = GameObjectExtensions.FindDeep(go, "Text_Title").GetComponent<Text> ();
+			Text text_Title = go.FindDeep("Text_Title").GetComponent<Text> ();
 			string itemID = data ["data_item_id"].ToString ();
 			// The title and price come from the billing manager's item table; an unknown id leaves
 			// them blank.
@@ -113,7 +113,7 @@ public class IABPopup : MonoBehaviour {
 			} else {
 				text_Title.text = "";
 			}
-			Text text_Cost = GameObjectExtensions.FindDeep(go, "Text_Cost").GetComponent<Text> ();
+			Text text_Cost = go.FindDeep("Text_Cost").GetComponent<Text> ();
 			if (InAppBillingManager.instance.itemInfo.ContainsKey (itemID)) {
 				if (InAppBillingManager.instance.itemInfo [itemID].paymentType == "1") {
 					text_Cost.text = string.Format (config ["ui_text_cost_type1"], InAppBillingManager.instance.itemInfo [itemID].price);
@@ -123,7 +123,7 @@ public class IABPopup : MonoBehaviour {
 			} else {
 				text_Cost.text = "";
 			}
-			Text text_Status = GameObjectExtensions.FindDeep(go, "Text_Status").GetComponent<Text> ();
+			Text text_Status = go.FindDeep("Text_Status").GetComponent<Text> ();
 			// history_level sets the status text: 0 shows none, 1 shows a label, 2 shows the raw
 			// status code.
 			if (config ["history_level"] == "0") {
@@ -215,15 +215,15 @@ public class IABPopup : MonoBehaviour {
 		Bt_History.SetActive (config["enable_bt_history"] == "1");
 		Bt_Restore.SetActive (config["enable_bt_restore"] == "1");
 		Bt_UsageStatus.SetActive (config["enable_bt_usage_status"] == "1");
-		Text label = GameObjectExtensions.FindDeep(Bt_Menu, "Text", false).GetComponent<Text> ();
+		Text label = Bt_Menu.FindDeep("Text", false).GetComponent<Text> ();
 		label.text = config ["ui_bt_menu_text"];
-		label = GameObjectExtensions.FindDeep(Bt_UsageStatus, "Text", false).GetComponent<Text> ();
+		label = Bt_UsageStatus.FindDeep("Text", false).GetComponent<Text> ();
 		label.text = config ["ui_bt_usage_status_text"];
-		label = GameObjectExtensions.FindDeep(Bt_History, "Text", false).GetComponent<Text> ();
+		label = Bt_History.FindDeep("Text", false).GetComponent<Text> ();
 		label.text = config ["ui_bt_history_text"];
-		label = GameObjectExtensions.FindDeep(Bt_Restore, "Text", false).GetComponent<Text> ();
+		label = Bt_Restore.FindDeep("Text", false).GetComponent<Text> ();
 		label.text = config ["ui_bt_restore_text"];
-		label = GameObjectExtensions.FindDeep(Bt_Disp_1, "Text", false).GetComponent<Text> ();
+		label = Bt_Disp_1.FindDeep("Text", false).GetComponent<Text> ();
 		label.text = config ["ui_bt_disp1_text"];
 		uiText_IAB_DISP.gameObject.SetActive (true);
 		Menu_Item.SetActive (false);
@@ -231,8 +231,8 @@ public class IABPopup : MonoBehaviour {
 		if (Bt_Next != null) {
 			if (config ["show_bt_next_in_title"] == "1") {
 				Bt_Next.SetActive (true);
-				Text label2 = GameObjectExtensions.FindDeep(Bt_Next, "Text", false).GetComponent<Text> ();
-				label2.text = config ["ui_bt_next_in_title_text"];
+				Text nextLabel = Bt_Next.FindDeep("Text", false).GetComponent<Text> ();
+				nextLabel.text = config ["ui_bt_next_in_title_text"];
 			} else {
 				Bt_Next.SetActive (false);
 			}
@@ -269,7 +269,7 @@ public class IABPopup : MonoBehaviour {
 		// The keys are the 1-based order of the enabled items, which matches the "Bt_Item_N" names
 		// that the buy and detail actions read back.
 		itemInfo = new Dictionary<int, ItemInfo> ();
-		foreach (Transform child in GameObjectExtensions.FindDeep(Contents_Menu, "Contents_Menu").transform) {
+		foreach (Transform child in Contents_Menu.FindDeep("Contents_Menu").transform) {
 			if (child.gameObject == Menu_Item) {
 				continue;
 			}
@@ -282,22 +282,22 @@ public class IABPopup : MonoBehaviour {
 			}
 			GameObject go = GameObject.Instantiate (Menu_Item);
 			go.SetActive (true);
-			go.transform.SetParent (GameObjectExtensions.FindDeep(Contents_Menu, "Contents_Menu").transform);
+			go.transform.SetParent (Contents_Menu.FindDeep("Contents_Menu").transform);
 			go.name = "Bt_Item_" + i;
 			go.transform.localScale = new Vector3 (1f, 1f, 1f);
-			Button bt_Buy = GameObjectExtensions.FindDeep(go, "Bt_Buy").GetComponent<Button> ();
+			Button bt_Buy = go.FindDeep("Bt_Buy").GetComponent<Button> ();
 			bt_Buy.enabled = true;
-			Text text_Title = GameObjectExtensions.FindDeep(go, "Text_Title").GetComponent<Text> ();
+			Text text_Title = go.FindDeep("Text_Title").GetComponent<Text> ();
 			text_Title.text = data ["data_item_name"].ToString ();
-			Text text_Cost = GameObjectExtensions.FindDeep(go, "Text_Cost").GetComponent<Text> ();
+			Text text_Cost = go.FindDeep("Text_Cost").GetComponent<Text> ();
 			if (data ["data_payment_type"].ToString () == "1") {
 				text_Cost.text = string.Format (config ["ui_text_cost_type1"], data ["data_price"].ToString ());
 			} else {
 				text_Cost.text = string.Format (config ["ui_text_cost_type2"], data ["data_price"].ToString ());
 			}
-			Text text_Detail = GameObjectExtensions.FindDeep(go, "Text_Detail").GetComponent<Text> ();
+			Text text_Detail = go.FindDeep("Text_Detail").GetComponent<Text> ();
 			text_Detail.text = config ["ui_bt_detail_text"];
-			Image bt_Detail_Image = GameObjectExtensions.FindDeep(go, "Bt_Detail").GetComponent<Image> ();
+			Image bt_Detail_Image = go.FindDeep("Bt_Detail").GetComponent<Image> ();
 			// The detail button image is hidden when the config leaves its label empty.
 			bt_Detail_Image.enabled = config ["ui_bt_detail_text"] != "";
 			ItemInfo info = new ItemInfo ();
@@ -456,9 +456,9 @@ public class IABPopup : MonoBehaviour {
 	public void Action_OpenUsageStatus () {
 		WV_Contents_Disp.Hide ();
 		Item_Detail_Popup.SetActive (true);
-		Text text_Title = GameObjectExtensions.FindDeep(Item_Detail_Popup, "Text_Title", false).GetComponent<Text> ();
+		Text text_Title = Item_Detail_Popup.FindDeep("Text_Title", false).GetComponent<Text> ();
 		text_Title.text = "";
-		Text text_Detail = GameObjectExtensions.FindDeep(Item_Detail_Popup, "Text_Detail", false).GetComponent<Text> ();
+		Text text_Detail = Item_Detail_Popup.FindDeep("Text_Detail", false).GetComponent<Text> ();
 		StringBuilder usageLabelStr = new StringBuilder ();
 		if (GV.GetBool ("no_ad")) {
 			usageLabelStr.AppendLine (config ["reward_text_no_ad"]);
@@ -481,9 +481,9 @@ public class IABPopup : MonoBehaviour {
 	public void Action_OpenItemDetail (string message) {
 		int id = ButtonUtility.GetID (ButtonUtility.GetParentObj (message).gameObject.name);
 		Item_Detail_Popup.SetActive (true);
-		Text text_Title = GameObjectExtensions.FindDeep(Item_Detail_Popup, "Text_Title", false).GetComponent<Text> ();
+		Text text_Title = Item_Detail_Popup.FindDeep("Text_Title", false).GetComponent<Text> ();
 		text_Title.text = itemInfo [id].title;
-		Text text_Detail = GameObjectExtensions.FindDeep(Item_Detail_Popup, "Text_Detail", false).GetComponent<Text> ();
+		Text text_Detail = Item_Detail_Popup.FindDeep("Text_Detail", false).GetComponent<Text> ();
 		text_Detail.text = itemInfo [id].disp;
 	}
 
@@ -494,17 +494,17 @@ public class IABPopup : MonoBehaviour {
 	public void Action_OpenSelectPopup (string message) {
 		int id = ButtonUtility.GetID (ButtonUtility.GetParentObj (message).gameObject.name);
 		SelectPopup.SetActive (true);
-		Text text_Title = GameObjectExtensions.FindDeep(SelectPopup, "Text_Title", false).GetComponent<Text> ();
+		Text text_Title = SelectPopup.FindDeep("Text_Title", false).GetComponent<Text> ();
 		text_Title.text = itemInfo [id].title;
-		Text text_Detail = GameObjectExtensions.FindDeep(SelectPopup, "Text_Detail", false).GetComponent<Text> ();
+		Text text_Detail = SelectPopup.FindDeep("Text_Detail", false).GetComponent<Text> ();
 		text_Detail.text = itemInfo [id].disp;
-		Text text_Annotation = GameObjectExtensions.FindDeep(SelectPopup, "Text_Annotation", false).GetComponent<Text> ();
+		Text text_Annotation = SelectPopup.FindDeep("Text_Annotation", false).GetComponent<Text> ();
 		text_Annotation.text = config ["buy_annotation"];
 		// The buy button takes the item's name so Action_Buy can read the same id back from it.
 		Bt_SelectPopup.name = ButtonUtility.GetParentObj (message).gameObject.name;
-		Text text_Buy = GameObjectExtensions.FindDeep(SelectPopup, "Text_Buy", false).GetComponent<Text> ();
+		Text text_Buy = SelectPopup.FindDeep("Text_Buy", false).GetComponent<Text> ();
 		text_Buy.text = config ["ui_bt_buy_text"];
-		Text text_Rule = GameObjectExtensions.FindDeep(SelectPopup, "Text_Rule", false).GetComponent<Text> ();
+		Text text_Rule = SelectPopup.FindDeep("Text_Rule", false).GetComponent<Text> ();
 		text_Rule.text = config ["ui_bt_rule_text"];
 	}
 

@@ -66,8 +66,8 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
     public static bool isFirstBuy = false;
 
     public float tapAbleAnimTimer = 0.0f;
-    public float tapAbleAnimTimer2 = 0.0f;
-    public float a = 20.0f;
+    public float tapAbleScalePhase = 0.0f;
+    public float tapAbleScaleSpeed = 20.0f;
 
     private DataManager      DM;
     private SoundManager     SM;
@@ -96,7 +96,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
     public int               autoprodNextLvReward;
     public int               autoprodPrevLvReward;
 
-    private double           prodTmp;
+    private double           prodPerCycle;
     private double           cost;
 
     private bool             isUpdate;
@@ -157,10 +157,8 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
             return;
         }
 
-        double tmp = 0.0;
-        // prodTmp is computed in LoadData and is 0 while the row owns no units.
-        tmp = (prodTmp);
-        DM.TouchAddProd(tmp,key);
+        // prodPerCycle is computed in LoadData and is 0 while the row owns no units.
+        DM.TouchAddProd(prodPerCycle, key);
         if(DM.achievement.ContainsKey(DM.TouchprodName) && DM.achievement[DM.TouchprodName] == 0){
             DM.achievement[DM.TouchprodName] = 1;
         }
@@ -233,7 +231,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
                 // Tracking ends only when the count equals the threshold exactly, so it fires at
                 // most once per count.
                 if(key == terms[0] && autoprodNum == state){
-                    IDManager.instance.EndTracking(1, key,                    () =>
+                    IDManager.instance.EndTracking(1, key, () =>
                     {
                         AD_IGAWorks.instance.FirstTimeExperience("NotifyPid");
                     });
@@ -279,16 +277,16 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
     /// which disables the row.
     /// </summary>
     void Init(){
-        int tmp = 0;
-        int.TryParse(gameObject.name, out tmp);
+        int index = 0;
+        int.TryParse(gameObject.name, out index);
 
-        if(tmp < 0)
+        if(index < 0)
         {
             key = string.Empty;
         }
         else
         {
-            key = "AutoProd" + tmp;
+            key = "AutoProd" + index;
         }
 
         DM = DataManager.Instance;
@@ -369,7 +367,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
                 Root.gameObject.SetActive(false);
                 uiBt_Icon.gameObject.SetActive(false);
                 NotOpen.SetActive(true);
-                this.uiText_NotOpenCost.text = "-" + Math.FormatFourLength(cost) + "";
+                this.uiText_NotOpenCost.text = "-" + Math.FormatFourLength(cost);
             }
             if(DM.Prod >= cost)
             {
@@ -400,7 +398,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
             if(oldAutoProdSpeed != autoprodSpeed || oldAutoProdNum != autoprodNum){
                 // For example, 2 × 1.5 × 10 × 2 = 60 per collection. This is recomputed only when
                 // speed or count changes.
-                prodTmp = prodInit * prodUP * autoprodNum * autoprodLvReward;
+                prodPerCycle = prodInit * prodUP * autoprodNum * autoprodLvReward;
             }
 
             // Progress between reward thresholds: with prev 10, next 25 and count 16 the gauge is
@@ -412,7 +410,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
             }
 
             if(autoprodNum != oldAutoProdNum){
-                this.uiText_Cost.text = "-" + Math.FormatFourLength(cost) + "";
+                this.uiText_Cost.text = "-" + Math.FormatFourLength(cost);
             }
 
             // Before explanation 5, only AutoProd0 has an active buy button, even when it is
@@ -442,13 +440,13 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
                     uiText_AutoProd.color = Color.yellow;
                     // Cycles shorter than 0.5 s use the full-speed text.
                     if(autoprodRealTime < 0.5){
-                        uiText_AutoProd.text = string.Format(App.GetLang("prodspeed_fullspeed_auto_text"),Math.FormatFourLength(prodTmp),autoprodRealTime);
+                        uiText_AutoProd.text = string.Format(App.GetLang("prodspeed_fullspeed_auto_text"),Math.FormatFourLength(prodPerCycle),autoprodRealTime);
                     } else {
-                        uiText_AutoProd.text = string.Format(App.GetLang("prodspeed_auto_text"),Math.FormatFourLength(prodTmp),autoprodRealTime);
+                        uiText_AutoProd.text = string.Format(App.GetLang("prodspeed_auto_text"),Math.FormatFourLength(prodPerCycle),autoprodRealTime);
                     }
                     
                 } else {
-                    uiText_AutoProd.text = string.Format(App.GetLang("prodspeed_text"),Math.FormatFourLength(prodTmp),autoprodRealTime);
+                    uiText_AutoProd.text = string.Format(App.GetLang("prodspeed_text"),Math.FormatFourLength(prodPerCycle),autoprodRealTime);
                     uiText_AutoProd.color = Color.white;
                 }
             }
@@ -461,7 +459,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
 
                 if(DM.autoprodTime[key] == 0){
                     uiImg_Gage.fillAmount = 0.0f;
-                    this.uiText_Timer.text = "" + DM.FormalizeTimer(DM.autoprodTimer[key],"00:00:00");
+                    this.uiText_Timer.text = DM.FormalizeTimer(DM.autoprodTimer[key],"00:00:00");
                 } else if (autoprodAuto != 0 && autoprodRealTime < 0.5){
                     uiImg_Gage.fillAmount = 1.0f;
                     fullGageAnimTimer += Time.deltaTime;
@@ -473,7 +471,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
                     uiImg_Gage.sprite = gageMaxSprite;
                     uiImg_Gage.color = Color.HSVToRGB(fullGageAnimTimer,0.5f,1.0f);
                 } else {
-                    this.uiText_Timer.text = "" + DM.FormalizeTimer(DM.autoprodTimer[key],"00:00:00");
+                    this.uiText_Timer.text = DM.FormalizeTimer(DM.autoprodTimer[key],"00:00:00");
                     // The fill is the elapsed share: with 3 of 12 s remaining it is 0.75.
                     uiImg_Gage.fillAmount = Mathf.Clamp01((float)(1.0 - (DM.autoprodTimer[key]/autoprodRealTime)));
                     uiImg_Gage.color = Color.white;
@@ -484,28 +482,28 @@ public class Item : UnityEngine.EventSystems.UIBehaviour {
             }
             else
             {
-                this.uiText_Timer.text = "" + DM.FormalizeTimer(autoprodRealTime,"00:00:00");
+                this.uiText_Timer.text = DM.FormalizeTimer(autoprodRealTime,"00:00:00");
                 
                 uiImg_Gage.fillAmount  = 0.0f;
                 uiImg_Gage.sprite = gageNormalSprite;
                 uiImg_Gage.color = Color.white;
 
                 // Only an idle row without auto can be tapped. The tap hint fades in over 0.5 s
-                // and then restarts, and its scale swings 0.9–1.1 at a radians per second.
+                // and then restarts, and its scale swings 0.9–1.1 at tapAbleScaleSpeed radians per second.
                 if(autoprodAuto == 0){
                     btBt_Icon.interactable       = true;
                     uiImg_TapAble.enabled = true;
                     uiText_TapAble.enabled = true;
 
                     tapAbleAnimTimer += Time.deltaTime;
-                    tapAbleAnimTimer2 += a * Time.deltaTime;
+                    tapAbleScalePhase += tapAbleScaleSpeed * Time.deltaTime;
                     if(tapAbleAnimTimer > 0.5f)
                     {
                         tapAbleAnimTimer = 0;
                     }
-                    uiImg_TapAble.color = new Color(1,1,0, tapAbleAnimTimer/1.0f);
+                    uiImg_TapAble.color = new Color(1,1,0, tapAbleAnimTimer);
                     
-                    float s = 0.1f*Mathf.Cos(tapAbleAnimTimer2)+1;
+                    float s = 0.1f*Mathf.Cos(tapAbleScalePhase)+1;
                     this.uiText_TapAble.transform.localScale = new Vector3(s,s,1);
                 } else {
                     btBt_Icon.interactable       = false;

@@ -91,20 +91,20 @@ public class PurchaseView : MonoBehaviour {
         // Free, IAB and Review start hidden and are only switched on by Update from server flags;
         // Share is always shown.
         objBt_Free.SetActive(false);
-        Text ot = objBt_Free.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = DataManager.Instance.tableSomething["FreePopup"][1];
+        Text label = objBt_Free.FindDeep("Text", false).GetComponent<Text>();
+        label.text = DataManager.Instance.tableSomething["FreePopup"][1];
 
         objBt_IAB.SetActive(false);
-        ot = objBt_IAB.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = DataManager.Instance.tableSomething["IABPopup"][1];
+        label = objBt_IAB.FindDeep("Text", false).GetComponent<Text>();
+        label.text = DataManager.Instance.tableSomething["IABPopup"][1];
 
         objBt_Review.SetActive(false);
-        ot = objBt_Review.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = DataManager.Instance.tableSomething["ReviewPopup"][1];
+        label = objBt_Review.FindDeep("Text", false).GetComponent<Text>();
+        label.text = DataManager.Instance.tableSomething["ReviewPopup"][1];
 
         objBt_Share.SetActive(true);
-        ot = objBt_Share.FindDeep("Text", false).GetComponent<Text>();
-        ot.text = DataManager.Instance.tableSomething["SharePopup"][1];
+        label = objBt_Share.FindDeep("Text", false).GetComponent<Text>();
+        label.text = DataManager.Instance.tableSomething["SharePopup"][1];
 
         uiText_HeaderCoin.text = DataManager.Instance.tableSomething["ShopLineLabel"][1];
         uiText_HeaderBoost.text = DataManager.Instance.tableSomething["ShopLineLabel"][2];
@@ -273,12 +273,12 @@ public class PurchaseView : MonoBehaviour {
                 closeIcon.SetActive(false);
             }
 
-            Image itemButton = imgIcon.GetComponent <Image>();
+            Image iconImage = imgIcon.GetComponent <Image>();
             // States 1 to 4 draw the icon black, so only bought items show in full colour.
             if(statusMode >= 1 && statusMode <= 4)
-                itemButton.color = Color.black;
+                iconImage.color = Color.black;
             else
-                itemButton.color = Color.white;
+                iconImage.color = Color.white;
         }
     }
 
@@ -327,8 +327,8 @@ public class PurchaseView : MonoBehaviour {
             objItems.Add(currentKey, newItemButton);
 
             GameObject imgIcon = newItemButton.FindDeep("Img_Icon", true);
-            Image button = imgIcon.GetComponent <Image>();
-            button.sprite = Util.GetSprite(tuneUPPath + currentKey + ".png", centerVec);
+            Image iconImage = imgIcon.GetComponent <Image>();
+            iconImage.sprite = Util.GetSprite(tuneUPPath + currentKey + ".png", centerVec);
             createItemCnt++;
         }
     }
@@ -340,8 +340,8 @@ public class PurchaseView : MonoBehaviour {
         if(!ExplainManager.Instance.isExplained[18])
             return;
 
-        GameObject itemPopup = GameObject.Find("NaviPopup");
-        if(itemPopup != null)
+        GameObject naviPopup = GameObject.Find("NaviPopup");
+        if(naviPopup != null)
             return;
 
         var buttonName = ButtonUtility.GetObjName(buttonInfo);
@@ -376,8 +376,8 @@ public class PurchaseView : MonoBehaviour {
     /// </summary>
     public void Action_ItemPopup(string buttonInfo)
     {
-        GameObject itemPopup = GameObject.Find("NaviPopup");
-        if(itemPopup != null)
+        GameObject naviPopup = GameObject.Find("NaviPopup");
+        if(naviPopup != null)
             return;
 
         // aaaButtonのaaa部分を取得する
@@ -406,7 +406,7 @@ public class PurchaseView : MonoBehaviour {
 
         objItemPopup = Instantiate(Resources.Load("Prefab/ItemPopup")) as GameObject;
         objItemPopup.name = "ItemPopup";
-        ItemPopup iPC = objItemPopup.GetComponent <ItemPopup>();
+        ItemPopup itemPopup = objItemPopup.GetComponent <ItemPopup>();
 
         string description = "?????";
         string purchaseCaption = currentTable[6];
@@ -473,7 +473,7 @@ public class PurchaseView : MonoBehaviour {
                 break;
             }
         }
-        iPC.Action_UpdatePopup(
+        itemPopup.Action_UpdatePopup(
             description,
             purchaseCaption,
             tuneUPPath + buttonName + ".png",
@@ -565,8 +565,8 @@ public class PurchaseView : MonoBehaviour {
         freePopup.name = "FreePopup";
     }
     public void OpenIAB(){
-        GameObject IABPopup = Instantiate(Resources.Load ("Prefab/IABPopup")) as GameObject;
-        IABPopup.name = "IABPopup";
+        GameObject iabPopup = Instantiate(Resources.Load ("Prefab/IABPopup")) as GameObject;
+        iabPopup.name = "IABPopup";
     }
     public void OpenReview(){
         GameObject reviewPopup = Instantiate(Resources.Load ("Prefab/ReviewPopup")) as GameObject;
