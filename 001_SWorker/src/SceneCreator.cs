@@ -17,7 +17,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
 
     /// <summary>
     /// Switches scenes without an ad or indicator, always caching the old scene and deactivating
-    /// it. nowScene must already be set, otherwise gameObject2 is null.
+    /// it. nowScene must already be set, otherwise oldScene is null.
     /// </summary>
     public void BackDirectories(string scene)
     {
@@ -27,23 +27,23 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         }
         if (dirList == null)
         {
-            dirList = (Resources.Load("DataFile/HierarchyList") as TextAsset);
+            dirList = Resources.Load("DataFile/HierarchyList") as TextAsset;
         }
-        GameObject gameObject;
+        GameObject sceneRoot;
         // CommonScene is built only once, the first time no object of that name exists.
         if (GameObject.Find("CommonScene") == null)
         {
-            gameObject = new GameObject();
-            gameObject.name = "CommonScene";
-            this.CreateDirectories_("CommonScene", gameObject, dirList.text.Split("\n"[0]), string.Empty);
+            sceneRoot = new GameObject();
+            sceneRoot.name = "CommonScene";
+            this.CreateDirectories_("CommonScene", sceneRoot, dirList.text.Split("\n"[0]), string.Empty);
         }
-        GameObject gameObject2 = this.nowScene;
+        GameObject oldScene = this.nowScene;
         if (!this.cache.ContainsKey(scene))
         {
-            gameObject = new GameObject();
-            gameObject.name = scene;
-            this.CreateDirectories_(scene, gameObject, this.dirList.text.Split("\n"[0]), string.Empty);
-            this.nowScene = gameObject;
+            sceneRoot = new GameObject();
+            sceneRoot.name = scene;
+            this.CreateDirectories_(scene, sceneRoot, this.dirList.text.Split("\n"[0]), string.Empty);
+            this.nowScene = sceneRoot;
         }
         else
         {
@@ -52,23 +52,23 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         }
         // The outgoing scene is cached by name so that a later switch reactivates it instead of
         // rebuilding it.
-        if (!this.cache.ContainsKey(gameObject2.name))
+        if (!this.cache.ContainsKey(oldScene.name))
         {
-            this.cache.Add(gameObject2.name, gameObject2);
+            this.cache.Add(oldScene.name, oldScene);
         }
-        gameObject2.SetActive(false);
+        oldScene.SetActive(false);
     }
 
     public void CreateDirectories(string scene, int mode = 0)
     {
         System.GC.Collect();
         Resources.UnloadUnusedAssets();
-        int num = 1;
+        int transInterstitialLimit = 1;
         Global.interstitial_cnt++;
         // The bound value sets how many transitions pass between interstitial ads. If the parse
-        // fails, num becomes 0 and an ad shows on every transition.
-        int.TryParse(VelriNex.Server.GetBind("trans_interstitial_cnt", 0), out num);
-        if (Global.interstitial_cnt >= num)
+        // fails, transInterstitialLimit becomes 0 and an ad shows on every transition.
+        int.TryParse(VelriNex.Server.GetBind("trans_interstitial_cnt", 0), out transInterstitialLimit);
+        if (Global.interstitial_cnt >= transInterstitialLimit)
         {
             Global.interstitial_cnt = 0;
             AdManager.ins.ShowInterstitial("trans_inter", null, null);
@@ -85,22 +85,22 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         }
         if (dirList == null)
         {
-            dirList = (Resources.Load("DataFile/HierarchyList") as TextAsset);
+            dirList = Resources.Load("DataFile/HierarchyList") as TextAsset;
         }
-        GameObject gameObject;
+        GameObject sceneRoot;
         if (GameObject.Find("CommonScene") == null)
         {
-            gameObject = new GameObject();
-            gameObject.name = "CommonScene";
-            this.CreateDirectories_("CommonScene", gameObject, dirList.text.Split("\n"[0]), string.Empty);
+            sceneRoot = new GameObject();
+            sceneRoot.name = "CommonScene";
+            this.CreateDirectories_("CommonScene", sceneRoot, dirList.text.Split("\n"[0]), string.Empty);
         }
-        GameObject gameObject2 = this.nowScene;
+        GameObject oldScene = this.nowScene;
         if (!this.cache.ContainsKey(scene))
         {
-            gameObject = new GameObject();
-            gameObject.name = scene;
-            this.CreateDirectories_(scene, gameObject, this.dirList.text.Split("\n"[0]), string.Empty);
-            this.nowScene = gameObject;
+            sceneRoot = new GameObject();
+            sceneRoot.name = scene;
+            this.CreateDirectories_(scene, sceneRoot, this.dirList.text.Split("\n"[0]), string.Empty);
+            this.nowScene = sceneRoot;
         }
         else
         {
@@ -114,16 +114,16 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         }
         else if (mode == 2)
         {
-            this.cache.Remove(gameObject2.name);
-            UnityEngine.Object.Destroy(gameObject2);
+            this.cache.Remove(oldScene.name);
+            UnityEngine.Object.Destroy(oldScene);
         }
         else if (mode == 1)
         {
-            if (!this.cache.ContainsKey(gameObject2.name))
+            if (!this.cache.ContainsKey(oldScene.name))
             {
-                this.cache.Add(gameObject2.name, gameObject2);
+                this.cache.Add(oldScene.name, oldScene);
             }
-            gameObject2.SetActive(false);
+            oldScene.SetActive(false);
         }
         FM.HideIndicator();
     }
@@ -139,48 +139,48 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         {
             relativePath = dir;
         }
-        List<string> list = new List<string>();
-        List<string> list2 = new List<string>();
-        foreach (string text in fileList)
+        List<string> children = new List<string>();
+        List<string> subEntries = new List<string>();
+        foreach (string entry in fileList)
         {
-            if (text.IndexOf(dir + "/") != -1)
+            if (entry.IndexOf(dir + "/") != -1)
             {
-                string text2 = text.Replace(dir + "/", string.Empty);
-                list2.Add(text2);
-                if (text2.IndexOf("/") == -1)
+                string subEntry = entry.Replace(dir + "/", string.Empty);
+                subEntries.Add(subEntry);
+                if (subEntry.IndexOf("/") == -1)
                 {
-                    if (text2.IndexOf("DataFile") == -1)
+                    if (subEntry.IndexOf("DataFile") == -1)
                     {
-                        list.Add(text2);
+                        children.Add(subEntry);
                     }
                 }
             }
         }
-        foreach (string text3 in list)
+        foreach (string child in children)
         {
             // A direct .prefab entry is instantiated. Any other name is treated as a subfolder and
-            // rebuilt from the already-stripped list.
-            if (text3.IndexOf("/") == -1 && text3.IndexOf(".prefab") >= 0)
+            // rebuilt from the already-stripped subEntries.
+            if (child.IndexOf("/") == -1 && child.IndexOf(".prefab") >= 0)
             {
-                string path = relativePath + "/" + text3.Replace(".prefab", string.Empty);
-                GameObject gameObject = (Resources.Load(path) as GameObject);
-                if (!(gameObject == null))
+                string path = relativePath + "/" + child.Replace(".prefab", string.Empty);
+                GameObject prefab = Resources.Load(path) as GameObject;
+                if (!(prefab == null))
                 {
                     // Prefabs saved inactive are skipped.
-                    if (gameObject.activeSelf)
+                    if (prefab.activeSelf)
                     {
-                        GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
-                        gameObject2.transform.parent = parent.transform;
-                        gameObject2.name = System.IO.Path.GetFileNameWithoutExtension((path));
+                        GameObject instance = (GameObject)UnityEngine.Object.Instantiate(prefab);
+                        instance.transform.parent = parent.transform;
+                        instance.name = System.IO.Path.GetFileNameWithoutExtension(path);
                     }
                 }
             }
             else
             {
-                GameObject gameObject3 = new GameObject();
-                gameObject3.transform.parent = parent.transform;
-                gameObject3.name = text3;
-                this.CreateDirectories_(text3, gameObject3, list2.ToArray(), relativePath + "/" + text3);
+                GameObject folder = new GameObject();
+                folder.transform.parent = parent.transform;
+                folder.name = child;
+                this.CreateDirectories_(child, folder, subEntries.ToArray(), relativePath + "/" + child);
             }
         }
     }

@@ -53,10 +53,10 @@ public class StatusChara : SMonoBehaviour<StatusChara>
             return;
         }
         Vector3 localScale = transform.localScale;
-        double num = double.Parse(DM.tableCharaStatus[key[DM.charaLevel]][3]);
+        double threshold = double.Parse(DM.tableCharaStatus[key[DM.charaLevel]][3]);
         // Advances at most one level per frame. At the top level the sprite is reset every frame
         // while Prod is at or above the threshold.
-        if (DM.Prod >= num)
+        if (DM.Prod >= threshold)
         {
             if (DM.charaLevel < DM.tableCharaStatus.Count - 1)
             {
@@ -73,8 +73,8 @@ public class StatusChara : SMonoBehaviour<StatusChara>
             localScale = this.transform.localScale;
             // The scale is 1 + diffSize × Prod/threshold, capped at 2. With diffSize 1 and Prod at
             // half the threshold, the scale is 1.5.
-            localScale.x = this.diffSize * (float)(DM.Prod / num) + 1f > 2.0 ? 2.0f : (float)(this.diffSize * (float)(DM.Prod / num) + 1f);
-            localScale.y = this.diffSize * (float)(DM.Prod / num) + 1f > 2.0 ? 2.0f : (float)(this.diffSize * (float)(DM.Prod / num) + 1f);
+            localScale.x = this.diffSize * (float)(DM.Prod / threshold) + 1f > 2.0 ? 2.0f : this.diffSize * (float)(DM.Prod / threshold) + 1f;
+            localScale.y = this.diffSize * (float)(DM.Prod / threshold) + 1f > 2.0 ? 2.0f : this.diffSize * (float)(DM.Prod / threshold) + 1f;
             this.transform.localScale = localScale;
         }
     }

@@ -162,8 +162,8 @@ public class StatusView : MonoBehaviour {
     /// </summary>
     public void Action_ItemPopup(string buttonInfo)
     {
-        GameObject itemPopup = GameObject.Find("NaviPopup");
-        if(itemPopup != null)
+        GameObject naviPopup = GameObject.Find("NaviPopup");
+        if(naviPopup != null)
             return;
 
         // aaaButtonのaaa部分を取得する
@@ -173,13 +173,13 @@ public class StatusView : MonoBehaviour {
         string[] currentTable = DataManager.Instance.tableAchievement[buttonName];
         objItemPopup = Instantiate(Resources.Load("Prefab/ItemPopup")) as GameObject;
         objItemPopup.name = "ItemPopup";
-        ItemPopup iPC = objItemPopup.GetComponent <ItemPopup>();
+        ItemPopup itemPopup = objItemPopup.GetComponent <ItemPopup>();
 
         string description = currentTable[1];
         string purchaseCaption = currentTable[2];
 
         System.Action<string> iP_DidBuy = null;
-        iPC.Action_UpdatePopup(
+        itemPopup.Action_UpdatePopup(
             description,
             purchaseCaption,
             tuneUPPath + buttonName + ".png",

@@ -13,9 +13,9 @@ public class TitleModel : MonoBehaviour {
 	Action<string> OnDownloadFailed;
 
 	void Awake() {
-		OnDownloadSuccess = new Action<string>(onDownloadGameData);
-		OnDownloadFailed = new Action<string>((string res)=>{
-		});
+		OnDownloadSuccess = onDownloadGameData;
+		OnDownloadFailed = (string res)=>{
+		};
 	}
 	
 	IEnumerator Start () {

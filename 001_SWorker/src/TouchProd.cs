@@ -115,17 +115,17 @@ public class TouchProd : MonoBehaviour
 			return;
 		}
 		OnLongTouchEnd ();
-		double num = 0;
+		double tapValue = 0;
 		// An empty table row means nothing to earn, so the tap is ignored.
 		if (DM.TableItemAt (DM.TouchprodName).Length <= 0) {
 			return;
 		}
-		double.TryParse (DM.TableItemAt (DM.TouchprodName) [4], out num);
+		double.TryParse (DM.TableItemAt (DM.TouchprodName) [4], out tapValue);
 		GameObject obj = Util.CreateGameObject ("Lib/EnemyManager/DamageTemplate", "DamageTemplate", transform);
 		TextData td = new TextData ();
 		td.color = Color.green;
 		td.pos = new Vector3 (transform.position.x + Random.Range (-0.1f, 0.1f) + 0.5f, transform.position.y + 0.5f, transform.position.z);
-		td.mes = "+" + num;
+		td.mes = "+" + tapValue;
 		obj.SendMessage ("Init", td);
 
 		if (DM.achievement.ContainsKey (DM.TouchprodName)) {

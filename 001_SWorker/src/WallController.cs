@@ -24,11 +24,11 @@ public class WallController : MonoBehaviour, IRecieverMessage
         {
             // The sender name is split on '_'. Its third part is the 1-based slot, so "bt_wall_2"
             // means slot 2.
-            string[] strArray = sender.name.Split("_"[0]);
-            if (strArray.Length < 3) return;
+            string[] nameParts = sender.name.Split("_"[0]);
+            if (nameParts.Length < 3) return;
             
             int id = 0;
-            int.TryParse(strArray[2], out id);
+            int.TryParse(nameParts[2], out id);
 
             // A slot above the number of configured walls is ignored.
             if (wallOrders.Length < id) return;
