@@ -21,7 +21,7 @@ public class CARewardManager : MonoBehaviour
     /// </summary>
     public static CARewardManager instance = null;
     private string objectName = "CARewardManager";
-    WebViewObject w;
+    WebViewObject webView;
 
     public GameObject Obj_BackApp;
     // Use this for initialization
@@ -46,7 +46,7 @@ public class CARewardManager : MonoBehaviour
         PlayerPrefs.SetInt("car", 1);
         // Only one web view exists at a time; a second OnOpen while it is alive still sets the
         // flag but builds nothing.
-        if (this.w != null)
+        if (this.webView != null)
         {// 既に作っている場合は作らない
             return;
         }
@@ -82,23 +82,23 @@ public class CARewardManager : MonoBehaviour
         string str_hash = sb.ToString();
         Obj_BackApp.SetActive(true);
 
-        this.w = (new GameObject("CAReward_Wall_WebView")).AddComponent<WebViewObject>();
-        DontDestroyOnLoad(this.w);
+        this.webView = (new GameObject("CAReward_Wall_WebView")).AddComponent<WebViewObject>();
+        DontDestroyOnLoad(this.webView);
 
         // The URL template takes {0} media ID, {1} user ID, {2} hash; a template with other
         // placeholders formats differently.
         string call_url = string.Format(url, mediaID, userId, str_hash);
-        w.Init((msg) =>
+        webView.Init((msg) =>
         {
         },
         false,
         "Mozilla/5.0 (iPhone; CPU iPhone OS 7_1_2 like Mac OS X) AppleWebKit/537.51.2 (KHTML, like Gecko) Version/7.0 Mobile/11D257 Safari/9537.53");
 
-        w.SetVisibility(true);
+        webView.SetVisibility(true);
 
         // The 80-pixel top margin keeps the area above the web view visible.
-        w.SetMargins(0, 80, 0, 0);
-        w.LoadURL(call_url, Server.GetBind("webview_domain_ca"));
+        webView.SetMargins(0, 80, 0, 0);
+        webView.LoadURL(call_url, Server.GetBind("webview_domain_ca"));
     }
 
     /// <summary>
@@ -113,9 +113,9 @@ public class CARewardManager : MonoBehaviour
         });
         Obj_BackApp.SetActive(false);
 
-        if (this.w != null)
+        if (this.webView != null)
         {
-            GameObject.Destroy(this.w.gameObject);
+            GameObject.Destroy(this.webView.gameObject);
             if (AdManager.ins != null)
             {
                 AdManager.ins.ResumeShowingBanner();
@@ -129,13 +129,13 @@ public class CARewardManager : MonoBehaviour
         if (pauseStatus)
         {
             Obj_BackApp.SetActive(false);
-            if (this.w != null)
+            if (this.webView != null)
             {
                 // リワード用のAPiを叩く
                 ServerManager.instance.ChipAPI("car", 0, (res) =>
                 {
                 });
-                GameObject.Destroy(this.w.gameObject);
+                GameObject.Destroy(this.webView.gameObject);
             }
         }
         else

@@ -38,15 +38,15 @@ public class IndicatorManager : MonoBehaviour
         }
         // Entries with an empty name come from null objects and are dropped on the next frame,
         // which may also hide the indicator.
-        foreach (string list in requestList.ToArray())
+        foreach (string request in requestList.ToArray())
         {
-            if(list == string.Empty)
+            if(request == string.Empty)
             {
                 Hide(string.Empty);
             }
             else
             {
-                Debug.Log("list:" + list);
+                Debug.Log("list:" + request);
             }
         }
     }

@@ -68,7 +68,7 @@ public static class Memorizer {
             // Every element is followed by a comma, so {1,2} is stored as "[1,2,]". Values must
             // not contain commas or brackets, because GetArray splits on commas and strips
             // brackets.
-            sb.Append((object)values[i]);
+            sb.Append(values[i]);
             sb.Append(",");
         }
         sb.Append("]");
@@ -85,7 +85,7 @@ public static class Memorizer {
     public static bool[] GetBoolArray(string key) {
         bool[] ret = new bool[list[key].Length];
         for (int i = 0; i < ret.Length; ++i) {
-            ret[i] = list[key].Substring(i, 1) == "1" ? true : false;
+            ret[i] = list[key].Substring(i, 1) == "1";
         }
         return ret;
     }
@@ -136,7 +136,7 @@ public static class Memorizer {
                 // Entries are written one per line as "key,value". Load splits each line at the
                 // first comma only, so values may contain commas but keys may not, and neither may
                 // contain line breaks.
-                tmp.AppendLine(string.Empty + pair.Key + ',' + pair.Value);
+                tmp.AppendLine(pair.Key + ',' + pair.Value);
             }
 
             isCheckData = true;
@@ -148,7 +148,7 @@ public static class Memorizer {
                 if (pair.Key == "check_data") {
                     isCheckData = true;
                 }
-                tmp.AppendLine(string.Empty + pair.Key + ',' + pair.Value);
+                tmp.AppendLine(pair.Key + ',' + pair.Value);
             }
         }
 

@@ -377,8 +377,7 @@ public class ReviewManager : MonoBehaviour {
         
         DialogManager.instance.SetLabel("YES","NO","Cancel");
 
-        string msg = "";
-        msg = Server.GetBind("leadReviewMsg1_" + User.languageFile);
+        string msg = Server.GetBind("leadReviewMsg1_" + User.languageFile);
         
         int lead_review_or_mail_cnt = 0;
         if(PlayerPrefs.HasKey("lead_review_or_mail_cnt")){

@@ -347,7 +347,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 			for (int j = 0; j < splitMAX; j++) {
 				bool avoid = false;
 				if (splitcounter > 0) {
-					avoid = Download (VelriNex.Server.APP_ROOT + "/zip/" + VelriNex.User.languageDir + "/" + nowloadFile + "/" + nowloadFile +  String.Empty, nowloadFile, "zip", 10.0f, splitcounter);
+					avoid = Download (VelriNex.Server.APP_ROOT + "/zip/" + VelriNex.User.languageDir + "/" + nowloadFile + "/" + nowloadFile, nowloadFile, "zip", 10.0f, splitcounter);
 					splitcounter--;
 				}
 
@@ -364,10 +364,9 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 			}
 
 			while (splitcounter > 0) {
-				bool IEnumeratorreturn = false;
-				IEnumeratorreturn = Download (VelriNex.Server.APP_ROOT + "/zip/" + VelriNex.User.languageDir + "/" + nowloadFile + "/" + nowloadFile + String.Empty, nowloadFile, "zip", 10.0f, splitcounter);
+				bool started = Download (VelriNex.Server.APP_ROOT + "/zip/" + VelriNex.User.languageDir + "/" + nowloadFile + "/" + nowloadFile, nowloadFile, "zip", 10.0f, splitcounter);
 				yield return null;
-				if (IEnumeratorreturn == false) {
+				if (started == false) {
 					//not
 				} else {
 					splitcounter--;

@@ -41,20 +41,14 @@ namespace RENBENEX {
             if (status) {
                 Debug.Log("Device: applicationWillResignActive or onPause");
 
-                var p1 = maxprod;
-                var p2 = speed;
-                var p3 = prod;
-                var p4 = energy;
-                var p5 = damage;
-
                 // Stays false from pause until a resume reply has been fully parsed.
                 isSetBackParamater = false;
                 foreach (string s in message)
                     Debug.Log(s);
-                Debug.Log(string.Format("{0},{1},{2},{3},{4}", p1, p2, p3, p4, p5));
+                Debug.Log(string.Format("{0},{1},{2},{3},{4}", maxprod, speed, prod, energy, damage));
 
                 // The argument order and types must match the plugin's startService method.
-                m_plugin.Call("startService", have, interval, p1, p2, p3, p4, p5, isTwoParamater, enemyInfo, message);
+                m_plugin.Call("startService", have, interval, maxprod, speed, prod, energy, damage, isTwoParamater, enemyInfo, message);
 
             }
             else {
@@ -65,37 +59,34 @@ namespace RENBENEX {
                 // The reply is comma-separated. Field 0 is the interval, field 1 holds
                 // "|"-separated holdings, fields 2-4 are prod, sumprod and maxprod, field 5 is
                 // energy, and fields 6 onward are log entries.
-                string[] ret = msg.Split(',');
-                background_interval = double.Parse(ret[0]);
-                string[] have_array_string = ret[1].Split('|');
+                string[] fields = msg.Split(',');
+                background_interval = double.Parse(fields[0]);
+                string[] have_array_string = fields[1].Split('|');
                 for (int i = 0; i < have_array_string.Length; i++) {
                     // weaponNums is not resized here, so it must already have a slot for every holding.
                     weaponNums[i] = int.Parse(have_array_string[i]);
                 }
 
                 // 単価小数第一位まで
-                var _ret = double.Parse(ret[2]);
+                var _ret = double.Parse(fields[2]);
                 // "N1" rounds to one decimal and adds group separators for the current culture.
                 // For example, 1234.56 becomes "1,234.6", which parses back as 1234.6.
-                var str = _ret.ToString("N1");
-                _prod = double.Parse(str);
+                _prod = double.Parse(_ret.ToString("N1"));
 
                 // 総売上小数第一位まで
-                var _sumret = double.Parse(ret[3]);
-                var str2 = _sumret.ToString("N1");
-                _sumprod = double.Parse(str2);
+                var _sumret = double.Parse(fields[3]);
+                _sumprod = double.Parse(_sumret.ToString("N1"));
 
                 // 最大単価小数第一位まで
-                var _maxret = double.Parse(ret[4]);
-                var str3 = _maxret.ToString("N1");
-                _maxprod = double.Parse(str3);
+                var _maxret = double.Parse(fields[4]);
+                _maxprod = double.Parse(_maxret.ToString("N1"));
 
-                _energy = float.Parse(ret[5]);
+                _energy = float.Parse(fields[5]);
 
                 log.Clear();
-                if (ret.Length > 6) {
-                    for (var i = 6; i < ret.Length; i++) {
-                        log.Add(ret[i]);
+                if (fields.Length > 6) {
+                    for (var i = 6; i < fields.Length; i++) {
+                        log.Add(fields[i]);
                     }
                 }
 

@@ -55,8 +55,7 @@ namespace VelriNex
 			int u = 0;
 			
 			do {
-				x = x / 
-				1000;
+				x /= 1000;
 				u++;
 			} while (System.Math.Floor (x) != 0);
 			x *= 10000;

@@ -60,12 +60,9 @@ namespace VelriNex
 
    			// use_language, language_file and language_dir must be present, or these lookups
    			// throw. The three lists must line up by index.
-   			string tmp1 = bind["use_language"];
-   			string tmp2 = bind["language_file"];
-   			string tmp3 = bind["language_dir"];
-   			string useLangCsv = tmp1;
-   			string useLangFileNameCsv = tmp2;
-   			string useLangPathCsv = tmp3;
+   			string useLangCsv = bind["use_language"];
+   			string useLangFileNameCsv = bind["language_file"];
+   			string useLangPathCsv = bind["language_dir"];
    			string[] useLangs = useLangCsv.Split('|');
 			int langNum = 0;
 			for(langNum = 0 ; langNum < useLangs.Length ; langNum++){
