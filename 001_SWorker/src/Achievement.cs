@@ -67,7 +67,6 @@ public class Achievement : MonoBehaviour
 		float uv = 110.0f;
 		float bv = 110.0f;
 		int putCnt = 0;
-		int oldKeyCnt = -1;
 		int type = 0;
 		int typeCnt = 0;
 		oldType = 0;
@@ -80,7 +79,6 @@ public class Achievement : MonoBehaviour
 			,"story0","story1","story2"
 		};
 		foreach (var p in DM.achievement) {
-			oldKeyCnt++;
 			if (p.Value == 0)
 				continue;
 			// Folders from the previous layout are destroyed before being replaced in the same

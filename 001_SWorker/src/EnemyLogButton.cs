@@ -62,11 +62,11 @@ public class EnemyLogButton : MonoBehaviour
 		explain = DM.TableEnemyAt (key) [3];
 		// Column 7 is split on spaces and its second token parsed as the percentage; a shorter
 		// value throws.
-		string[] str = new string[]{ title, "説明:" + explain + "\n" + "最大でお金の"
+		string[] param = new string[]{ title, "説明:" + explain + "\n" + "最大でお金の"
 			+ double.Parse (DM.TableEnemyAt (key) [7].Split (" " [0]) [1])
 			+ "%を削る\n", "", "false" };
 		string spritePath = "ProdScene/EnemyManager/" + key + ".png";
-		PopupInit.Instance.OnPopupUpdate (str, spritePath, gameObject, 0);
+		PopupInit.Instance.OnPopupUpdate (param, spritePath, gameObject, 0);
 	}
 
 	public bool UpdateLog ()
@@ -100,7 +100,7 @@ public class EnemyLogButton : MonoBehaviour
 				d /= 10000;
 				level = "京";
 			}
-			tm.text = "-" + d.ToString ("N0") + "" + level + "お金";
+			tm.text = "-" + d.ToString ("N0") + level + "お金";
 		}
 		return true;
 	}
